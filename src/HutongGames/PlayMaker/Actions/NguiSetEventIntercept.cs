@@ -1,0 +1,55 @@
+using UnityEngine;
+
+namespace HutongGames.PlayMaker.Actions
+{
+	[ActionCategory("NGUI")]
+	[Tooltip("NguiSetEventTarget.")] 
+	public class NguiSetEventIntercept : FsmStateAction
+	{
+		
+		public FsmGameObject targetObject;
+
+		public FsmString storeObject;
+		public FsmEvent nguiEvent;
+
+		public FsmBool sendTargetEvent;
+
+		NGuiPlaymakerEvent ev;
+		NguiSetEventTarget.NguiEvent backup;
+
+		public override void Reset()
+		{
+			targetObject = null;
+			nguiEvent = null;
+			sendTargetEvent = false;
+		}
+		
+		public override void OnEnter()
+		{
+			if(targetObject.Value)
+			{
+				ev = targetObject.Value.GetComponent<NGuiPlaymakerEvent>();
+				backup = new NguiSetEventTarget.NguiEvent(ev);
+				// eventChange and storeValue are cleared so that only nguiEvent fires.
+				ev.targetObject = Owner;
+				ev.targetFsm = Fsm.Name;
+				ev.eventClick = nguiEvent.Name;
+				ev.eventChange = null;
+				ev.storeObject = storeObject.Value;
+				ev.storeValue = null;
+			}
+			Finish();
+		}
+		public override void OnExit()
+		{
+			// Assumes OnEnter found a target with NGuiPlaymakerEvent; otherwise ev is null here.
+			backup.Set(ev);
+
+			// Optionally replays the original event to its earlier target once routing is
+			// restored.
+			if (sendTargetEvent.Value)
+				backup.SendEvent();
+		}
+		
+	}
+}
