@@ -1,10 +1,25 @@
-// The start: a console program doing the Unity player's part (see README).
+// The start: a console program doing the Unity player's part (see README). It registers the scene
+// builders, loads the boot scene, runs frames and reads commands from standard input.
 using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    public static int Main(string[] args)
-    {
-        return 0;
-    }
+	public static int Main(string[] args)
+	{
+		Scenes.Register();
+		Engine.SceneLoaded = (name, built) => Console.WriteLine(built ? "scene " + name + " loaded" : "scene " + name + " is not built yet");
+		SceneManager.LoadScene(Scenes.Boot);
+		Engine.Frame();
+		string line;
+		while (!Engine.quit && (line = Console.ReadLine()) != null)
+		{
+			if (line.Trim().Length == 0) continue;
+			Console.WriteLine("> " + line.Trim());
+			Commands.Run(line);
+		}
+		Engine.Quit();
+		return 0;
+	}
 }
