@@ -501,7 +501,7 @@ namespace UnityEngine
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
 					if (f.GetValue(c) != null) continue;
 					object v = Blank(f.FieldType, f.Name, c.go);
 					if (v != null) f.SetValue(c, v);
@@ -514,8 +514,9 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 ? Array.CreateInstance(t.GetElementType(), 0) : null;
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
 			if (t == typeof(GameObject)) return Placeholder(name, owner.tr, owner.depth + 1);
+			// A game script field is left to the scene builder: it links a scene singleton or is set at run time.
 			if (typeof(Component).IsAssignableFrom(t))
-				return CanAdd(t) || t == typeof(Transform) ? Placeholder(name, owner.tr, owner.depth + 1).GetComponent(t) : null;
+				return t.Assembly == typeof(Object).Assembly && (CanAdd(t) || t == typeof(Transform)) ? Placeholder(name, owner.tr, owner.depth + 1).GetComponent(t) : null;
 			if (typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Object) && t != typeof(TextAsset))
 			{
 				Object o = (Object)Activator.CreateInstance(t, true);
@@ -624,7 +625,7 @@ namespace UnityEngine
 				foreach (object x in (IList)v) nl.Add(CopyValue(x, map, seen));
 				return nl;
 			}
-			if (t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System")))
+			if (t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")))
 			{
 				object n = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
 				seen[v] = n;
