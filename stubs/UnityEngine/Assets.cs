@@ -193,7 +193,8 @@ namespace UnityEngine
 		readonly int doneFrame;
 		public string url { get; private set; }
 		public byte[] bytes { get; private set; }
-		public string error { get; private set; }
+		string err;
+		public string error { get { return isDone ? err : null; } }
 		public WWW(string url)
 		{
 			this.url = url;
@@ -201,7 +202,7 @@ namespace UnityEngine
 			string path = Uri.UnescapeDataString(new Uri(url).AbsolutePath).TrimStart('/');
 			string file = Path.Combine(AppContext.BaseDirectory, "www", path);
 			if (path.Length > 0 && File.Exists(file)) bytes = File.ReadAllBytes(file);
-			else { bytes = new byte[0]; error = "404 Not Found"; }
+			else { bytes = new byte[0]; err = "404 Not Found"; }
 		}
 		public string text { get { return isDone ? Encoding.UTF8.GetString(bytes) : ""; } }
 		public bool isDone { get { return Time.frameCount >= doneFrame; } }
