@@ -261,13 +261,13 @@ namespace UnityEngine
 		internal static void ActiveChanged(GameObject go, bool was)
 		{
 			bool now = go.activeInHierarchy;
-			if (was != now) Toggle(go.tr, now);
+			if (was != now) Toggle(go.tr, now, true);
 		}
-		static void Toggle(Transform t, bool now)
+		static void Toggle(Transform t, bool now, bool top)
 		{
-			if (!t.go.active) return;
+			if (!top && !t.go.active) return;
 			foreach (Component c in t.go.comps.ToArray()) if (now) Activate(c); else Deactivate(c);
-			foreach (Transform child in t.children.ToArray()) Toggle(child, now);
+			foreach (Transform child in t.children.ToArray()) Toggle(child, now, false);
 		}
 
 		internal static void SetEnabled(Behaviour b, bool value)
