@@ -501,11 +501,27 @@ namespace UnityEngine
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+					if (!Serialized(f)) continue;
 					if (f.GetValue(c) != null) continue;
 					object v = Blank(f.FieldType, f.Name, c.go);
 					if (v != null) f.SetValue(c, v);
 				}
+		}
+
+		static bool Serialized(FieldInfo f)
+		{
+			return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+		}
+
+		// The field types Unity serializes: primitives, enums, strings, engine structs, Objects,
+		// [Serializable] classes and structs, and arrays or Lists of them.
+		static bool Serializable(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+				|| t.IsValueType && t.Namespace == "UnityEngine"
+				|| t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
 		static object Blank(Type t, string name, GameObject owner)
@@ -558,11 +574,17 @@ namespace UnityEngine
 			GameObject copy = CopyTree(og, null, map);
 			copy.name = og.name + "(Clone)";
 			Dictionary<object, object> seen = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			foreach (Object o in new List<Object>(map.Values))
-				if (o is Component c && !(o is Transform))
-					for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-							if (!f.IsInitOnly) f.SetValue(c, CopyValue(f.GetValue(c), map, seen));
+			// A stand-in component is copied whole; a game script, as Unity does, is a new instance
+			// (field initializers) with its serialized fields copied.
+			foreach (KeyValuePair<Object, Object> p in new List<KeyValuePair<Object, Object>>(map))
+			{
+				if (!(p.Value is Component c) || c is Transform) continue;
+				bool stub = c.GetType().Assembly == typeof(Object).Assembly;
+				for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsInitOnly && (stub || Serialized(f) && Serializable(f.FieldType)))
+							f.SetValue(c, CopyValue(f.GetValue(stub ? c : p.Key), map, seen));
+			}
 			Transform ct = copy.tr, ot = og.tr;
 			if (parent is object) ct.SetParent(parent, false);
 			if (setPos) { ct.position = pos; ct.rotation = rot; }
@@ -589,7 +611,7 @@ namespace UnityEngine
 			foreach (Component c in src.comps)
 			{
 				if (c is Transform || c.destroyed) continue;
-				Component cc = (Component)c.CloneRaw();
+				Component cc = c.GetType().Assembly == typeof(Object).Assembly ? (Component)c.CloneRaw() : (Component)Activator.CreateInstance(c.GetType(), true);
 				cc.go = g;
 				cc.awoke = cc.started = false;
 				cc.pending = cc.fill = true;
