@@ -330,11 +330,13 @@ namespace DMSimpleJSON
 		public JSONLazy(JSONNode aParent, string aKey) { m_Parent = aParent; m_Key = aKey; }
 
 		JSONNode Make(JSONNode aNode) {
-			if ((object)real == null) {
-				real = aNode;
-				if (m_Key == null) m_Parent.Add(aNode);
-				else m_Parent.Add(m_Key, aNode);
-			}
+			if ((object)real != null) return real;
+			// Another reference to the same key may have created it in the meantime.
+			JSONNode cur = m_Key == null ? null : m_Parent[m_Key];
+			if ((object)cur != null && !(cur is JSONLazy)) return real = cur;
+			real = aNode;
+			if (m_Key == null) m_Parent.Add(aNode);
+			else m_Parent.Add(m_Key, aNode);
 			return real;
 		}
 
@@ -356,10 +358,7 @@ namespace DMSimpleJSON
 		public override void Add(JSONNode aItem) { Make(new JSONArray()).Add(aItem); }
 		public override JSONNode Remove(string aKey) { return (object)real == null ? null : real.Remove(aKey); }
 		public override JSONNode Remove(int aIndex) { return (object)real == null ? null : real.Remove(aIndex); }
-		internal override void SetData(string aData, bool aBare) {
-			if ((object)real == null) Make(new JSONData(aData, aBare));
-			else real.SetData(aData, aBare);
-		}
+		internal override void SetData(string aData, bool aBare) { Make(new JSONData(aData, aBare)).SetData(aData, aBare); }
 
 		// A missing node stored in a container is written as null.
 		internal override void Write(StringBuilder sb) {
