@@ -1,0 +1,39 @@
+using UnityEngine;
+using DMSimpleJSON;
+using System.Collections.Generic;
+
+/// <summary>
+/// The game's data store: Tables' path API (GetData/SetData) over the same static rootJson, loaded
+/// with the game's tables from the data file Resources/DB and then the user's part (tables/user)
+/// from the local save fileMgr wrote, when there is one.
+/// </summary>
+public class CDTables : Tables
+{
+	private static CDTables _instance;
+
+	public static new CDTables instance
+	{
+		get {
+			if( _instance == null ) {
+				// Awake assigns _instance and loads the data before the getter returns.
+				new GameObject( "CDTables", typeof(CDTables) );
+			}
+			return _instance;
+		}
+	}
+
+	void Awake () {
+		DMScene.DontDestroyOnScene( this.gameObject );
+		_instance = this;
+		// Each table of the data file replaces the one of the same name; other keys (FB2 tables
+		// loaded by Tables) stay.
+		JSONNode db = JSON.Parse( Resources.Load<TextAsset>("DB").text );
+		foreach( KeyValuePair<string,JSONNode> table in db.AsObject.Dict ) {
+			rootJson[ table.Key ] = table.Value;
+		}
+		JSONNode user = fileMgr.instance.fileLoad();
+		if( user != null ) {
+			rootJson["tables"]["user"] = user;
+		}
+	}
+}
