@@ -47,12 +47,4 @@ public static class DMData
 		object v = Plain( value );
 		return v is bool ? (bool)v : toFloat( v ) != 0f;
 	}
-
-	public static float toFloat( this string value ) {
-		return toFloat( (object)value );
-	}
-
-	public static int toInt( this string value ) {
-		return toInt( (object)value );
-	}
 }
