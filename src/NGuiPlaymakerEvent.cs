@@ -3,10 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// Bridges an NGUI widget to a PlayMaker FSM: a click on this object sends eventClick, and a change
-/// of its toggle or bar value sends eventChange, to the FSM named targetFsm on targetObject (the
+/// of its bar or slider value sends eventChange, to the FSM named targetFsm on targetObject (the
 /// first FSM there when none has that name). Before the event, this object is stored in the FSM's
-/// GameObject variable named storeObject and the toggle or bar value in the variable named
-/// storeValue. NguiSetEventTarget and NguiSetEventIntercept set these fields.
+/// GameObject variable named storeObject, and its toggle (bool) or bar (float) value in the variable
+/// named storeValue. NguiSetEventTarget and NguiSetEventIntercept set these fields.
 /// </summary>
 public class NGuiPlaymakerEvent : MonoBehaviour
 {
@@ -19,13 +19,9 @@ public class NGuiPlaymakerEvent : MonoBehaviour
 
 	void Start()
 	{
-		UIToggle toggle = GetComponent<UIToggle>();
-		if (toggle != null)
-			EventDelegate.Add(toggle.onChange, OnChange);
-
 		UIProgressBar bar = GetComponent<UIProgressBar>();
 		if (bar != null)
-			EventDelegate.Add(bar.onChange, OnChange);
+			EventDelegate.Add(bar.onChange, OnChange, false);
 	}
 
 	void OnClick()
