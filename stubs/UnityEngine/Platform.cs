@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Time (game time, never the wall clock), Input (set by the player
 // for one frame), Application, Screen, SystemInfo, QualitySettings, PlayerPrefs (a file under
 // Application.persistentDataPath), Debug (one line on stdout), JsonUtility, TextEditor and the
-// Android Java bridge (calls do nothing and return default values).
+// Android Java bridge (the Java classes a plugin stand-in provides answer; other calls return defaults).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -156,6 +156,15 @@ namespace UnityEngine
 		public static int systemMemorySize { get { return 3072; } }
 		public static string deviceModel { get { return "Android phone"; } }
 		public static string operatingSystem { get { return "Android OS 8.0.0 / API-26"; } }
+		/// <summary>The same for one data folder (the stand-in's device): a hash of its path.</summary>
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				byte[] path = System.Text.Encoding.UTF8.GetBytes(Path.GetFullPath(Application.persistentDataPath));
+				return Convert.ToHexString(System.Security.Cryptography.MD5.HashData(path)).ToLowerInvariant();
+			}
+		}
 	}
 
 	public static class QualitySettings
@@ -251,17 +260,19 @@ namespace UnityEngine
 		public void Copy() { GUIUtility.systemCopyBuffer = content.text; }
 	}
 
-	/// <summary>The Android Java bridge: no Java here, so calls do nothing and return default values.</summary>
+	/// <summary>The Android Java bridge: no Java here. The Java classes a plugin stand-in provides
+	/// (Stubs.JavaObject) answer Call and GetStatic; other calls do nothing and return default values.</summary>
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string methodName, params object[] args) { }
+		readonly Stubs.JavaObject java;
+		public AndroidJavaObject(string className, params object[] args) { java = Stubs.JavaObject.Create(className, args); }
+		public void Call(string methodName, params object[] args) { if (java != null) java.Call(methodName, args); }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default; }
 		public void CallStatic(string methodName, params object[] args) { }
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default; }
 		public FieldType Get<FieldType>(string fieldName) { return default; }
 		public void Set<FieldType>(string fieldName, FieldType val) { }
-		public FieldType GetStatic<FieldType>(string fieldName) { return default; }
+		public FieldType GetStatic<FieldType>(string fieldName) { return java != null && java.GetStatic(fieldName) is FieldType v ? v : default; }
 		public void SetStatic<FieldType>(string fieldName, FieldType val) { }
 		public void Dispose() { }
 	}
