@@ -684,18 +684,18 @@ public class CDnetworkMgr : MonoBehaviour
                 switch (rNum)
                 {
                     case 1:
-                        gameMgr.instance.loadNoticePopupPrefab(stringMgr.instance.getJsonToStringData("couponFail1"));
+                        gameMgr.instance.loadNoticePopupPrefab(stringMgr.instance.getJsonToStringData("couponFail1"), null);
                         break;
 
                     //이미 보상을 지급한 경우
                     case 2:
                         // Already-used coupons show the same text as unknown ones.
-                        gameMgr.instance.loadNoticePopupPrefab(stringMgr.instance.getJsonToStringData("couponFail1"));
+                        gameMgr.instance.loadNoticePopupPrefab(stringMgr.instance.getJsonToStringData("couponFail1"), null);
                         break;
 
                     //쿠폰 유효기간이 지난 경우
                     case 3:
-                        gameMgr.instance.loadNoticePopupPrefab(stringMgr.instance.getJsonToStringData("couponFail2"));
+                        gameMgr.instance.loadNoticePopupPrefab(stringMgr.instance.getJsonToStringData("couponFail2"), null);
                         break;
                 }
             }

@@ -1,19 +1,14 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DMDirector;
-using DMMove;
 using DMSimpleJSON;
-using Pathfinding;
 
 using System.Security.Cryptography;
 using System.Linq;
 
-using zzPopupGachi;
 
 using UnityEngine.Purchasing;
 
-using com.ootii.Cameras;
 
 public partial class gameMgr : MonoBehaviour
 {
@@ -465,7 +460,7 @@ public partial class gameMgr : MonoBehaviour
 
 		int price = timeNode["autoTimeUpCash"].AsInt;
 
-		bool pay = payment( globalGameData.payType.cash, price );
+		bool pay = payment( globalGameData.payType.cash, price, string.Empty );
 
 		if( pay )
 		{

@@ -4,20 +4,16 @@ using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using System;
-using MempoMemoryStudio;
 using System.Security.Cryptography;
 using DMSimpleJSON;
-using DMFullJSON;
 using System.Xml.Serialization;
 using System.Linq;
 
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using MadIAP;
 using UnityEngine.Purchasing;
 
-using AnimationOrTween;
 
 public partial class gameMgr : MonoBehaviour
 {	

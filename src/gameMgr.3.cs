@@ -1,5 +1,4 @@
 using DMSimpleJSON;
-using JsonFx.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -216,7 +215,7 @@ public partial class gameMgr : MonoBehaviour
             int cnt = CDTables.rootJson["tables"]["user"]["history"]["cfViewCount"].AsInt;
             cnt++;
             CDTables.rootJson["tables"]["user"]["history"]["cfViewCount"].AsInt = cnt;
-            if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.step1)
+            if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
             {
                 eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.cfView, cnt, 0, false);
             }
@@ -610,7 +609,7 @@ public partial class gameMgr : MonoBehaviour
         {
             int upgradeValue = fellowInfo["upgradeValue"].AsInt;
             fellowInfo["upgradeValue"].AsInt = upgradeValue + 1;
-            if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.step1)
+            if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
             {
                 eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.fellowUpgrade, 0, 0, true);
             }

@@ -263,7 +263,7 @@ public partial class gameMgr : MonoBehaviour {
         }
 
         // 스텝일때만 체크해.
-        if (eventMgr.instance.currentEventStep == EEVENTSTEP.START) {
+        if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1) {
             eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.stage, getCurrentStageStep());
         }
 
@@ -534,7 +534,7 @@ public partial class gameMgr : MonoBehaviour {
             int viewCount = CDTables.rootJson["tables"]["user"]["history"]["cfViewCount"].AsInt;
             viewCount++;
             CDTables.rootJson["tables"]["user"]["history"]["cfViewCount"].AsInt = viewCount;
-            if (eventMgr.instance.currentEventStep == EEVENTSTEP.START) {
+            if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1) {
                 eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.cfView, viewCount);
             }
             createPlayer();

@@ -2,11 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DMSimpleJSON;
-using com.ootii.Messages;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
-using MadIAP;
-using MVCoverView;
 
 public partial class gameMgr : MonoBehaviour {
 

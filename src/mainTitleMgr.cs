@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DsIgaworks;
 
 /// <summary>
 /// Title scene controller: sets language and sound from saved options, loads store products, checks
