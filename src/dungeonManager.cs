@@ -6,7 +6,7 @@ using DMSimpleJSON;
 /// Dungeon runs. Entering pays the entry (free entries first, then challengeCash), leaves the
 /// normal stage and plays the dungeon's stages from the user's saved page, one after another:
 /// a stage is won when the enemy portal falls (the saint boss in a saint dungeon) and lost when
-/// the player's portal falls (the hero in a saint dungeon). Each won stage pays its reward into
+/// the player's portal falls. Each won stage pays its reward into
 /// the take* totals the result popup lists. The run ends on a loss, after the last stage, or on
 /// exit; the normal stage then resumes.
 /// Data: the user's record (tables/user/dungeon, history/stoneDefence, cartoonNormalDungeon/&lt;name&gt;
@@ -188,17 +188,17 @@ public class dungeonManager : MonoBehaviour {
 		if (!running)
 			return;
 		gameMgr gm = gameMgr.instance;
-		characterCtrl enemy = _isSaintDungeon ? saintBoss : gm.enemyPotalObj;
-		characterCtrl player = _isSaintDungeon ? (gm.playerCharacterObj == null ? null : gm.playerCharacterObj._characterCtrl) : gm.playerPotalObj;
-
-		if (!fallen(enemy))
+		if (!fallen(_isSaintDungeon ? saintBoss : gm.enemyPotalObj))
 			enemySeen = true;
 		else if (enemySeen)
 		{
 			stageWin();
 			return;
 		}
-		if (!fallen(player))
+		// A fallen hero revives; a saint run ends on the boss's fall or on exit.
+		if (_isSaintDungeon)
+			return;
+		if (!fallen(gm.playerPotalObj))
 			playerSeen = true;
 		else if (playerSeen)
 			endRun();
