@@ -1,4 +1,4 @@
-// The player's commands, one a line: wait S, look [PATH], quit.
+// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD, look [PATH], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,7 +10,7 @@ public static class Commands
 	/// What an object shows, for `look`: each describer returns a short text or null. The NGUI
 	/// stand-in adds its label text, sprite name, texture and slider value here.
 	/// </summary>
-	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>>();
+	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>> { Widgets };
 
 	public static void Run(string line)
 	{
@@ -19,9 +19,11 @@ public static class Commands
 		switch (parts[0])
 		{
 			case "wait": Wait(arg); break;
+			case "tap": Tap(arg); break;
+			case "click": Click(arg); break;
 			case "look": Look(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD, look [PATH], quit)"); break;
 		}
 	}
 
@@ -32,6 +34,49 @@ public static class Commands
 		if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s) || s < 0) { Console.WriteLine("wait S: S is a number of seconds"); return; }
 		Engine.Run(s);
 	}
+
+	/// <summary>
+	/// tap PATH: a touch on the object at PATH for one frame: NGUI reports it under the finger
+	/// (UICamera.hoveredObject) and sends it "OnClick", which its UIButton answers with its onClick.
+	/// </summary>
+	public static void Tap(string path)
+	{
+		GameObject go = Engine.Lookup(path);
+		if (go == null || !go.activeInHierarchy) { Console.WriteLine("nothing at " + path); return; }
+		Input.SetTouch(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		UICamera.hoveredObject = go;
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.Frame();
+	}
+
+	/// <summary>click TYPE METHOD: what a button wired in the scene does: an EventDelegate to METHOD of the scene's TYPE component.</summary>
+	public static void Click(string arg)
+	{
+		string[] p = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (p.Length != 2) { Console.WriteLine("click TYPE METHOD"); return; }
+		MonoBehaviour target = Array.Find(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(), b => b.GetType().Name == p[0]);
+		if (target == null) { Console.WriteLine("no " + p[0] + " in the scene"); return; }
+		try { new EventDelegate(target, p[1]).Execute(); }
+		catch (Exception e) { Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message); }
+		Engine.Frame();
+	}
+
+	/// <summary>What an NGUI object shows: label text, sprite name (and fill), texture, bar value.</summary>
+	static string Widgets(GameObject go)
+	{
+		List<string> shows = new List<string>();
+		foreach (UIWidget w in go.GetComponents<UIWidget>())
+		{
+			if (w is UILabel l) shows.Add("\"" + l.text + "\"");
+			else if (w is UISprite s) shows.Add("sprite " + s.spriteName + (s.fillAmount < 1f ? " fill " + Number(s.fillAmount) : ""));
+			else if (w is UITexture t) shows.Add("texture " + (t.mainTexture != null ? t.mainTexture.name : "none"));
+		}
+		foreach (UIProgressBar b in go.GetComponents<UIProgressBar>())
+			shows.Add("value " + Number(b.value));
+		return string.Join("  ", shows);
+	}
+
+	static string Number(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
 
 	/// <summary>look [PATH]: the active objects under PATH (default every root), indented by depth.</summary>
 	public static void Look(string path)

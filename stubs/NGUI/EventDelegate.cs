@@ -2,8 +2,11 @@
 // kept in the lists widgets run (UIButton.onClick, UITweener.onFinished, UIProgressBar.onChange).
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
+// Serializable, as NGUI's is: a copy made by Instantiate points at the copy's components.
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
@@ -39,7 +42,9 @@ public class EventDelegate
 			UnityEngine.Debug.LogError("EventDelegate: " + mTarget.GetType().Name + " has no method " + mMethodName);
 			return false;
 		}
-		method.Invoke(mTarget, null);
+		// The method's own exception is thrown, as a direct call would throw it.
+		try { method.Invoke(mTarget, null); }
+		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 		return true;
 	}
 

@@ -77,17 +77,25 @@ public abstract class UITweener : MonoBehaviour
 	protected abstract void OnUpdate(float factor, bool isFinished);
 }
 
-/// <summary>Fades the alpha of the widget on its object.</summary>
+/// <summary>Fades the alpha of the widget on its object (none: nothing to fade).</summary>
 public class TweenAlpha : UITweener
 {
 	public float from = 1f;
 	public float to = 1f;
 
-	UIWidget Widget { get { return GetComponent<UIWidget>(); } }
+	public override void SetStartToCurrentValue()
+	{
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null)
+			from = w.alpha;
+	}
 
-	public override void SetStartToCurrentValue() { from = Widget.alpha; }
-
-	protected override void OnUpdate(float factor, bool isFinished) { Widget.alpha = Mathf.Lerp(from, to, factor); }
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null)
+			w.alpha = Mathf.Lerp(from, to, factor);
+	}
 }
 
 public class TweenPosition : UITweener

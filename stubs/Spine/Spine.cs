@@ -51,6 +51,7 @@ namespace Spine
 		public event CompleteDelegate Complete;
 
 		readonly List<TrackEntry> tracks = new List<TrackEntry>();
+		internal object owner;
 
 		public TrackEntry GetCurrent(int trackIndex)
 		{
@@ -156,6 +157,7 @@ namespace Spine
 	public class Skeleton
 	{
 		readonly Dictionary<string, Slot> slots = new Dictionary<string, Slot>();
+		internal object owner;
 
 		public Skin Skin { get; private set; }
 
@@ -185,14 +187,14 @@ namespace Spine.Unity
 
 		Skeleton mSkeleton;
 
-		/// <summary>Made on first use, wearing initialSkinName.</summary>
+		/// <summary>Made on first use, wearing initialSkinName; a copy made by Instantiate makes its own.</summary>
 		public Skeleton skeleton
 		{
 			get
 			{
-				if (mSkeleton == null)
+				if (mSkeleton == null || mSkeleton.owner != (object)this)
 				{
-					mSkeleton = new Skeleton();
+					mSkeleton = new Skeleton { owner = this };
 					mSkeleton.SetSkin(initialSkinName);
 				}
 				return mSkeleton;
@@ -206,7 +208,16 @@ namespace Spine.Unity
 
 		Spine.AnimationState mState;
 
-		public Spine.AnimationState state { get { return mState ?? (mState = new Spine.AnimationState()); } }
+		/// <summary>Made on first use; a copy made by Instantiate starts with a state of its own.</summary>
+		public Spine.AnimationState state
+		{
+			get
+			{
+				if (mState == null || mState.owner != (object)this)
+					mState = new Spine.AnimationState { owner = this };
+				return mState;
+			}
+		}
 
 		void Update()
 		{
