@@ -1,4 +1,4 @@
-// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD, look [PATH], quit.
+// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD, key NAME, look [PATH], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,7 +10,7 @@ public static class Commands
 	/// What an object shows, for `look`: each describer returns a short text or null. The NGUI
 	/// stand-in adds its label text, sprite name, texture and slider value here.
 	/// </summary>
-	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>> { Widgets };
+	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>> { Widgets, Sound };
 
 	public static void Run(string line)
 	{
@@ -21,9 +21,10 @@ public static class Commands
 			case "wait": Wait(arg); break;
 			case "tap": Tap(arg); break;
 			case "click": Click(arg); break;
+			case "key": Key(arg); break;
 			case "look": Look(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD, key NAME, look [PATH], quit)"); break;
 		}
 	}
 
@@ -61,6 +62,14 @@ public static class Commands
 		Engine.Frame();
 	}
 
+	/// <summary>key NAME: the key (a KeyCode name, e.g. Escape) is down for one frame.</summary>
+	public static void Key(string name)
+	{
+		if (!Enum.IsDefined(typeof(KeyCode), name)) { Console.WriteLine("key NAME: NAME is a KeyCode name, e.g. Escape"); return; }
+		Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), name));
+		Engine.Frame();
+	}
+
 	/// <summary>What an NGUI object shows: label text, sprite name (and fill), texture, bar value.</summary>
 	static string Widgets(GameObject go)
 	{
@@ -74,6 +83,14 @@ public static class Commands
 		foreach (UIProgressBar b in go.GetComponents<UIProgressBar>())
 			shows.Add("value " + Number(b.value));
 		return string.Join("  ", shows);
+	}
+
+	/// <summary>What an AudioSource plays: its clip while playing, and whether it is muted.</summary>
+	static string Sound(GameObject go)
+	{
+		AudioSource a = go.GetComponents<AudioSource>().Length > 0 ? go.GetComponents<AudioSource>()[0] : null;
+		if (a == null) return null;
+		return (a.isPlaying && a.clip != null ? "playing " + a.clip.name : "") + (a.mute ? " muted" : "");
 	}
 
 	static string Number(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
