@@ -15,17 +15,20 @@ public static class Scenes
 		Engine.RegisterScene("mainTitle", BuildMainTitle);
 		Engine.RegisterScene("formerTitle", BuildFormerTitle);
 		Engine.RegisterScene("loading", BuildLoading);
-		Prefabs();
+		Engine.RegisterScene("cartoonDungeon", BuildCartoonDungeon);
+		Engine.PrefabMade = Prefab;
 	}
 
-	/// <summary>
-	/// What the prefabs the code instantiates carry and relies on: SoundList holds the soundMgr, its
-	/// one-shot AudioSource and the bgm loop source (a prefab of its own).
-	/// </summary>
-	static void Prefabs()
+	/// <summary>What the prefabs the code instantiates carry and relies on; any other prefab stays a blank placeholder.</summary>
+	static void Prefab(string path, GameObject prefab)
 	{
-		GameObject soundList = (GameObject)Resources.Load("prefab/sound/SoundList");
-		if (soundList.GetComponents<soundMgr>().Length > 0) return;
+		if (path == "prefab/sound/SoundList") SoundList(prefab);
+		else if (path.StartsWith("prefab/character/")) Character(prefab);
+	}
+
+	/// <summary>SoundList holds the soundMgr, its one-shot AudioSource and the bgm loop source (a prefab of its own).</summary>
+	static void SoundList(GameObject soundList)
+	{
 		soundMgr sound = soundList.AddComponent<soundMgr>();
 		soundList.AddComponent<AudioSource>();
 		AudioSource bgm = Resources.Load<AudioSource>("prefab/sound/bgmStage");
@@ -86,6 +89,82 @@ public static class Scenes
 		Obj("helpText", uiRoot).AddComponent<helpText>().helpLabel = Obj("helpLabel", uiRoot).AddComponent<UILabel>();
 	}
 
+	/// <summary>
+	/// A fighter: a Spine body with its renderer, a trigger box, characterCtrl with animationMgr, the
+	/// "hp" bar and "speech" bubble; effects show at the character. The hero carries playerCtrl and the attachment control; the
+	/// gargoyle is the portal; every other character is an enemy (bosses with bossCtrl), its side
+	/// set again at run time when it is spawned as a boss or fellow.
+	/// </summary>
+	static void Character(GameObject go)
+	{
+		go.isPlaceholder = false;
+		SkeletonAnimation body = go.AddComponent<SkeletonAnimation>();
+		go.AddComponent<MeshRenderer>();
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = new Vector2(2, 4);
+		Child("speech", go).AddComponent<UILabel>();
+		go.AddComponent<animationMgr>()._skeletonAni = body;
+		characterCtrl ctrl = go.AddComponent<characterCtrl>();
+		ctrl._aniMgr = go.GetComponent<animationMgr>();
+		ctrl._hpSlider = Child("hp", go).AddComponent<UISlider>();
+		ctrl._damageEffectTransform = ctrl._damageTextTransform = ctrl._fireEffectTransform = ctrl._iceEffectTransform = go.transform;
+		ctrl._poisonEffectTransform = ctrl._stunEffectTransform = ctrl._shadowEffectTransform = go.transform;
+		if (go.name == "player" || go.name == "playerPastLife")
+		{
+			go.AddComponent<playerCtrl>()._characterCtrl = ctrl;
+			go.AddComponent<MadSpineAttachmentControl>();
+			return;
+		}
+		ctrl._cType = characterCtrl.ECHARACTERTYPE.enemy;
+		go.AddComponent<enemyCtrl>();
+		if (go.name == "gargoyle") go.AddComponent<potalCtrl>();
+		else if (go.name.StartsWith("boss")) go.AddComponent<bossCtrl>();
+	}
+
+	/// <summary>
+	/// The game: gameMgr with characterStateDataMgr and inputMgr, followCam on the main camera, the
+	/// UI roots and the game root with its map and spawn points (5 rows a side, 2 portals, 5 story
+	/// places; the code skips index 0, the container).
+	/// </summary>
+	public static void BuildCartoonDungeon()
+	{
+		GameObject uiRoot = UIRoot();
+		GameObject root = uiRoot.transform.parent.gameObject;
+		Obj("doorPoision", uiRoot);
+		GameObject uiCamera = Obj("uiCamera", uiRoot);
+		Obj("sceneEffect", uiCamera).SetActive(false);
+		GameObject widthUi = Obj("UI Root_width", root);
+		widthUi.SetActive(false);
+		GameObject gameRoot = Obj("game Root", root);
+		gameRoot.AddComponent<UIRoot>();
+		GameObject map = Obj("gameMap", gameRoot);
+		Obj("bg", map).AddComponent<UITexture>();
+		Points(map, "PlayerSpawnPoint", 5, -300);
+		Points(map, "SpawnPoint", 5, 300);
+		Points(map, "PotalSpawnPoint", 2, 0);
+		Points(map, "scenePoint", 5, 100);
+		map.transform.Find("PotalSpawnPoint/1").localPosition = new Vector3(-450, -250, 0);
+		map.transform.Find("PotalSpawnPoint/2").localPosition = new Vector3(450, -250, 0);
+
+		Camera cam = Obj("Main Camera", root).AddComponent<Camera>();
+		cam.gameObject.AddComponent<followCam>().camTransform = cam.transform;
+		GameObject mgr = new GameObject("gameMgr");
+		gameMgr game = mgr.AddComponent<gameMgr>();
+		game.cameraSize = cam;
+		game.uiCamera = uiCamera;
+		game.widthUi = widthUi;
+		mgr.AddComponent<characterStateDataMgr>();
+		mgr.AddComponent<inputMgr>();
+	}
+
+	/// <summary>count points "1".."count" under a new container, rows 30 apart going down from y -200.</summary>
+	static void Points(GameObject map, string name, int count, float x)
+	{
+		GameObject points = Child(name, map);
+		for (int i = 1; i <= count; i++) Child(i.ToString(), points).transform.localPosition = new Vector3(x, -200 - 30 * (i - 1), 0);
+	}
+
 	/// <summary>"/root" with the loading overlay (hidden) and "/root/UI Root", which the code reaches by path.</summary>
 	static GameObject UIRoot()
 	{
@@ -100,8 +179,15 @@ public static class Scenes
 	/// <summary>A scene object under parent; missing children looked up under it are made as placeholders.</summary>
 	static GameObject Obj(string name, GameObject parent)
 	{
-		GameObject go = new GameObject(name);
+		GameObject go = Child(name, parent);
 		go.isPlaceholder = true;
+		return go;
+	}
+
+	/// <summary>An object under parent whose children are only those made here.</summary>
+	static GameObject Child(string name, GameObject parent)
+	{
+		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent.transform, false);
 		return go;
 	}

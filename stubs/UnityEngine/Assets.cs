@@ -52,7 +52,12 @@ namespace UnityEngine
 					return cache[key] = new TextAsset(File.ReadAllText(file)) { name = name };
 			}
 			found = Engine.BlankAsset(systemTypeInstance == typeof(Object) ? typeof(GameObject) : systemTypeInstance, name);
-			if (found is object) cache[key] = found;
+			if (found is object)
+			{
+				cache[key] = found;
+				GameObject prefab = found as GameObject ?? (found as Component)?.gameObject;
+				if (prefab is object) Engine.PrefabMade?.Invoke(path, prefab);
+			}
 			return found;
 		}
 		public static Object Load(string path) { return Load(path, typeof(Object)); }

@@ -15,6 +15,8 @@ namespace UnityEngine
 
 		/// <summary>Each scene load: its name and whether a builder was registered for it.</summary>
 		public static Action<string, bool> SceneLoaded;
+		/// <summary>A blank prefab just made for a Resources path: the player gives it what the prefab carries.</summary>
+		public static Action<string, GameObject> PrefabMade;
 		/// <summary>Set by Application.Quit (and Engine.Quit).</summary>
 		public static bool quit;
 		/// <summary>The last exception a game message, coroutine or builder threw (it was printed too).</summary>
@@ -53,7 +55,7 @@ namespace UnityEngine
 			pending.Clear(); contacts.Clear();
 			building = 0; fillAll = quitSent = quit = inFrame = false;
 			pendingScene = null; pendingOp = null; sceneName = null;
-			SceneLoaded = null; LastException = null;
+			SceneLoaded = null; PrefabMade = null; LastException = null;
 			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.cache.Clear(); Screen.Reset();
 		}
 
@@ -461,8 +463,9 @@ namespace UnityEngine
 			if (!name.StartsWith("/")) starts.AddRange(AllObjects(true).FindAll(g => g.name == segs[0] && !starts.Contains(g)));
 			foreach (GameObject s in starts)
 			{
+				// A path from an active object also reaches inactive children, as Unity's Find does.
 				Transform t = FindPath(s.tr, rest, create);
-				if (t is object && t.go.activeInHierarchy) return t.go;
+				if (t is object) return t.go;
 			}
 			return null;
 		}
