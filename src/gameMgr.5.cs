@@ -260,6 +260,7 @@ public partial class gameMgr : MonoBehaviour
 
                     monsterPool.Add(monster);
                 }
+                fiastZen = false;
 
                 yield return new WaitForSeconds(enemyZenTime / gameSpeed);
             }

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DMSimpleJSON;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The run from the start, through the player's scene builders and commands, on an empty data folder.</summary>
+public class SceneTests : IDisposable
+{
+	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+	readonly string oldNotice = globalGameData.jsonCheckURL;
+	readonly string path = Path.Combine(Path.GetTempPath(), "scene-tests-" + Guid.NewGuid().ToString("N"));
+	readonly string notice = Path.Combine(AppContext.BaseDirectory, "www", "serviceNotice", "test-" + Guid.NewGuid().ToString("N") + ".json");
+	readonly List<string> loads = new List<string>();
+
+	public SceneTests()
+	{
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
+		Restart();
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
+		globalGameData.jsonCheckURL = oldNotice;
+		File.Delete(notice);
+		if (Directory.Exists(path)) Directory.Delete(path, true);
+	}
+
+	/// <summary>The app starts again: nothing in memory, the data folder kept.</summary>
+	void Restart()
+	{
+		Engine.Reset();
+		Scenes.Register();
+		loads.Clear();
+		Engine.SceneLoaded = (name, built) => loads.Add(name);
+	}
+
+	void Load(string scene, float seconds)
+	{
+		SceneManager.LoadScene(scene);
+		Engine.Run(seconds);
+	}
+
+	static JSONNode User { get { return CDTables.rootJson["tables"]["user"]; } }
+
+	[Theory]
+	[InlineData(null, null)]
+	[InlineData("{\"version\":{\"gpg\":{\"version\":[219,221],\"url\":\"market://x\"}},\"server\":{\"available\":false,\"text\":\"\"}}", "clientVerError")]
+	[InlineData("{\"version\":{\"gpg\":{\"version\":[220],\"url\":\"market://x\"}},\"server\":{\"available\":true,\"text\":\"Back at 10:00\"}}", "Back at 10:00")]
+	public void TitleGateLetsInOnlyAListedVersionWhileTheServerIsOpen(string noticeJson, string popup)
+	{
+		if (noticeJson != null)
+		{
+			File.WriteAllText(notice, noticeJson);
+			globalGameData.jsonCheckURL = "https://notice.example/serviceNotice/" + Path.GetFileName(notice);
+		}
+		Load(Scenes.Boot, 1);
+		Commands.Run("tap /root/UI Root");
+		Engine.Run(1);
+
+		GameObject shown = Array.Find(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.name == "comment")?.gameObject;
+		if (popup == null)
+		{
+			Assert.Null(shown);
+			Assert.Equal(new[] { Scenes.Boot, "mainTitle", "formerTitle" }, loads);
+			return;
+		}
+		if (popup == "clientVerError") popup = stringMgr.instance.getJsonToStringData(popup);
+		Assert.Equal(new[] { Scenes.Boot, "mainTitle" }, loads);
+		Assert.Equal(popup, shown.GetComponent<UILabel>().text);
+		Assert.Equal("", User["id"].Value);
+	}
+
+	[Fact]
+	public void NewPlayerGetsAGuestIdSignsInAndGoesToTheTapGame()
+	{
+		Load(Scenes.Boot, 1);
+		Assert.Equal("gpg.ver 1.0.64(220)", GameObject.Find("/root/UI Root/Camera/clientVer").GetComponent<UILabel>().text);
+		Commands.Run("tap /root/UI Root");
+		Engine.Run(1);
+
+		Assert.Equal(new[] { Scenes.Boot, "mainTitle", "formerTitle" }, loads);
+		Assert.StartsWith("G", User["id"].Value);
+		Assert.True(User["startGame"].AsBool);
+		Assert.Equal(1, PlayerPrefs.GetInt(globalGameData.gpgLogin));
+	}
+
+	[Fact]
+	public void SavedPlayerGoesFromTheTitleToLoading()
+	{
+		Load(Scenes.Boot, 1);
+		Commands.Run("tap /root/UI Root");
+		Engine.Run(1);
+		string id = User["id"].Value;
+		Restart();
+
+		Load(Scenes.Boot, 1);
+		Commands.Run("tap /root/UI Root");
+		Assert.Equal(new[] { Scenes.Boot, "mainTitle", "loading" }, loads);
+		Assert.Equal(id, User["id"].Value);
+	}
+
+	[Fact]
+	public void TapGameAddsTenExpAndFifteenMapaeATapAndSavesThem()
+	{
+		Load("formerTitle", 3.2f);
+		for (int i = 0; i < 10; i++) Commands.Run("tap /root/UI Root");
+		Assert.Equal("100", GameObject.Find("/root/UI Root/startTouchBar/start/exp").GetComponent<UILabel>().text);
+		Engine.Run(8);
+		Assert.Equal(new[] { "formerTitle", "loading", "cartoonDungeon" }, loads);
+		Restart();
+
+		Assert.Equal(100, CDTables.instance.GetData("tables/user/player/exp").AsLong);
+		Assert.Equal(150, CDTables.instance.GetData("tables/user/mapae").AsLong);
+		Assert.True(User["startGame"].AsBool);
+	}
+
+	[Fact]
+	public void LoadingOpensTheGameWhereTheIntroStoryLeadsIntoTheFirstStageFight()
+	{
+		Load("mainTitle", 1);
+		Load("loading", 0.1f);
+		Assert.Equal(new[] { "mainTitle", "loading", "cartoonDungeon" }, loads);
+		Engine.Run(1);
+		Assert.Equal(1, User["history"]["firstStart"].AsInt);
+		Assert.True(GameObject.Find("/root/UI Root/uiCamera/sceneEffect").activeSelf);
+		Engine.Run(9);
+
+		gameMgr game = gameMgr.instance;
+		Assert.Equal("1 st.", GameObject.Find("/root/UI Root/uiCamera/main/topUi/topTextBg/stageLabel").GetComponent<UILabel>().text);
+		Assert.Equal("player", game.playerCharacterObj.name);
+		Assert.Contains(game.monsterPool, m => m != null && m.name.StartsWith("enemy"));
+		bool hit = false;
+		for (int i = 0; i < 20 && !hit; i++)
+		{
+			Engine.Run(0.5f);
+			hit = game.monsterPool.Exists(m => m != null && m.GetComponent<characterCtrl>()._hpSlider.value < 1);
+		}
+		Assert.True(hit);
+	}
+}
