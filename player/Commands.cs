@@ -1,4 +1,4 @@
-// The player's commands, one a line: wait S, look [PATH], quit.
+// The player's commands, one a line: wait S, look [PATH], fsm ACTION [field=value …], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,8 +20,9 @@ public static class Commands
 		{
 			case "wait": Wait(arg); break;
 			case "look": Look(arg); break;
+			case "fsm": Fsm(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, look [PATH], fsm ACTION [field=value …], quit)"); break;
 		}
 	}
 
@@ -31,6 +32,12 @@ public static class Commands
 		float s;
 		if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s) || s < 0) { Console.WriteLine("wait S: S is a number of seconds"); return; }
 		Engine.Run(s);
+	}
+
+	/// <summary>fsm ACTION [field=value …]: an FSM on a new object runs the PlayMaker action (FsmCommand).</summary>
+	public static PlayMakerFSM Fsm(string arg)
+	{
+		return FsmCommand.Run(arg);
 	}
 
 	/// <summary>look [PATH]: the active objects under PATH (default every root), indented by depth.</summary>

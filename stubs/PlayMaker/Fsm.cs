@@ -2,6 +2,7 @@
 // and are not written, so an FSM here runs one state: its actions get OnEnter, then OnUpdate each
 // frame until they Finish. An event sent to the FSM is recorded and, as the graph's transition
 // would, leaves the state (OnExit).
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +10,14 @@ namespace HutongGames.PlayMaker
 {
 	public class Fsm
 	{
+		static Fsm()
+		{
+			// In Unity the actions and the NGUI scripts share one assembly, so an action names a
+			// script type by its bare name (System.Type.GetType("TweenAlpha")). Here the stand-ins
+			// are an assembly of their own, so a bare name not found is looked up in it too.
+			AppDomain.CurrentDomain.TypeResolve += (sender, e) => typeof(Fsm).Assembly;
+		}
+
 		public string Name { get; set; } = "FSM";
 		public MonoBehaviour Owner { get; set; }
 		public GameObject GameObject { get { return Owner ? Owner.gameObject : null; } }

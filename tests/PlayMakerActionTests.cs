@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using HutongGames.PlayMaker;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The NGUI PlayMaker actions of src, each run by the player's `fsm` command on widgets a scene would hold.</summary>
+public class PlayMakerActionTests : IDisposable
+{
+	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+	readonly string path = Path.Combine(Path.GetTempPath(), "pm-tests-" + Guid.NewGuid().ToString("N"));
+
+	public PlayMakerActionTests()
+	{
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
+		Engine.Reset();
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
+		if (Directory.Exists(path))
+			Directory.Delete(path, true);
+	}
+
+	static T Add<T>(string name, GameObject parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.SetParent(parent.transform, false);
+		return go.AddComponent<T>();
+	}
+
+	[Fact]
+	public void WidgetSetAndGetActionsChangeAndReadWhatTheWidgetsShow()
+	{
+		UISprite icon = Add<UISprite>("icon");
+		UIProgressBar bar = Add<UIProgressBar>("bar");
+
+		Commands.Run("fsm NguiSpriteSetSpriteName gameObject=/icon spriteName=hero_01");
+		Commands.Run("fsm NguiSpriteSetSpriteSize gameObject=/icon spriteWidth=64 spriteHeight=0");
+		Commands.Run("fsm NguiProgressSetValue gameObject=/bar value=0.25");
+		PlayMakerFSM got = Commands.Fsm("NguiSpriteGetSpriteName gameObject=/icon");
+
+		Assert.Equal("hero_01", icon.spriteName);
+		Assert.Equal(64, icon.width);
+		Assert.Equal(100, icon.height);
+		Assert.Equal(0.25f, bar.value);
+		Assert.Equal("hero_01", got.FsmVariables.FindFsmString("store").Value);
+	}
+
+	[Fact]
+	public void TweenActionsSetTheGroupsTweenAndPlayItToTheEnd()
+	{
+		GameObject panel = new GameObject("panel");
+		TweenPosition other = panel.AddComponent<TweenPosition>();
+		TweenPosition move = panel.AddComponent<TweenPosition>();
+		move.tweenGroup = 1;
+		other.enabled = move.enabled = false;
+
+		Commands.Run("fsm NguiSetTweenPosition tweenTarget=/panel tweenGroup=1 from=0,0,0 to=0,200,0");
+		Commands.Run("fsm NguiSetTweenDuration gameObject=/panel behaviour=TweenPosition tweenGroup=1 duration=0.5");
+		PlayMakerFSM fsm = Commands.Fsm("NguiTweenPlay gameObject=/panel behaviour=TweenPosition tweenGroup=1 waitFinishEvent=moved");
+
+		Assert.Equal(new Vector3(0, 200, 0), panel.transform.localPosition);
+		Assert.Equal(new[] { "moved" }, fsm.Fsm.lastEvents);
+		Assert.Equal(Vector3.zero, other.to);
+		Assert.Equal(1f, other.duration);
+	}
+
+	[Fact]
+	public void ScrollViewAndSpringPanelActionsMoveTheirPanels()
+	{
+		UIScrollView view = Add<UIScrollView>("view");
+		view.gameObject.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 100, 100);
+		Add<UISprite>("content", view.gameObject).height = 300;
+		view.verticalScrollBar = Add<UIScrollBar>("vbar");
+		SpringPanel spring = Add<SpringPanel>("list");
+		spring.enabled = false;
+
+		Commands.Run("fsm NguiScrollViewPosition gameObject=/view verticalValue=1");
+		Commands.Run("fsm NguiSetSpringPanel springpanelTarget=/list target=0,300,0");
+		Commands.Run("wait 2");
+
+		Assert.Equal(1f, view.verticalScrollBar.value);
+		Assert.Equal(new Vector3(0, 100, 0), view.transform.localPosition);
+		Assert.Equal(new Vector3(0, 300, 0), spring.transform.localPosition);
+	}
+
+	[Fact]
+	public void EventTargetRoutesAClickToTheFsmUntilTheEventLeavesTheState()
+	{
+		GameObject menu = new GameObject("menu");
+		NGuiPlaymakerEvent ev = Add<NGuiPlaymakerEvent>("btn");
+		ev.targetObject = menu;
+		ev.eventClick = "menuClick";
+
+		PlayMakerFSM fsm = Commands.Fsm("NguiSetEventTarget eventObject=/btn eventClick=picked resetOnExit=true");
+		Assert.Same(fsm.gameObject, ev.targetObject);
+		ev.gameObject.SendMessage("OnClick");
+
+		Assert.Equal(new[] { "picked" }, fsm.Fsm.lastEvents);
+		Assert.Same(ev.gameObject, fsm.FsmVariables.FindFsmGameObject("storeEventObject").Value);
+		Assert.Same(menu, ev.targetObject);
+		Assert.Equal("menuClick", ev.eventClick);
+	}
+
+	[Fact]
+	public void SerializeFillsTheWidgetsNamedLikeTheDataKeys()
+	{
+		GameObject card = new GameObject("card");
+		UILabel weapon = Add<UILabel>("weaponLv", card);
+		UILabel armor = Add<UILabel>("armorLv", card);
+		UILabel other = Add<UILabel>("name", card);
+
+		Commands.Run("fsm NguiSerialize wiget=/card jsName=/DB/tables/user/player keys=weaponLv formatJs=Lv.{0}");
+
+		Assert.Equal("Lv.1", weapon.text);
+		Assert.Equal("1", armor.text);
+		Assert.Equal("", other.text);
+	}
+}
