@@ -35,14 +35,15 @@ public class popupMgr : MonoBehaviour {
 
 	void findPopups()
 	{
-		foreach (Transform tr in FindObjectsOfType<Transform>())
+		foreach (GameObject go in FindObjectsOfType<GameObject>())
 		{
-			bool top = tr.parent == null || (tr.parent.parent == null && tr.parent.name == "root");
-			if (!top || !tr.name.Contains("Popup") || !tr.gameObject.activeInHierarchy || listed.Contains(tr.gameObject))
+			Transform parent = go.transform.parent;
+			bool top = parent == null || (parent.parent == null && parent.name == "root");
+			if (!top || !go.name.Contains("Popup") || !go.activeInHierarchy || listed.Contains(go))
 				continue;
-			tr.gameObject.AddComponent<openPopup>();
-			listed.Add(tr.gameObject);
-			popoupNameList.Add(tr.name);
+			go.AddComponent<openPopup>();
+			listed.Add(go);
+			popoupNameList.Add(go.name);
 		}
 	}
 

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class RelicTests : IDisposable
+{
+	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+	readonly string path = Path.Combine(Path.GetTempPath(), "relic-tests-" + Guid.NewGuid().ToString("N"));
+
+	public RelicTests() {
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
+		Engine.Reset();
+		// The stats ask gameMgr only whether a dungeon is on and which mission is played: a
+		// gameMgr that has not woken (normal stage, mission 0) answers that.
+		GameObject sleeping = new GameObject("gameMgr");
+		sleeping.SetActive(false);
+		gameMgr.instance = sleeping.AddComponent<gameMgr>();
+		new GameObject("characterStateDataMgr").AddComponent<characterStateDataMgr>();
+	}
+
+	public void Dispose() {
+		gameMgr.instance = null;
+		characterStateDataMgr.instance = null;
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
+		if (Directory.Exists(path))
+			Directory.Delete(path, true);
+	}
+
+	static void setRelic(int index, int lv) {
+		CDTables.instance.SetData("tables/user/relic/" + index + "/lv", lv.ToString());
+	}
+
+	[Fact]
+	public void OwnedRelicsRaiseHeroAndFellowStats() {
+		characterStateDataMgr stats = characterStateDataMgr.instance;
+		Assert.Equal("20", stats.getPlayerTotalDamageState().getNumToString());
+		Assert.Equal("100", stats.getPlayerTotalHpState().getNumToString());
+		Assert.Equal("35", stats.getFellowHp("enemy1", 0, 0, 1, 1).getNumToString());
+		Assert.Equal(3f, stats.getFellowCritical("enemy1", 0));
+
+		// At lv 11 a relic of 5% + 2% a level gives 25%; critical rates add percent points.
+		setRelic(3, 11);
+		setRelic(4, 11);
+		setRelic(10, 11);
+		setRelic(11, 1);
+		relicManager.instance.relicUpdate();
+
+		Assert.Equal("22", stats.getPlayerTotalDamageState().getNumToString());
+		Assert.Equal("112", stats.getPlayerTotalHpState().getNumToString());
+		Assert.Equal("43", stats.getFellowHp("enemy1", 0, 0, 1, 1).getNumToString());
+		Assert.Equal(8f, stats.getFellowCritical("enemy1", 0));
+	}
+
+	[Fact]
+	public void RelicAtLevelZeroOrOffTheTableAddsNothing() {
+		setRelic(3, 0);
+		setRelic(999, 5);
+		relicManager.instance.relicUpdate();
+
+		Assert.Equal("20", characterStateDataMgr.instance.getPlayerTotalDamageState().getNumToString());
+	}
+}
