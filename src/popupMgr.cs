@@ -51,6 +51,8 @@ public class popupMgr : MonoBehaviour {
 	/// Marks a listed popup; takes it off the list when the popup closes.
 	/// </summary>
 	public class openPopup : MonoBehaviour {
+		bool closed = false;
+
 		void OnDisable()
 		{
 			close();
@@ -61,8 +63,12 @@ public class popupMgr : MonoBehaviour {
 			close();
 		}
 
+		// A marker closes once; the popup gets a new one when it shows again.
 		void close()
 		{
+			if (closed)
+				return;
+			closed = true;
 			if (_instance != null && _instance.listed.Remove(gameObject))
 				_instance.popoupNameList.Remove(name);
 			Destroy(this);
