@@ -6,9 +6,9 @@ using DMSimpleJSON;
 /// Dungeon runs. Entering pays the entry (free entries first, then challengeCash), leaves the
 /// normal stage and plays the dungeon's stages from the user's saved page, one after another:
 /// a stage is won when the enemy portal falls (the saint boss in a saint dungeon) and lost when
-/// the player's portal falls. Each won stage pays its reward into
-/// the take* totals the result popup lists. The run ends on a loss, after the last stage, or on
-/// exit; the normal stage then resumes.
+/// the player's portal falls. Each won stage pays its reward into the take* totals the result
+/// popup lists. The run ends on a loss, after the last stage, or on exit; the normal stage then
+/// resumes.
 /// Data: the user's record (tables/user/dungeon, history/stoneDefence, cartoonNormalDungeon/&lt;name&gt;
 /// or cartoonSaintDungeon/&lt;name&gt;) holds the page and entry counts; stage rows come from
 /// &lt;stoneDestroy|stoneDefence&gt;/stageDataArray, (hard)packageDungeonN/stageDataArray or the saint
