@@ -67,9 +67,9 @@ public static class Commands
 		List<string> shows = new List<string>();
 		foreach (UIWidget w in go.GetComponents<UIWidget>())
 		{
-			if (w is UILabel l) shows.Add("\"" + l.text + "\"");
-			else if (w is UISprite s) shows.Add("sprite " + s.spriteName + (s.fillAmount < 1f ? " fill " + Number(s.fillAmount) : ""));
-			else if (w is UITexture t) shows.Add("texture " + (t.mainTexture != null ? t.mainTexture.name : "none"));
+			if (w is UILabel l && !string.IsNullOrEmpty(l.text)) shows.Add("\"" + l.text + "\"");
+			else if (w is UISprite s && !string.IsNullOrEmpty(s.spriteName)) shows.Add("sprite " + s.spriteName + (s.fillAmount < 1f ? " fill " + Number(s.fillAmount) : ""));
+			else if (w is UITexture t && t.mainTexture != null) shows.Add("texture " + t.mainTexture.name);
 		}
 		foreach (UIProgressBar b in go.GetComponents<UIProgressBar>())
 			shows.Add("value " + Number(b.value));
