@@ -1,4 +1,4 @@
-// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD, look [PATH], quit.
+// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD, fsm ACTION [field=value …], look [PATH], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,8 +22,9 @@ public static class Commands
 			case "tap": Tap(arg); break;
 			case "click": Click(arg); break;
 			case "look": Look(arg); break;
+			case "fsm": Fsm(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD, fsm ACTION [field=value …], look [PATH], quit)"); break;
 		}
 	}
 
@@ -77,6 +78,13 @@ public static class Commands
 	}
 
 	static string Number(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
+
+
+	/// <summary>fsm ACTION [field=value …]: an FSM on a new object runs the PlayMaker action (FsmCommand).</summary>
+	public static PlayMakerFSM Fsm(string arg)
+	{
+		return FsmCommand.Run(arg);
+	}
 
 	/// <summary>look [PATH]: the active objects under PATH (default every root), indented by depth.</summary>
 	public static void Look(string path)
