@@ -41,7 +41,7 @@ public class characterCtrl : MonoBehaviour {
 	public numUnitAlphabet _damage;
 	public numUnitAlphabet _skillDamage;
 	public float _critical;		// % chance of a critical hit
-	public float _deadly;		// % chance of a deadly hit
+	public float _deadly;		// % a critical hit adds to the damage
 	public float _evasion;		// % chance to dodge a hit
 	public float _moveSpeed;	// local units a game second
 	// While true the character only shows itself: intro clips, story scenes and UI models.
@@ -56,16 +56,16 @@ public class characterCtrl : MonoBehaviour {
 	public Transform _stunEffectTransform;
 	public Transform _shadowEffectTransform;
 
-	// A critical hit doubles the damage, a deadly hit triples it; the fellow/hero critical
-	// damage bonuses add to the critical factor.
+	// A critical hit deals this many times the damage, plus _deadly % and the hero's or
+	// fellows' critical damage bonus.
 	const float criticalDamage = 2f;
-	const float deadlyDamage = 3f;
 
 	float _attackSpeed;			// game seconds between attacks
 	float _skillChance;			// % chance an attack is the skill
 	float _skillCoolTime;		// game seconds between skills
 	float _attackOnDelay;		// wind-up of the attack clip before the hit lands
 	float _skillAttackOnDelay;	// wind-up of the skill clip
+	float _attackRange;			// width of the trigger box, in the field's local units
 
 	List<characterCtrl> _targetList = new List<characterCtrl>();
 	float _attackTime;
@@ -104,6 +104,8 @@ public class characterCtrl : MonoBehaviour {
 
 	void Start()
 	{
+		// The spawner has scaled the fighter by now.
+		rangeUpdate();
 		// A new hero closes the revive popup its death opened.
 		gameMgr gm = gameMgr.instance;
 		if(gm.playerCharacterObj != null && gm.playerCharacterObj.gameObject == gameObject && gm.isPlayerRevivePopupView())
@@ -189,8 +191,18 @@ public class characterCtrl : MonoBehaviour {
 		_skillCoolTime = s.skillCoolTime;
 		_attackOnDelay = s.attackOnDelay;
 		_skillAttackOnDelay = s.skillAttackOnDelay;
+		_attackRange = s.attackRange;
 		_attackTime = 0;
 		_skillTime = 0;
+		rangeUpdate();
+	}
+
+	// The BoxCollider2D is the attack range: the other side's fighters it meets become targets.
+	// Its size is in the object's own scale, so the range is divided by it.
+	void rangeUpdate()
+	{
+		Vector3 scale = transform.localScale;
+		GetComponent<BoxCollider2D>().size = new Vector2(_attackRange / Mathf.Abs(scale.x), _attackRange / Mathf.Abs(scale.y));
 	}
 
 	public void addTarget(GameObject target)
@@ -364,7 +376,7 @@ public class characterCtrl : MonoBehaviour {
 	}
 
 	// One normal hit: the hero adds the fever bonus, the saint's damage buff multiplies, then
-	// critical and deadly rolls.
+	// the critical roll.
 	numUnitAlphabet hitDamage()
 	{
 		numUnitAlphabet damage = _damage;
@@ -378,11 +390,7 @@ public class characterCtrl : MonoBehaviour {
 		}
 		if(Random.Range(0f, 100f) < _critical)
 		{
-			damage = damage * (criticalDamage + criticalDamagePlus());
-		}
-		if(Random.Range(0f, 100f) < _deadly)
-		{
-			damage = damage * deadlyDamage;
+			damage = damage * (criticalDamage + _deadly / 100f + criticalDamagePlus());
 		}
 		return damage;
 	}

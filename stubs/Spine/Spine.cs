@@ -159,6 +159,9 @@ namespace Spine
 
 		public Skin Skin { get; private set; }
 
+		/// <summary>Drawn mirrored left to right.</summary>
+		public bool FlipX { get; set; }
+
 		public void SetSkin(string skinName) { Skin = new Skin(skinName); }
 
 		/// <summary>Shows the named attachment in the slot (null: nothing).</summary>
