@@ -1,4 +1,4 @@
-// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD, key NAME, look [PATH], quit.
+// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD, fsm ACTION [field=value …], key NAME, look [PATH], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,8 +23,9 @@ public static class Commands
 			case "click": Click(arg); break;
 			case "key": Key(arg); break;
 			case "look": Look(arg); break;
+			case "fsm": Fsm(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD, key NAME, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD, fsm ACTION [field=value …], key NAME, look [PATH], quit)"); break;
 		}
 	}
 
@@ -76,9 +77,9 @@ public static class Commands
 		List<string> shows = new List<string>();
 		foreach (UIWidget w in go.GetComponents<UIWidget>())
 		{
-			if (w is UILabel l) shows.Add("\"" + l.text + "\"");
-			else if (w is UISprite s) shows.Add("sprite " + s.spriteName + (s.fillAmount < 1f ? " fill " + Number(s.fillAmount) : ""));
-			else if (w is UITexture t) shows.Add("texture " + (t.mainTexture != null ? t.mainTexture.name : "none"));
+			if (w is UILabel l && !string.IsNullOrEmpty(l.text)) shows.Add("\"" + l.text + "\"");
+			else if (w is UISprite s && !string.IsNullOrEmpty(s.spriteName)) shows.Add("sprite " + s.spriteName + (s.fillAmount < 1f ? " fill " + Number(s.fillAmount) : ""));
+			else if (w is UITexture t && t.mainTexture != null) shows.Add("texture " + t.mainTexture.name);
 		}
 		foreach (UIProgressBar b in go.GetComponents<UIProgressBar>())
 			shows.Add("value " + Number(b.value));
@@ -94,6 +95,12 @@ public static class Commands
 	}
 
 	static string Number(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
+
+	/// <summary>fsm ACTION [field=value …]: an FSM on a new object runs the PlayMaker action (FsmCommand).</summary>
+	public static PlayMakerFSM Fsm(string arg)
+	{
+		return FsmCommand.Run(arg);
+	}
 
 	/// <summary>look [PATH]: the active objects under PATH (default every root), indented by depth.</summary>
 	public static void Look(string path)
