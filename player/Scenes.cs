@@ -90,7 +90,7 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A fighter: a Spine body with its renderer, a trigger box, characterCtrl with animationMgr, the
+	/// A fighter: a Spine body with its renderer, a trigger box (its size is the attack range), characterCtrl with animationMgr, the
 	/// "hp" bar and "speech" bubble; effects show at the character. The hero carries playerCtrl and the attachment control; the
 	/// gargoyle is the portal; every other character is an enemy (bosses with bossCtrl), its side
 	/// set again at run time when it is spawned as a boss or fellow.
@@ -100,9 +100,7 @@ public static class Scenes
 		go.isPlaceholder = false;
 		SkeletonAnimation body = go.AddComponent<SkeletonAnimation>();
 		go.AddComponent<MeshRenderer>();
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
-		box.size = new Vector2(2, 4);
+		go.AddComponent<BoxCollider2D>().isTrigger = true;
 		Child("speech", go).AddComponent<UILabel>();
 		go.AddComponent<animationMgr>()._skeletonAni = body;
 		characterCtrl ctrl = go.AddComponent<characterCtrl>();
@@ -158,11 +156,11 @@ public static class Scenes
 		mgr.AddComponent<inputMgr>();
 	}
 
-	/// <summary>count points "1".."count" under a new container, rows 30 apart going down from y -200.</summary>
+	/// <summary>count points "1".."count" under a new container, rows 20 apart going down from y -200.</summary>
 	static void Points(GameObject map, string name, int count, float x)
 	{
 		GameObject points = Child(name, map);
-		for (int i = 1; i <= count; i++) Child(i.ToString(), points).transform.localPosition = new Vector3(x, -200 - 30 * (i - 1), 0);
+		for (int i = 1; i <= count; i++) Child(i.ToString(), points).transform.localPosition = new Vector3(x, -200 - 20 * (i - 1), 0);
 	}
 
 	/// <summary>"/root" with the loading overlay (hidden) and "/root/UI Root", which the code reaches by path.</summary>
