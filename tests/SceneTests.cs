@@ -75,6 +75,32 @@ public class SceneTests : IDisposable
 		Assert.Equal("", User["id"].Value);
 	}
 
+	[Theory]
+	[InlineData("Korean", "title_02_kr")]
+	[InlineData("Thai", "title_02_tw")]
+	[InlineData("Italian", "title_02_en")]
+	public void NewPlayersTitleFollowsTheDeviceLanguage(string language, string image)
+	{
+		string old = Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE");
+		Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", language);
+		try { Load(Scenes.Boot, 1); }
+		finally { Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", old); }
+		Assert.Equal(image, GameObject.Find("/root/UI Root/titleImg").GetComponent<UITexture>().mainTexture.name);
+	}
+
+	[Fact]
+	public void BackAtTheTitleOpensTheQuitPopupAndBackAgainClosesIt()
+	{
+		Load(Scenes.Boot, 1);
+		Commands.Run("key Escape");
+		Engine.Run(0.1f);
+		Assert.NotNull(GameObject.Find("applicationQuitPopup"));
+		Commands.Run("key Escape");
+		Engine.Run(0.1f);
+		Assert.Null(GameObject.Find("applicationQuitPopup"));
+		Assert.Empty(popupMgr.instance.popoupNameList);
+	}
+
 	[Fact]
 	public void NewPlayerGetsAGuestIdSignsInAndGoesToTheTapGame()
 	{
