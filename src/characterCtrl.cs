@@ -98,16 +98,21 @@ public class characterCtrl : MonoBehaviour {
 		}
 		_speechLabel = transform.FindChild("speech").GetComponent<UILabel>();
 		_speechOn = gameMgr.instance.isSpeechOn;
+		// The range box waits until the fighter stands in place (Start).
+		GetComponent<BoxCollider2D>().enabled = false;
 		setSide();
 		setCharState(null);
 	}
 
 	void Start()
 	{
-		// The spawner has scaled the fighter by now.
-		rangeUpdate();
-		// A new hero closes the revive popup its death opened.
+		// The spawner has scaled the fighter and put it in its pool by now: only fighters on the
+		// field meet others, not the models shown in popups.
 		gameMgr gm = gameMgr.instance;
+		rangeUpdate();
+		GetComponent<BoxCollider2D>().enabled = gm.playerPool.Contains(gameObject) || gm.monsterPool.Contains(gameObject);
+
+		// A new hero closes the revive popup its death opened.
 		if(gm.playerCharacterObj != null && gm.playerCharacterObj.gameObject == gameObject && gm.isPlayerRevivePopupView())
 		{
 			gm.playerRevivePopupView(false);
@@ -605,8 +610,8 @@ public class characterCtrl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Leaves its pool, plays its death and reports it: the hero opens the revive popup and
-	/// starts the automatic revive, a fellow frees its combat slot, the summoned saint saves its
+	/// Leaves its pool, plays its death and reports it: the hero starts the automatic revive and
+	/// opens the revive popup, a fellow frees its combat slot, the summoned saint saves its
 	/// zero HP and ends its buff, a portal ends the stage (the player's goes back one, the
 	/// enemy's goes on). HP zeroed by a stage change reports nothing.
 	/// </summary>
@@ -642,8 +647,8 @@ public class characterCtrl : MonoBehaviour {
 		switch(_cType)
 		{
 		case ECHARACTERTYPE.player:
-			gm.playerRevivePopupView(true);
 			gm.createPlayerAutoZen();
+			gm.playerRevivePopupView(true);
 			break;
 		case ECHARACTERTYPE.fellow:
 			if(saint)
