@@ -116,18 +116,26 @@ public class SceneTests : IDisposable
 	}
 
 	[Fact]
-	public void SavedPlayerGoesFromTheTitleToLoading()
+	public void SavedPlayerGoesFromTheTitleThroughLoadingToTheSavedStage()
 	{
 		Load(Scenes.Boot, 1);
 		Commands.Run("tap /root/UI Root");
 		Engine.Run(1);
 		string id = User["id"].Value;
+		User["currentStage"].AsInt = 2;
+		User["history"]["firstStart"].AsInt = 1;
+		User["mapae"].AsInt = 77;
+		fileMgr.instance.fileSave();
 		Restart();
 
 		Load(Scenes.Boot, 1);
 		Commands.Run("tap /root/UI Root");
 		Assert.Equal(new[] { Scenes.Boot, "mainTitle", "loading" }, loads);
+		Engine.Run(1);
+		Assert.Equal(new[] { Scenes.Boot, "mainTitle", "loading", "cartoonDungeon" }, loads);
 		Assert.Equal(id, User["id"].Value);
+		Assert.Equal("3 st.", GameObject.Find("/root/UI Root/uiCamera/main/topUi/topTextBg/stageLabel").GetComponent<UILabel>().text);
+		Assert.Equal("77", GameObject.Find("/root/UI Root/uiCamera/main/ui/userInfo/relic/mapaeLabel").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
