@@ -90,10 +90,11 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A fighter: a Spine body with its renderer, a trigger box (its size is the attack range), characterCtrl with animationMgr, the
-	/// "hp" bar and "speech" bubble; effects show at the character. The hero carries playerCtrl and the attachment control; the
-	/// gargoyle is the portal; every other character is an enemy (bosses with bossCtrl), its side
-	/// set again at run time when it is spawned as a boss or fellow.
+	/// A fighter: a Spine body with its renderer, a trigger box (its size is the attack range),
+	/// characterCtrl with animationMgr, the "hp" bar and "speech" bubble; effects show at the
+	/// character. The hero carries playerCtrl and the attachment control; the gargoyle is the
+	/// portal; every other character is an enemy (bosses with bossCtrl), its side set again at run
+	/// time when it is spawned as a boss or fellow.
 	/// </summary>
 	static void Character(GameObject go)
 	{
@@ -122,8 +123,8 @@ public static class Scenes
 
 	/// <summary>
 	/// The game: gameMgr with characterStateDataMgr and inputMgr, followCam on the main camera, the
-	/// UI roots and the game root with its map and spawn points (5 rows a side, 2 portals, 5 story
-	/// places; the code skips index 0, the container).
+	/// portrait UI (the landscape one hidden) and the game root with its map and spawn points (5 rows
+	/// a side, 2 portals, 5 story places; the code skips index 0, the container).
 	/// </summary>
 	public static void BuildCartoonDungeon()
 	{
@@ -132,7 +133,7 @@ public static class Scenes
 		Obj("doorPoision", uiRoot);
 		GameObject uiCamera = Obj("uiCamera", uiRoot);
 		Obj("sceneEffect", uiCamera).SetActive(false);
-		GameObject widthUi = Obj("UI Root_width", root);
+		GameObject widthUi = Obj("uiCamera", Obj("UI Root_width", root));
 		widthUi.SetActive(false);
 		GameObject gameRoot = Obj("game Root", root);
 		gameRoot.AddComponent<UIRoot>();
