@@ -48,8 +48,10 @@ public static class Scenes
 	public static void BuildMainTitle()
 	{
 		GameObject uiRoot = UIRoot();
-		Obj("clientVer", Obj("Camera", uiRoot)).AddComponent<UILabel>();
+		Camera cam = Obj("Camera", uiRoot).AddComponent<Camera>();
+		Obj("clientVer", cam.gameObject).AddComponent<UILabel>();
 		mainTitleMgr title = Obj("mainTitleMgr", uiRoot).AddComponent<mainTitleMgr>();
+		title.mainCamera = cam;
 		title.titleImg = Obj("titleImg", uiRoot).AddComponent<UITexture>();
 		GameObject ga = new GameObject("googleAnalyticsMgr");
 		ga.AddComponent<googleAnalyticsMgr>()._ga = ga.AddComponent<GoogleAnalyticsV4>();
