@@ -1,9 +1,8 @@
 using UnityEngine;
-using Spine.Unity;
 
 /// <summary>
-/// Dresses the hero's Spine skeleton: the weapon and armor slots show the attachment of the
-/// chosen skin index ("weapon_01" … for index 1 …).
+/// Dresses the hero's Spine skeleton (the one its animationMgr plays): the weapon and armor slots
+/// show the attachment of the chosen skin index ("weapon_01" … for index 1 …).
 /// </summary>
 public class MadSpineAttachmentControl : MonoBehaviour {
 
@@ -32,6 +31,6 @@ public class MadSpineAttachmentControl : MonoBehaviour {
 
 	void setAttachment(string slotName, int index)
 	{
-		GetComponent<SkeletonAnimation>().skeleton.SetAttachment(slotName, string.Format("{0}_{1:00}", slotName, index));
+		GetComponent<animationMgr>()._skeletonAni.skeleton.SetAttachment(slotName, string.Format("{0}_{1:00}", slotName, index));
 	}
 }

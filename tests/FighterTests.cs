@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class FighterTests : IDisposable
+{
+	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+	readonly string path = Path.Combine(Path.GetTempPath(), "fighter-tests-" + Guid.NewGuid().ToString("N"));
+
+	public FighterTests() {
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
+		Engine.Reset();
+	}
+
+	public void Dispose() {
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
+		if (Directory.Exists(path))
+			Directory.Delete(path, true);
+	}
+
+	// A character prefab as the game's would carry it: its type and its targeting script.
+	static GameObject Prefab(string name, characterCtrl.ECHARACTERTYPE type) {
+		GameObject prefab = (GameObject)Resources.Load("prefab/character/" + name);
+		prefab.AddComponent<characterCtrl>()._cType = type;
+		if (type == characterCtrl.ECHARACTERTYPE.player)
+			prefab.AddComponent<playerCtrl>()._characterCtrl = prefab.GetComponent<characterCtrl>();
+		else
+			prefab.AddComponent<enemyCtrl>();
+		return prefab;
+	}
+
+	static GameObject Spawn(GameObject prefab, float x) {
+		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(prefab, new Vector3(x, 0, 0), Quaternion.identity);
+		obj.transform.parent = GameObject.Find("game Root").transform;
+		obj.name = prefab.name;
+		return obj;
+	}
+
+	[Fact]
+	public void HeroAndEnemyMeetFightAndTheEnemyFalls() {
+		((GameObject)Resources.Load("prefab/sound/SoundList")).AddComponent<soundMgr>();
+		CDTables tables = CDTables.instance;
+		Engine.RegisterScene("arena", () => {
+			new GameObject("root") { isPlaceholder = true };
+			new GameObject("characterStateDataMgr").AddComponent<characterStateDataMgr>();
+			new GameObject("Main Camera").AddComponent<followCam>();
+			new GameObject("gameMgr").AddComponent<gameMgr>();
+		});
+		SceneManager.LoadScene("arena");
+		// gameMgr keeps the pools and the game speed; its stage flow (Start) stays off here.
+		gameMgr gm = gameMgr.instance;
+		gm.gameObject.SetActive(false);
+
+		GameObject hero = Spawn(Prefab("player", characterCtrl.ECHARACTERTYPE.player), -200);
+		gm.playerCharacterObj = hero.GetComponent<playerCtrl>();
+		gm.playerPool.Add(hero);
+		GameObject enemy = Spawn(Prefab("enemy1", characterCtrl.ECHARACTERTYPE.enemy), 200);
+		gm.monsterPool.Add(enemy);
+		characterCtrl heroCtrl = hero.GetComponent<characterCtrl>();
+
+		Engine.Run(4f);
+
+		Assert.Empty(gm.monsterPool);
+		Assert.Contains(hero, gm.playerPool);
+		Assert.InRange(heroCtrl._hp / heroCtrl._totalHp, 0.01f, 0.99f);
+		Assert.True(hero.transform.localPosition.x > -200);
+	}
+}
