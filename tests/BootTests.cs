@@ -3,11 +3,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class BootTests
+public class BootTests : FreshData
 {
 	static List<string> Boot(bool notStart)
 	{
-		Engine.Reset();
 		Scenes.Register();
 		List<string> loads = new List<string>();
 		Engine.SceneLoaded = (name, built) => loads.Add(name);

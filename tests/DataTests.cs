@@ -5,23 +5,8 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-public class DataTests : IDisposable
+public class DataTests : FreshData
 {
-	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-	readonly string path = Path.Combine(Path.GetTempPath(), "data-tests-" + Guid.NewGuid().ToString("N"));
-
-	public DataTests() {
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
-		Engine.Reset();
-	}
-
-	public void Dispose() {
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
-		if (Directory.Exists(path))
-			Directory.Delete(path, true);
-	}
-
 	[Fact]
 	public void NewPlayerDataThenSavedChangeIsBackAfterRestart() {
 		JSONNode user = CDTables.instance.GetData("tables/user");

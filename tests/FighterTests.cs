@@ -4,23 +4,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class FighterTests : IDisposable
+public class FighterTests : FreshData
 {
-	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-	readonly string path = Path.Combine(Path.GetTempPath(), "fighter-tests-" + Guid.NewGuid().ToString("N"));
-
-	public FighterTests() {
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
-		Engine.Reset();
-	}
-
-	public void Dispose() {
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
-		if (Directory.Exists(path))
-			Directory.Delete(path, true);
-	}
-
 	// A character prefab as the game's would carry it: its type and its targeting script.
 	static GameObject Prefab(string name, characterCtrl.ECHARACTERTYPE type) {
 		GameObject prefab = (GameObject)Resources.Load("prefab/character/" + name);
@@ -65,7 +50,8 @@ public class FighterTests : IDisposable
 
 		Assert.Empty(gm.monsterPool);
 		Assert.Contains(hero, gm.playerPool);
-		Assert.InRange(heroCtrl._hp / heroCtrl._totalHp, 0.01f, 0.99f);
+		float left = heroCtrl._hp / heroCtrl._totalHp;
+		Assert.True(left > 0 && left < 1, "the hero was hit and stands: " + left);
 		Assert.True(hero.transform.localPosition.x > -200);
 	}
 }

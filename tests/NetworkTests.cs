@@ -5,23 +5,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>CDnetworkMgr's requests, posted through DsHttpsObject to the stand-in server and answered on a later frame.</summary>
-public class NetworkTests : IDisposable
+public class NetworkTests : FreshData
 {
-	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-	readonly string path = Path.Combine(Path.GetTempPath(), "net-tests-" + Guid.NewGuid().ToString("N"));
-
-	public NetworkTests() {
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
-		Engine.Reset();
-	}
-
-	public void Dispose() {
+	public override void Dispose() {
 		gameMgr.instance = null;
 		globalGameData.loadGusetID = false;
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
-		if (Directory.Exists(path))
-			Directory.Delete(path, true);
+		base.Dispose();
 	}
 
 	static JSONNode user { get { return CDTables.instance.GetData("tables/user"); } }

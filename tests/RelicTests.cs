@@ -3,14 +3,9 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class RelicTests : IDisposable
+public class RelicTests : FreshData
 {
-	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-	readonly string path = Path.Combine(Path.GetTempPath(), "relic-tests-" + Guid.NewGuid().ToString("N"));
-
 	public RelicTests() {
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
-		Engine.Reset();
 		// The stats ask gameMgr only whether a dungeon is on and which mission is played: a
 		// gameMgr that has not woken (normal stage, mission 0) answers that.
 		GameObject sleeping = new GameObject("gameMgr");
@@ -19,13 +14,10 @@ public class RelicTests : IDisposable
 		new GameObject("characterStateDataMgr").AddComponent<characterStateDataMgr>();
 	}
 
-	public void Dispose() {
+	public override void Dispose() {
 		gameMgr.instance = null;
 		characterStateDataMgr.instance = null;
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
-		if (Directory.Exists(path))
-			Directory.Delete(path, true);
+		base.Dispose();
 	}
 
 	static void setRelic(int index, int lv) {

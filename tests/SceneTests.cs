@@ -7,27 +7,22 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The run from the start, through the player's scene builders and commands, on an empty data folder.</summary>
-public class SceneTests : IDisposable
+public class SceneTests : FreshData
 {
-	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
 	readonly string oldNotice = globalGameData.jsonCheckURL;
-	readonly string path = Path.Combine(Path.GetTempPath(), "scene-tests-" + Guid.NewGuid().ToString("N"));
 	readonly string notice = Path.Combine(AppContext.BaseDirectory, "www", "serviceNotice", "test-" + Guid.NewGuid().ToString("N") + ".json");
 	readonly List<string> loads = new List<string>();
 
 	public SceneTests()
 	{
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
 		Restart();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
 		globalGameData.jsonCheckURL = oldNotice;
 		File.Delete(notice);
-		if (Directory.Exists(path)) Directory.Delete(path, true);
+		base.Dispose();
 	}
 
 	/// <summary>The app starts again: nothing in memory, the data folder kept.</summary>
@@ -131,7 +126,7 @@ public class SceneTests : IDisposable
 		Load(Scenes.Boot, 1);
 		Commands.Run("tap /root/UI Root");
 		Assert.Equal(new[] { Scenes.Boot, "mainTitle", "loading" }, loads);
-		Engine.Run(1);
+		Engine.Run(Engine.AsyncLoadSeconds + 1);
 		Assert.Equal(new[] { Scenes.Boot, "mainTitle", "loading", "cartoonDungeon" }, loads);
 		Assert.Equal(id, User["id"].Value);
 		Assert.Equal("3 st.", GameObject.Find("/root/UI Root/uiCamera/main/topUi/topTextBg/stageLabel").GetComponent<UILabel>().text);
@@ -144,7 +139,7 @@ public class SceneTests : IDisposable
 		Load("formerTitle", 3.2f);
 		for (int i = 0; i < 10; i++) Commands.Run("tap /root/UI Root");
 		Assert.Equal("100", GameObject.Find("/root/UI Root/startTouchBar/start/exp").GetComponent<UILabel>().text);
-		Engine.Run(8);
+		Engine.Run(8 + Engine.AsyncLoadSeconds);
 		Assert.Equal(new[] { "formerTitle", "loading", "cartoonDungeon" }, loads);
 		Restart();
 
@@ -157,7 +152,10 @@ public class SceneTests : IDisposable
 	public void LoadingOpensTheGameWhereTheIntroStoryLeadsIntoTheFirstStageFight()
 	{
 		Load("mainTitle", 1);
-		Load("loading", 0.1f);
+		Load("loading", 3.1f);
+		Assert.StartsWith("Loading ", GameObject.Find("/root/UI Root/loadingText").GetComponent<UILabel>().text);
+		Assert.NotEqual("", GameObject.Find("/root/UI Root/helpLabel").GetComponent<UILabel>().text);
+		Engine.Run(1);
 		Assert.Equal(new[] { "mainTitle", "loading", "cartoonDungeon" }, loads);
 		Engine.Run(1);
 		Assert.Equal(1, User["history"]["firstStart"].AsInt);

@@ -36,6 +36,8 @@ namespace UnityEngine
 		internal static bool inFrame;
 		static string pendingScene;
 		static AsyncOperation pendingOp;
+		/// <summary>How long a LoadSceneAsync takes to reach 90% in game time, as a phone's background load would.</summary>
+		public const float AsyncLoadSeconds = 3.5f;
 
 		internal class InvokeEntry { public MonoBehaviour owner; public string method; public double due; public float rate; }
 
@@ -98,7 +100,7 @@ namespace UnityEngine
 			}
 			if (pendingScene != null)
 			{
-				if (pendingOp != null && pendingOp.progress < 0.9f) pendingOp.progress = 0.9f;
+				if (pendingOp != null && pendingOp.progress < 0.9f) pendingOp.progress = Math.Min(0.9f, pendingOp.progress + Time.unscaledDeltaTime * 0.9f / AsyncLoadSeconds);
 				else
 				{
 					string name = pendingScene;

@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>A test on an empty data folder (PERSISTENT_DATA_PATH) and a reset engine; both are put back after it.</summary>
+public abstract class FreshData : IDisposable
+{
+	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+	readonly string path = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid().ToString("N"));
+
+	protected FreshData() {
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
+		Engine.Reset();
+	}
+
+	public virtual void Dispose() {
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
+		if (Directory.Exists(path))
+			Directory.Delete(path, true);
+	}
+}
