@@ -155,7 +155,7 @@ public class SceneTests : FreshData
 		Load("loading", 3.1f);
 		Assert.StartsWith("Loading ", GameObject.Find("/root/UI Root/loadingText").GetComponent<UILabel>().text);
 		Assert.NotEqual("", GameObject.Find("/root/UI Root/helpLabel").GetComponent<UILabel>().text);
-		Engine.Run(1);
+		Engine.Run(Engine.AsyncLoadSeconds - 2);
 		Assert.Equal(new[] { "mainTitle", "loading", "cartoonDungeon" }, loads);
 		Engine.Run(1);
 		Assert.Equal(1, User["history"]["firstStart"].AsInt);

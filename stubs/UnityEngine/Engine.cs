@@ -37,7 +37,7 @@ namespace UnityEngine
 		static string pendingScene;
 		static AsyncOperation pendingOp;
 		/// <summary>How long a LoadSceneAsync takes to reach 90% in game time, as a phone's background load would.</summary>
-		public const float AsyncLoadSeconds = 3.5f;
+		public const float AsyncLoadSeconds = 5f;
 
 		internal class InvokeEntry { public MonoBehaviour owner; public string method; public double due; public float rate; }
 
