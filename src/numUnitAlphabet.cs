@@ -73,8 +73,8 @@ public class numUnitAlphabet {
 			behindFirstNum = numStr.Substring(alphabetStart, 1);
 		}
 		int alphabetType = (numStrLen-1)/3;
-		// A second letter is added in front only when alphabetType - 1 is greater than 26.
-		if (alphabetType - 1 > 26)
+		// From alphabetType - 1 = 26 on, a second letter is added in front: 26 gives "BA".
+		if (alphabetType - 1 >= 26)
 		{
 			char alphabet =  (char)((alphabetType-1)/26 + 65);
 			temp += alphabet.ToString();
@@ -234,7 +234,7 @@ public class numUnitAlphabet {
 		long current = 0;
 		long temp = 0;
 
-		if (numUnitList.Count < num.Count)
+		if (numUnitList.Count < num.Count && num.FindLastIndex(x => x > 0) >= numUnitList.Count)
 		{
 			return minuusResult;
 		}
