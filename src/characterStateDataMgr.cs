@@ -326,16 +326,16 @@ public class characterStateDataMgr : MonoBehaviour {
 
 		float dungeonAddNumber=1;
 		switch(name){
-		case "fire":
+		case "skillFire":
 			if(gameMgr.instance.checkBouCostum(102)||gameMgr.instance.checkBouCostum(104)){dungeonAddNumber=globalGameData.costumSkillAddDamage;}
 			break;
-		case "frozen":
+		case "skillIce":
 			if(gameMgr.instance.checkBouCostum(103)){dungeonAddNumber=globalGameData.costumSkillAddDamage;}
 			break;
-		case "poison":
+		case "skillPoison":
 			if(gameMgr.instance.checkBouCostum(101)){dungeonAddNumber=globalGameData.costumSkillAddDamage;}
 			break;
-		case "stun":
+		case "skillStun":
 			if(gameMgr.instance.checkBouCostum(100)){dungeonAddNumber=globalGameData.costumSkillAddDamage;}
 			break;
 		}
