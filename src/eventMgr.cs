@@ -64,12 +64,12 @@ public class eventMgr : MonoBehaviour {
 		DMSimpleJSON.JSONNode infoJson = CDTables.instance.GetData (tempString.Substring (4));
 
 		int eventStepNum = infoJson["eventStep"].AsInt;
-		currentEventStep = (EEVENTSTEP)eventStepNum;
 		// A stored step of 1 is rewritten as 2 in the table.
 		if(eventStepNum == 1) {
 			eventStepNum = 2;
 			infoJson["eventStep"].AsInt = eventStepNum;
 		}
+		currentEventStep = (EEVENTSTEP)eventStepNum;
 	}
 
 	// Use this for initialization
