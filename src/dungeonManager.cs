@@ -130,8 +130,8 @@ public class dungeonManager : MonoBehaviour {
 			{
 				cost *= Mathf.Max(count + 1 - free, 1);
 			}
-			// payment adds cash, so the cost goes in negative; it refuses a balance below zero.
-			if (!gm.payment(globalGameData.payType.cash, -cost, string.Empty))
+			// payment refuses a balance below zero.
+			if (!gm.payment(globalGameData.payType.cash, cost, string.Empty))
 				return;
 		}
 		record[countKey].AsInt = count + 1;

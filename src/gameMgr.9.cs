@@ -629,11 +629,10 @@ public partial class gameMgr : MonoBehaviour{
 		return true;
 	}
 	/// <summary>
-	/// This method spends currency. The sign of value differs by type. Gold (through goldValue),
-	/// cash, mapae, highMapae and soulStone add value, so callers pass a negative amount to spend.
-	/// Mileage, jungsu and eventType subtract value, so callers pass a positive amount. When the
-	/// result would be negative, a failure message is shown, false is returned and nothing is
-	/// stored.
+	/// This method spends currency: gold (through goldValue), cash, soulStone, mileage, jungsu and
+	/// eventType subtract value, so callers pass a positive amount (mapae and highMapae, which
+	/// nothing pays with, add it). When the result would be negative, a failure message is shown,
+	/// false is returned and nothing is stored.
 	/// </summary>
 	public bool payment(globalGameData.payType type,int value,string goldValue,resultDelegate resultDelegateFn = null){
 		string userPath = "/DB/tables/user";
@@ -655,9 +654,8 @@ public partial class gameMgr : MonoBehaviour{
 		switch (type) {
 		case globalGameData.payType.gold:
 			numUnitAlphabet userGold = new numUnitAlphabet(goldValue);
-			gold = preGold + userGold;
-			// A gold payment is refused only when the result is exactly zero. Negative results are
-			// not checked here.
+			gold = preGold - userGold;
+			// A result below zero reads as zero, so paying all of the gold is refused too.
 			if(gold.IsZero()){
 				string errorMsg = stringMgr.instance.getJsonToStringData("goldFail");
 				systemMessage(errorMsg,1);
@@ -668,7 +666,7 @@ public partial class gameMgr : MonoBehaviour{
 			userGoldUpdate();
 			break;
 		case globalGameData.payType.cash:
-			up = (cash + value);
+			up = (cash - value);
 
 			if(up < 0){
 				string errorMsg = stringMgr.instance.getJsonToStringData("cashFail");
@@ -715,7 +713,7 @@ public partial class gameMgr : MonoBehaviour{
 			userData ["mileage"] = (upL).ToString();
 			break;
 		case globalGameData.payType.soulStone:
-			upS = (soulStone + value);
+			upS = (soulStone - value);
 
 			if(upS < 0){
 				string errorMsg = stringMgr.instance.getJsonToStringData("soulStoneFail");
