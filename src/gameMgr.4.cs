@@ -220,10 +220,9 @@ public partial class gameMgr : MonoBehaviour {
             int stage = getCurrentStageStep();
             // bestStage 갱신 여부에 따른 리더보드 전송
             if (bestStage < stage) {
-                // The leaderboard value is sent before bestStage is updated, so it uses the
-                // previous best plus 100.
-                CDsocial.instance.onSendLeaderboardBestStage(bestStage + 100);
                 bestStage = stage;
+                // The leaderboard gets the new best plus 100.
+                CDsocial.instance.onSendLeaderboardBestStage(bestStage + 100);
                 path = "/DB/tables/user/bestStage";
                 CDTables.instance.SetData(path.Substring(4), bestStage.ToString());
                 // Gems are paid only when the best stage is beaten. The reward is 1 up to stage
@@ -955,10 +954,10 @@ public partial class gameMgr : MonoBehaviour {
                 buffLabel.text = buffStr;
 
                 if ( _saintBuff == ESAINTBUFF.drifting ) {
-                    // The drifting buff multiplies HP by per itself, not by 1 + per. Each call
+                    // The drifting buff multiplies HP by 1 + per, as the label shows. Each call
                     // compounds on the current HP.
-                    ctrl._hp = ctrl._hp * per;
-                    ctrl._totalHp = ctrl._totalHp * per;
+                    ctrl._hp = ctrl._hp * (1.0f + per);
+                    ctrl._totalHp = ctrl._totalHp * (1.0f + per);
                 }
             }
         }
