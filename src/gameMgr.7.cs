@@ -950,11 +950,6 @@ public partial class gameMgr : MonoBehaviour {
 
         go = (GameObject)Instantiate(goDummy, goDummy.transform.localPosition, Quaternion.Euler(Vector3.zero));
 
-        if ((int)eventMgr.instance.currentEventStep == 0) {
-            // The tutorial step check receives the count of relics owned before this one.
-            eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.relic, jsonClassList.Count, 0, false);
-        }
-
         string key = index.ToString();
 
         // A new relic starts at lv "1". A key that already has lv above 1 is incremented instead.
@@ -963,6 +958,11 @@ public partial class gameMgr : MonoBehaviour {
             jsonClassList[key]["lv"].AsInt = lv + 1;
         } else {
             jsonClassList[key]["lv"] = "1";
+        }
+
+        if ((int)eventMgr.instance.currentEventStep == 0) {
+            // The tutorial step check receives the count of relics owned, this one included.
+            eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.relic, jsonClassList.Count, 0, false);
         }
 
         if (jsonClassList[key]["maxLevel"] == null) {
