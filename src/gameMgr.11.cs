@@ -737,7 +737,7 @@ public partial class gameMgr : MonoBehaviour
 
 			dungeonTimeUpdateLabel.text	=	getStringTime3(remainTime);
 
-			if(remainTime == 0)
+			if(remainTime == 86400)
 			{
 				dungeonEnterDataInit();
 			}

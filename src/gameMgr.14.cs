@@ -389,6 +389,7 @@ public partial class gameMgr : MonoBehaviour
 			if( _runNotYetConsumeId != null )
 			{
 				yield return new WaitForSeconds( 0.5f );
+				continue;
 			}
 
 			_runNotYetConsumeId = IAPMgr.instance._notYetConsumeIdList[0];
