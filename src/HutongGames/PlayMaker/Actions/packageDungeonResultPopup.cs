@@ -73,7 +73,7 @@ namespace HutongGames.PlayMaker.Actions
 				JSONArray relicInfoAry = relicInfoTable.AsArray;
 
 				int relicIndex = 0;
-				int relicIndex2 = 0;
+				int relicIndex2 = -1;
 				
 				int relicCount = 0;
 				int relicCount2 = 0;
