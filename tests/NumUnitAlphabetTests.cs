@@ -47,7 +47,19 @@ public class NumUnitAlphabetTests
 	[Fact]
 	public void PastTwentySevenUnitsTwoLetters()
 	{
-		// 85 digits: unit 28, shown with two letters.
+		// 85 digits: unit 28, shown with two letters; 82 digits: unit 27, the first with two.
 		Assert.Equal("1.0BB", new numUnitAlphabet("1" + new string('0', 84)).getAlphabetStr());
+		Assert.Equal("1.0BA", new numUnitAlphabet("1" + new string('0', 81)).getAlphabetStr());
+	}
+
+	[Fact]
+	public void ANumberOnceAddedToALargerOneStillSubtracts()
+	{
+		// The sum pads a's limbs with a zero; 7 - a still counts a's value only.
+		numUnitAlphabet a = new numUnitAlphabet("5");
+		numUnitAlphabet sum = a + new numUnitAlphabet("2000000000000000000");
+		Assert.Equal("2000000000000000005", Num(sum));
+		Assert.Equal("2", Num(new numUnitAlphabet("7") - a));
+		Assert.True((new numUnitAlphabet("3") - a).IsZero());
 	}
 }

@@ -61,4 +61,16 @@ public class RelicTests : IDisposable
 
 		Assert.Equal("20", characterStateDataMgr.instance.getPlayerTotalDamageState().getNumToString());
 	}
+
+	[Fact]
+	public void ABoughtCostumeRaisesTheDamageOfItsSkill() {
+		characterStateDataMgr stats = characterStateDataMgr.instance;
+		Assert.Equal("20", stats.getPlayerStateSkillDamageState("skillFire").getNumToString());
+
+		// The indie dungeon's costume (102) adds 10% to the fire skill, and to no other.
+		CDTables.instance.SetData("tables/user/cartoonNormalDungeon/indieDungeon/costumeBuy", "true");
+
+		Assert.Equal("22", stats.getPlayerStateSkillDamageState("skillFire").getNumToString());
+		Assert.Equal("20", stats.getPlayerStateSkillDamageState("skillIce").getNumToString());
+	}
 }

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// gameMgr's rules on the player's data: what a payment takes, what a saint buff gives, when a
+// relic counts for the event's missions.
+public class GameRuleTests : IDisposable
+{
+	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+	readonly string path = Path.Combine(Path.GetTempPath(), "rule-tests-" + Guid.NewGuid().ToString("N"));
+	readonly gameMgr gm;
+
+	public GameRuleTests() {
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
+		Engine.Reset();
+		CDTables tables = CDTables.instance;
+		Engine.RegisterScene("rules", () => {
+			new GameObject("root") { isPlaceholder = true };
+			new GameObject("characterStateDataMgr").AddComponent<characterStateDataMgr>();
+			new GameObject("gameMgr").AddComponent<gameMgr>();
+		});
+		SceneManager.LoadScene("rules");
+		// gameMgr keeps the data rules; its stage flow (Start) stays off here.
+		gm = gameMgr.instance;
+		gm.gameObject.SetActive(false);
+	}
+
+	public void Dispose() {
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
+		if (Directory.Exists(path))
+			Directory.Delete(path, true);
+	}
+
+	static string user(string key) { return CDTables.instance.GetData("tables/user/" + key).Value; }
+
+	[Fact]
+	public void PaymentTakesTheCostAndRefusesAShortBalance() {
+		CDTables.instance.SetData("tables/user/gold", "1000");
+		CDTables.instance.SetData("tables/user/cash", "150");
+		CDTables.instance.SetData("tables/user/soulStone", "40");
+
+		Assert.True(gm.payment(globalGameData.payType.gold, 0, "300"));
+		Assert.Equal("700", user("gold"));
+		Assert.False(gm.payment(globalGameData.payType.gold, 0, "5000"));
+		Assert.Equal("700", user("gold"));
+
+		Assert.True(gm.payment(globalGameData.payType.cash, 100, string.Empty));
+		Assert.False(gm.payment(globalGameData.payType.cash, 100, string.Empty));
+		Assert.Equal("50", user("cash"));
+
+		Assert.True(gm.payment(globalGameData.payType.soulStone, 30, string.Empty));
+		Assert.False(gm.payment(globalGameData.payType.soulStone, 30, string.Empty));
+		Assert.Equal("10", user("soulStone"));
+	}
+
+	[Fact]
+	public void TheDriftingSaintBuffRaisesHpByItsPercent() {
+		GameObject fellow = new GameObject("fellow");
+		characterCtrl ctrl = fellow.AddComponent<characterCtrl>();
+		ctrl._shadowEffectTransform = fellow.transform;
+		ctrl._hp = new numUnitAlphabet("1000");
+		ctrl._totalHp = new numUnitAlphabet("1000");
+		gm.playerPool.Add(fellow);
+
+		// The saintDrifting row gives 20%, times the relic factor 1.
+		gm.setSaintBuff(gameMgr.ESAINTBUFF.drifting);
+
+		Assert.Equal("1200", ctrl._hp.getNumToString());
+		Assert.Equal("1200", ctrl._totalHp.getNumToString());
+	}
+
+	[Fact]
+	public void TheFirstRelicCompletesTheOwnOneRelicMission() {
+		DMSimpleJSON.JSONNode state = CDTables.instance.GetData("tables/user/eventInfo/eventStep0/relic/state");
+
+		gm.relicAddAndLevelup(3);
+		Assert.Equal(1, state[0].AsInt);
+		Assert.Equal(0, state[1].AsInt);
+
+		gm.relicAddAndLevelup(4);
+		gm.relicAddAndLevelup(5);
+		Assert.Equal(1, state[1].AsInt);
+	}
+
+	[Fact]
+	public void AStoredEventStepOfOneIsPlayedAsTwo() {
+		CDTables.instance.SetData("tables/user/eventInfo/eventStep", "1");
+
+		eventMgr events = new GameObject("eventMgr").AddComponent<eventMgr>();
+
+		Assert.Equal(2, (int)events.currentEventStep);
+		Assert.Equal("2", user("eventInfo/eventStep"));
+	}
+}
