@@ -94,4 +94,17 @@ public class GameRuleTests : IDisposable
 		Assert.Equal(2, (int)events.currentEventStep);
 		Assert.Equal("2", user("eventInfo/eventStep"));
 	}
+
+	[Fact]
+	public void APackageDungeonResultShowsARelicKindInOneSlot() {
+		GameObject popup = new GameObject("packageDungeonResultPopup") { isPlaceholder = true };
+		CDTables.instance.SetData("tables/user/relic/0/lv", "1");
+		dungeonManager.instance.takeRelicList.AddRange(new[] { 0, 0 });
+
+		Commands.Run("fsm packageDungeonResultPopup");
+
+		Transform pay = popup.transform.Find("panel/middleBg/pay");
+		Assert.True(pay.Find("0").gameObject.activeSelf);
+		Assert.False(pay.Find("1").gameObject.activeSelf);
+	}
 }
