@@ -6,15 +6,11 @@ using Xunit;
 
 // gameMgr's rules on the player's data: what a payment takes, what a saint buff gives, when a
 // relic counts for the event's missions.
-public class GameRuleTests : IDisposable
+public class GameRuleTests : FreshData
 {
-	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-	readonly string path = Path.Combine(Path.GetTempPath(), "rule-tests-" + Guid.NewGuid().ToString("N"));
 	readonly gameMgr gm;
 
 	public GameRuleTests() {
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
-		Engine.Reset();
 		CDTables tables = CDTables.instance;
 		Engine.RegisterScene("rules", () => {
 			new GameObject("root") { isPlaceholder = true };
@@ -25,13 +21,6 @@ public class GameRuleTests : IDisposable
 		// gameMgr keeps the data rules; its stage flow (Start) stays off here.
 		gm = gameMgr.instance;
 		gm.gameObject.SetActive(false);
-	}
-
-	public void Dispose() {
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
-		if (Directory.Exists(path))
-			Directory.Delete(path, true);
 	}
 
 	static string user(string key) { return CDTables.instance.GetData("tables/user/" + key).Value; }

@@ -5,25 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The NGUI PlayMaker actions of src, each run by the player's `fsm` command on widgets a scene would hold.</summary>
-public class PlayMakerActionTests : IDisposable
+public class PlayMakerActionTests : FreshData
 {
-	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-	readonly string path = Path.Combine(Path.GetTempPath(), "pm-tests-" + Guid.NewGuid().ToString("N"));
-
-	public PlayMakerActionTests()
-	{
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
-		Engine.Reset();
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", oldPath);
-		if (Directory.Exists(path))
-			Directory.Delete(path, true);
-	}
-
 	static T Add<T>(string name, GameObject parent = null) where T : Component
 	{
 		GameObject go = new GameObject(name);
