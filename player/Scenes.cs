@@ -44,7 +44,7 @@ public static class Scenes
 		new GameObject("startScene").AddComponent<startScene>();
 	}
 
-	/// <summary>The title: mainTitleMgr with the title image and version label, analytics, the tap target "UI Root" and the loading overlay.</summary>
+	/// <summary>The title: mainTitleMgr with the title image and version label, analytics, the ads (kept, so a video is loaded by the game), the tap target "UI Root" and the loading overlay.</summary>
 	public static void BuildMainTitle()
 	{
 		GameObject uiRoot = UIRoot();
@@ -55,6 +55,7 @@ public static class Scenes
 		title.titleImg = Obj("titleImg", uiRoot).AddComponent<UITexture>();
 		GameObject ga = new GameObject("googleAnalyticsMgr");
 		ga.AddComponent<googleAnalyticsMgr>()._ga = ga.AddComponent<GoogleAnalyticsV4>();
+		new GameObject("cfMgr").AddComponent<cfMgr>();
 	}
 
 	/// <summary>The tap game: startTouchBar with its panels and labels, shakeCam on the main camera.</summary>
@@ -125,8 +126,9 @@ public static class Scenes
 
 	/// <summary>
 	/// The game: gameMgr with characterStateDataMgr and inputMgr, followCam on the main camera, the
-	/// portrait UI (the landscape one hidden) and the game root with its map and spawn points (5 rows
-	/// a side, 2 portals, 5 story places; the code skips index 0, the container).
+	/// portrait UI (the landscape one hidden), the game at normal speed (x2 is a timed boost) and
+	/// the game root with its map and spawn points (5 rows a side, 2 portals, 5 story places; the
+	/// code skips index 0, the container).
 	/// </summary>
 	public static void BuildCartoonDungeon()
 	{
@@ -155,6 +157,7 @@ public static class Scenes
 		game.cameraSize = cam;
 		game.uiCamera = uiCamera;
 		game.widthUi = widthUi;
+		game.gameSpeed = globalGameData.gameOriginSpeed;
 		mgr.AddComponent<characterStateDataMgr>();
 		mgr.AddComponent<inputMgr>();
 	}
