@@ -84,4 +84,102 @@ public class JobsGameMgrTests : FreshData
 		Assert.True(Shown("ui/shopPanel/shopScroll/shop5/soltBtn"));
 		Assert.False(Shown("ui/shopPanel/shopScroll/shop6/soltBtn"));
 	}
+
+	// J6: the enemy portal falls (characterCtrl reports nextStageClear), then the "back" button
+	[Fact]
+	public void ClearingAStagePaysAndSavesTheNextAndBackReturnsWithoutPay()
+	{
+		gameMgr gm = Game();
+		gm.nextStageClear();
+		Engine.Run(2);
+
+		Assert.Equal("2 st.", Text("topUi/topTextBg/stageLabel"));
+		Assert.Equal("1", User["currentStage"].Value);
+		string gold = User["gold"].Value;
+		Assert.NotEqual("0", gold);
+		Assert.Equal(1, fileMgr.instance.fileLoad()["currentStage"].AsInt);
+
+		Commands.Run("click gameMgr prevStageClear");
+		Engine.Run(2);
+		Assert.Equal("1 st.", Text("topUi/topTextBg/stageLabel"));
+		Assert.Equal("0", User["currentStage"].Value);
+		Assert.Equal(gold, User["gold"].Value);
+	}
+
+	// J7: in a dungeon (and from table step 100 on) the enemy portal warns after 35 s, and its gargoyles hit 2 s after the warning
+	[Fact]
+	public void InADungeonThePortalWarnsAndItsGargoylesHitTheHero()
+	{
+		gameMgr gm = Game();
+		Commands.Run("fsm dungeonEnter dungeonType=0 freeEnter=true selectObj=" + Ui + "ui/dungeonPanel/dungeonTab/dungeonScorll/stoneDestroy");
+		Engine.Run(1);
+		// a hero who holds out
+		characterCtrl hero = gm.playerCharacterObj.GetComponent<characterCtrl>();
+		hero._hp = new numUnitAlphabet("1000000000");
+		hero._totalHp = new numUnitAlphabet("1000000000");
+		Engine.Run(35.5f);
+		Assert.True(gm.warningBg.activeSelf);
+
+		Engine.Run(6);
+		Assert.False(gm.warningBg.activeSelf);
+		Assert.Equal(0.9f, hero._hpSlider.value, 2);
+	}
+
+	// J8: a saint summon still running when the game closed comes back with its saved HP and buff
+	[Fact]
+	public void ARunningSaintSummonComesBackWithItsBuff()
+	{
+		gameMgr gm = Game(u => {
+			u["player"]["saintEquip"] = "animalDungeon";
+			u["player"]["saintHp"] = "77";
+			u["player"]["skillSummonEndCollTime"].AsInt = globalGameData.summonCoolTime + 10;
+			u["cartoonSaintDungeon"]["animalDungeon"]["prefab"] = "boss30";
+		});
+
+		GameObject saint = gm.playerPool.Find(p => p != null && p.name == "boss30");
+		Assert.Equal("77", saint.GetComponent<characterCtrl>()._hp.getNumToString());
+		Assert.Equal(gameMgr.ESAINTBUFF.animal, gm._saintBuff);
+		Assert.True(gm.buffLabel.gameObject.activeSelf);
+	}
+
+	// J9
+	[Fact]
+	public void OpeningAPackageDungeonUnlocksItAndEquipsItsSaint()
+	{
+		Game();
+		Commands.Run("fsm dungeonOpenComplete jsSelectObj=indieDungeon");
+
+		Assert.True(Shown("ui/dungeonPanel/dungeonTab/dungeonScorll/indieDungeon/openBg"));
+		Assert.False(Shown("ui/dungeonPanel/dungeonTab/dungeonScorll/indieDungeon/closeBg"));
+		Assert.Equal("indieDungeon", User["player"]["saintEquip"].Value);
+		Assert.True(User["cartoonNormalDungeon"]["indieDungeon"]["thisPackageBuy"].AsBool);
+		Assert.Equal(User["cartoonSaintDungeon"]["indieDungeon"]["prefab"].Value, User["fellowBook"][0].Value);
+	}
+
+	// J10
+	[Fact]
+	public void SpeedUpRunsTheGameAtTwiceTheSpeedForItsTime()
+	{
+		gameMgr gm = Game();
+		Commands.Run("fsm startSpeedGame");
+		Engine.Run(2);
+
+		Assert.Equal(2, gm.gameSpeed);
+		Assert.Equal("29:58", gm.gameSpeedLabel.text);
+		Assert.Equal(2, gm.playerCharacterObj.GetComponent<animationMgr>()._skeletonAni.timeScale);
+	}
+
+	// J11
+	[Fact]
+	public void AutoPlayCountsDownAndAttacksForTheHero()
+	{
+		gameMgr gm = Game();
+		Commands.Run("fsm startAutoGame autoGameStart=true");
+		float fever = globalGameData.feverValue;
+		Engine.Run(2);
+
+		Assert.True(gm.isAutoGame);
+		Assert.Equal("09:58", gm.autoTimeLabel.text);
+		Assert.True(globalGameData.feverValue > fever);
+	}
 }
