@@ -182,4 +182,77 @@ public class JobsGameMgrTests : FreshData
 		Assert.Equal("09:58", gm.autoTimeLabel.text);
 		Assert.True(globalGameData.feverValue > fever);
 	}
+
+	// J12
+	[Fact]
+	public void ExpFromAClearedStageRaisesTheLevelAndItsStatPoints()
+	{
+		gameMgr gm = Game(u => u["player"]["exp"] = "100");
+		gm.nextStageClear();
+		Engine.Run(2);
+
+		// 110 exp: levels cost 20, 22, 24, 26, then 18 of the next 29
+		Assert.Equal("4", User["player"]["lv"].Value);
+		Assert.Equal("5", Text("topUi/lv/lvLabel1"));
+		Assert.Equal("(62%)", Text("topUi/lv/expPercentLabel"));
+		Assert.Equal(stringMgr.instance.getJsonToStringData("heroMenu") + "(4)", gm.menuStatLabel.text);
+	}
+
+	// J13
+	[Fact]
+	public void TheLayoutButtonSwitchesToLandscapeAndBack()
+	{
+		gameMgr gm = Game();
+		Commands.Run("click gameMgr setResolutionelusPortraitBtn");
+		Assert.False(gm.uiCamera.activeSelf);
+		Assert.True(gm.widthUi.activeSelf);
+		Assert.Equal("1 st.", Text("/root/UI Root_width/uiCamera/main/topUi/topTextBg/stageLabel"));
+		Assert.Same(GameObject.Find("/root/UI Root_width/uiCamera/main/ui/speedBtn/speedLabel").GetComponent<UILabel>(), gm.gameSpeedLabel);
+
+		Commands.Run("click gameMgr setResolutionelusPortraitBtn");
+		Assert.True(gm.uiCamera.activeSelf);
+		Assert.False(gm.widthUi.activeSelf);
+	}
+
+	// J14
+	[Fact]
+	public void TheLoadingOverlayHidesItselfWithinSevenSeconds()
+	{
+		gameMgr gm = Game();
+		gm.networkLoading(true);
+		Engine.Run(0.5f);
+		Assert.True(GameObject.Find("/root/loading").activeSelf);
+		Engine.Run(6.5f);
+		Assert.False(GameObject.Find("/root/loading").activeSelf);
+	}
+
+	// J15
+	[Fact]
+	public void ANewFellowTakesASlotAndTheSameFellowAgainUpgradesIt()
+	{
+		gameMgr gm = Game();
+		gm.addTakeFellow("enemy3");
+		Assert.Equal("enemy3", User["fellowBook"][0].Value);
+		Assert.Equal(4, User["fellowInfo"]["openSlot"].AsInt);
+		Assert.NotNull(GameObject.Find(Ui + "ui/fellowPanel/fellowList/fellowScroll").transform.Find("5"));
+
+		gm.addTakeFellow("enemy3");
+		Assert.Equal(1, User["fellowInfo"]["fellowList"].Count);
+		Assert.Equal(1, User["fellowInfo"]["fellowList"][0]["upgradeValue"].AsInt);
+	}
+
+	// J16
+	[Fact]
+	public void AFallenHeroComesBackAtOnceAfterAVideo()
+	{
+		gameMgr gm = Game();
+		gm.playerCharacterObj.GetComponent<characterCtrl>()._hp = new numUnitAlphabet("0");
+		Engine.Run(1);
+		Assert.DoesNotContain(gm.playerPool, p => p != null && p.name == "player");
+
+		Commands.Run("click gameMgr cfView");
+		Engine.Run(0.5f);
+		Assert.Contains(gm.playerPool, p => p != null && p.name == "player");
+		Assert.Equal(1, User["history"]["cfViewCount"].AsInt);
+	}
 }
