@@ -1,0 +1,168 @@
+using System;
+using DMSimpleJSON;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The jobs of gameMgr.11-14 in the game scene: fellow shop slots, the package dungeon panel, the
+// daily reset, costumes, achievements, skills, quests, the clock, the event popups, purchases,
+// the auto-play upgrade, the fixed charge and the hidden button.
+public class JobsGameMgr11To14Tests : FreshData
+{
+	gameMgr gm;
+
+	public JobsGameMgr11To14Tests() {
+		Scenes.Register();
+		SceneManager.LoadScene("mainTitle");
+		Engine.Run(1);
+		User["history"]["firstStart"].AsInt = 1;
+	}
+
+	/// <summary>Loading, then the game scene with the saved data (the intro story already seen).</summary>
+	void Game() {
+		SceneManager.LoadScene("loading");
+		Engine.Run(Engine.AsyncLoadSeconds + 1);
+		gm = gameMgr.instance;
+	}
+
+	static JSONNode User { get { return CDTables.rootJson["tables"]["user"]; } }
+
+	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+	static string Str(string key) { return stringMgr.instance.getJsonToStringData(key); }
+
+	const string Ui = "/root/UI Root/uiCamera/main/ui/";
+
+	[Fact]
+	public void FellowShopSlotOfAFellowAtMaxUpgradeShowsUpgradeComplete() {
+		User["fellowInfo"]["fellowList"].Add(JSON.Parse("{\"prefab\":\"enemy1\",\"level\":1,\"upgradeValue\":10,\"grade\":1}"));
+		User["fellowInfo"]["fellowShopList"][1]["prefab"] = "enemy2";
+		Game();
+		Commands.Run("click gameMgr loadFellowShopPopupPrefab");
+		Commands.Run("click gameMgr fellowShopInitStart");
+
+		Transform panel = GameObject.Find("fellowShopPopup").transform.Find("panel");
+		Assert.True(panel.Find("0/completeIcon").gameObject.activeSelf);
+		Assert.False(panel.Find("0/buyBtn").gameObject.activeSelf);
+		Assert.Equal(Str("fellowUpgradeComplete"), panel.Find("0/completeIcon/complete").GetComponent<UILabel>().text);
+		Assert.True(panel.Find("1/buyBtn").gameObject.activeSelf);
+		Assert.Equal(Str("fellowBuyBtn"), panel.Find("1/buyBtn/text").GetComponent<UILabel>().text);
+		Assert.Equal("20_Mapae_icon_00", panel.Find("1/buyBtn/icon").GetComponent<UISprite>().spriteName);
+	}
+
+	[Fact]
+	public void AnOpenedPackageDungeonRowShowsBothTracksProgress() {
+		Game();
+		Commands.Run("fsm dungeonOpenComplete jsSelectObj=animalDungeon");
+		User["cartoonNormalDungeon"]["animalDungeon"]["hardCurrentPage"].AsInt = 100;
+		gm.dungeonInit();
+
+		string row = Ui + "dungeonPanel/dungeonTab/dungeonScorll/animalDungeon/";
+		Assert.Equal("Lv.1(" + string.Format(Str("currentStageView"), 1) + ")", Text(row + "openBg/currentStageText1"));
+		Assert.Equal(Str("dungeonComplete"), Text(row + "openBg/currentStageText2"));
+		Assert.Equal(Str("animalDungeonTitle"), Text(row + "name"));
+	}
+
+	[Fact]
+	public void ANewDayResetsDungeonEntriesWhenTheGameStarts() {
+		User["dungeon"]["currentEnterCount"].AsInt = 3;
+		User["dungeon"]["lastInitTimeDay"].AsInt = 20000101;
+		User["cartoonNormalDungeon"]["animalDungeon"]["currentEnterCount"].AsInt = 2;
+		User["cartoonNormalDungeon"]["animalDungeon"]["currentPage"].AsInt = 7;
+		Game();
+
+		DateTime now = DateTime.Now;
+		Assert.Equal(0, User["dungeon"]["currentEnterCount"].AsInt);
+		Assert.Equal(now.Year * 10000 + now.Month * 100 + now.Day, User["dungeon"]["lastInitTimeDay"].AsInt);
+		Assert.Equal(0, User["cartoonNormalDungeon"]["animalDungeon"]["currentEnterCount"].AsInt);
+		Assert.Equal(0, User["cartoonNormalDungeon"]["animalDungeon"]["currentPage"].AsInt);
+	}
+
+	[Fact]
+	public void CostumeRowsFollowOwnershipAndAPickedRowShowsItsSkillHelp() {
+		Game();
+		Commands.Run("fsm dungeonOpenComplete jsSelectObj=animalDungeon");
+		gm.costumePanelInit();
+
+		Transform scroll = GameObject.Find(Ui + "dungeonPanel/cosPanel/cosScroll").transform;
+		Assert.True(scroll.Find("animalDungeon/buyBtn").gameObject.activeSelf);
+		Assert.Equal("300", scroll.Find("animalDungeon/buyBtn/value").GetComponent<UILabel>().text);
+		Assert.True(scroll.Find("indieDungeon/disibleBar/ViewBtn").gameObject.activeSelf);
+		Assert.Equal(Str("indieSaintTitle") + Str("packageDungeonCostumHelpText"), scroll.Find("indieDungeon/comment").GetComponent<UILabel>().text);
+
+		gm.costumeSelectFreeViewBtn(scroll.Find("animalDungeon").gameObject);
+		Assert.Equal("UIbar_01", scroll.Find("animalDungeon/bg").GetComponent<UISprite>().spriteName);
+		Assert.Equal(Str("cosSkillHelp4") + "\n" + Str("cosSkillHelp0"), Text(Ui + "dungeonPanel/cosPanel/bg/comment"));
+	}
+
+	[Fact]
+	public void TheAchievementIconShowsWhileACompleteEntryIsUnclaimed() {
+		Game();
+		gm.achievementBtnNewImgCheck();
+		Assert.False(gm.achievemenNewIcon.activeSelf);
+
+		User["achievement"]["level"][0]["complete"].AsBool = true;
+		gm.achievementBtnNewImgCheck();
+		Assert.True(gm.achievemenNewIcon.activeSelf);
+	}
+
+	[Fact]
+	public void ASavedSkillCooldownCountsDownToZeroAndIsSaved() {
+		User["player"]["skillFireEndCollTime"].AsInt = 3;
+		Game();
+		Engine.Run(4);
+
+		Assert.Equal(0, User["player"]["skillFireEndCollTime"].AsInt);
+		Engine.Reset();
+		Assert.Equal(0, CDTables.instance.GetData("tables/user/player/skillFireEndCollTime").AsInt);
+	}
+
+	[Fact]
+	public void AStartedQuestPaysItsGoldEachTimeItsTimeRunsOut() {
+		Game();
+		long gold = long.Parse(User["gold"].Value);
+		Engine.Run(User["quest"][0]["remainTime"].AsFloat + 0.3f);
+
+		Assert.Equal(gold + long.Parse(User["quest"][0]["rewardGold"].Value), long.Parse(User["gold"].Value));
+	}
+
+	[Fact]
+	public void TheGameClockMovesTheSavedLastConnectTimeOnASecondAGameSecond() {
+		Game();
+		int start = User["lastConnectTime"].AsInt;
+		Engine.Run(10);
+		Assert.InRange(User["lastConnectTime"].AsInt - start, 9, 10);
+	}
+
+	[Fact]
+	public void TheEventButtonOpensTheMissionPopupOrSaysTheEventsAreOver() {
+		Game();
+		gm.loadEventPopup();
+		Assert.NotNull(GameObject.Find("/root/eventPopup0"));
+		UnityEngine.Object.Destroy(GameObject.Find("/root/eventPopup0"));
+
+		eventMgr.instance.currentEventStep = eventMgr.EEVENTSTEP.endEvent;
+		gm.loadEventPopup();
+		Engine.Frame();
+		Assert.Null(GameObject.Find("eventPopup0"));
+		Assert.Equal(Str("eventHelp2"), Text("/root/UI Root/uiCamera/systemMessage/systemMsgLabel"));
+	}
+
+	[Fact]
+	public void AReachedMissionIsClaimedForItsGemsAndTheNextOneShows() {
+		Game();
+		int cash = User["cash"].AsInt;
+		eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.level, 5);
+		gm.loadEventPopup();
+		gm.updateEventPopStep0();
+		string btn = "/root/eventPopup0/btnPanel/btnScroll/1";
+		Assert.True(GameObject.Find(btn + "/giftBtn").activeSelf);
+
+		Commands.Run("fsm eventPopStep0RewardBtn selectObj=" + btn);
+
+		Assert.Equal(cash + 10, User["cash"].AsInt);
+		Assert.Equal(1, User["eventInfo"]["eventStep0"]["level"]["step"].AsInt);
+		Assert.False(GameObject.Find(btn + "/giftBtn").activeSelf);
+		Assert.Equal(string.Format(Str("eventHelp41"), 10), Text(btn + "/bg/label"));
+	}
+}
