@@ -165,4 +165,131 @@ public class JobsGameMgr11To14Tests : FreshData
 		Assert.False(GameObject.Find(btn + "/giftBtn").activeSelf);
 		Assert.Equal(string.Format(Str("eventHelp41"), 10), Text(btn + "/bg/label"));
 	}
+	[Fact]
+	public void TheSevenDayEventPaysItsDayFiveBoostOnceWhenItsPopupIsOpen() {
+		User["eventInfo"]["eventStep"].AsInt = (int)eventMgr.EEVENTSTEP.eventStep2;
+		Game();
+		User["eventInfo"]["eventStep1"]["eventStartDaySec"].AsInt = gm.LOCAL_SECOND - 4 * 86400 - 100;
+		Engine.Run(1.1f);
+		int boost = User["cfBoostCount"].AsInt;
+		gm.loadEventPopup();
+		gm.updateEventPopStep1();
+		gm.updateEventPopStep1();
+
+		Assert.Equal(4, eventMgr.instance.eventStep1Day);
+		Assert.Equal(boost + 3, User["cfBoostCount"].AsInt);
+		Transform panel5 = GameObject.Find("/root/eventPopup1/panel5").transform;
+		Assert.Equal(100, panel5.localPosition.y);
+		Assert.StartsWith(Str("remainTime") + ":", panel5.Find("timeText").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void ARebirthOnTheFirstEventDayCountsTowardsThatDay() {
+		User["eventInfo"]["eventStep"].AsInt = (int)eventMgr.EEVENTSTEP.eventStep3;
+		Game();
+		JSONNode step = User["eventInfo"]["eventStep2"];
+		step["eventEndDay1Sec"].AsInt = gm.LOCAL_SECOND + 1000;
+		step["eventEndDay2Sec"].AsInt = gm.LOCAL_SECOND + 1000 + 86400;
+		step["eventEndDay3Sec"].AsInt = gm.LOCAL_SECOND + 1000 + 2 * 86400;
+		gm.loadEventPopup();
+		gm.updateEventPopStep2();
+		Assert.Equal("0/3", Text("/root/eventPopup2/btnPanel/btn1/completeBtn/label"));
+		Assert.StartsWith("1" + Str("dayText"), Text("/root/eventPopup2/btnPanel/timeText"));
+
+		gm.formerLife(0);
+		Engine.Run(3);
+		Assert.Equal(1, step["dayCount1"].AsInt);
+		Assert.Equal(0, step["dayCount2"].AsInt);
+	}
+
+	[Fact]
+	public void WhenTheSaleEndsHalfTheGemsAreHeldAndCanBeClaimed() {
+		User["eventInfo"]["eventStep"].AsInt = (int)eventMgr.EEVENTSTEP.eventStep4;
+		User["cash"].AsInt = 100;
+		Game();
+		User["eventInfo"]["eventStep3"]["start"].AsBool = true;
+		User["eventInfo"]["eventStep3"]["eventEndDaySec"].AsInt = gm.LOCAL_SECOND + 2;
+		gm.loadEventPopup();
+		gm.updateEventPopStep3();
+		Engine.Run(3);
+
+		string btn = "/root/eventPopup3/btnPanel/1";
+		Assert.Equal(50, User["eventInfo"]["eventStep3"]["cash"].AsInt);
+		Assert.True(GameObject.Find(btn + "/giftBtn").activeSelf);
+		Commands.Run("fsm eventPopStep3RewardBtn selectObj=" + btn);
+		Assert.Equal(150, User["cash"].AsInt);
+		Assert.True(GameObject.Find(btn + "/completeBtn").activeSelf);
+		Assert.Equal(eventMgr.EEVENTSTEP.endEvent, eventMgr.instance.currentEventStep);
+	}
+
+	[Fact]
+	public void AnUnpaidGemPurchaseSaysItFailedAndAPaidOneAddsTheGems() {
+		Game();
+		int cash = User["cash"].AsInt;
+		Commands.Run("click gameMgr cashIAPBtn1");
+		Engine.Run(0.2f);
+		Assert.Equal(cash, User["cash"].AsInt);
+		Assert.Equal(Str("iapFail"), Text("/root/UI Root/uiCamera/systemMessage/systemMsgLabel"));
+		Assert.False(GameObject.Find("/root").transform.Find("loading").gameObject.activeSelf);
+
+		Stubs.Store.SetPaid("cartoon_g05000");
+		Commands.Run("click gameMgr cashIAPBtn1");
+		Engine.Run(0.2f);
+		Assert.Equal(cash + 60, User["cash"].AsInt);
+		Assert.Equal((int)globalGameData.iapKrPrice.cash1, User["iapTotalPrice"].AsInt);
+	}
+
+	[Fact]
+	public void APendingPurchaseTheStoreDoesNotCompleteIsDroppedWithoutGoods() {
+		Game();
+		int cash = User["cash"].AsInt;
+		IAPMgr.instance._notYetConsumeIdList.Add("cash1");
+		gm.startRunNotYetConsum();
+		Engine.Run(1);
+
+		Assert.Empty(IAPMgr.instance._notYetConsumeIdList);
+		Assert.Equal(cash, User["cash"].AsInt);
+		Assert.Null(GameObject.Find("noticePopup"));
+	}
+
+	[Fact]
+	public void TheAutoPlayUpgradeTakesItsGemsAndRaisesTheTime() {
+		User["cash"].AsInt = 150;
+		Game();
+		Commands.Run("click gameMgr autoGameTimeUp");
+		Commands.Run("click gameMgr autoGameTimeUp");
+
+		string shop3 = Ui + "shopPanel/shopScroll/shop3/";
+		Assert.Equal(50, User["cash"].AsInt);
+		Assert.Equal(1, User["player"]["autoTimeLv"].AsInt);
+		Assert.Equal(string.Format(Str("autoGameTitle"), 2, 300), Text(shop3 + "title"));
+		Assert.Equal(Str("autoGameComment") + "900" + Str("sec"), Text(shop3 + "comment"));
+	}
+
+	[Fact]
+	public void TheFreeFixedChargeGivesItsGemsStartsItsDaysAndClosesThePopup() {
+		Game();
+		int cash = User["cash"].AsInt;
+		gm.loadIapFixedChargePopupPrefab();
+		Commands.Run("click gameMgr freeFixedChargeBtn");
+
+		Assert.Equal(cash + 30, User["cash"].AsInt);
+		Assert.Equal(gm.LOCAL_SECOND + 7 * 86400, User["history"]["freeFixedChargeDayTime"].AsInt);
+		Assert.Equal(61, User["history"]["freeFixedChargeReward"].AsInt);
+		Assert.Null(GameObject.Find("fixedChargePopup"));
+	}
+
+	[Fact]
+	public void TheHiddenButtonPaysOneOrTwoOfACurrency() {
+		Game();
+		string[] kinds = { "cash", "mapae", "mileage", "soulStone", "jungsu" };
+		Func<long> total = () => {
+			long sum = User["player"]["exp"].AsLong;
+			foreach (string kind in kinds) sum += User[kind].AsLong;
+			return sum;
+		};
+		long before = total();
+		Commands.Run("click gameMgr hiddenBtnClick");
+		Assert.InRange(total() - before, 1, 2);
+	}
 }
