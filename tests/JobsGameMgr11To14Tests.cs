@@ -240,6 +240,19 @@ public class JobsGameMgr11To14Tests : FreshData
 	}
 
 	[Fact]
+	public void APaidCharacterPackageGivesItsFellowAndGoodsOnce() {
+		Game();
+		int cash = User["cash"].AsInt;
+		Stubs.Store.SetPaid("cartoon_p10000");
+		Commands.Run("click gameMgr IAPcharacterPackage1Btn");
+		Engine.Run(0.2f);
+
+		Assert.NotNull(gm.findMyFellowInfo("boss17"));
+		Assert.Equal(cash + 100, User["cash"].AsInt);
+		Assert.Equal(1, User["iapBuy"]["package1"].AsInt);
+	}
+
+	[Fact]
 	public void APendingPurchaseTheStoreDoesNotCompleteIsDroppedWithoutGoods() {
 		Game();
 		int cash = User["cash"].AsInt;
