@@ -2,7 +2,11 @@ using System;
 using System.IO;
 using UnityEngine;
 
-/// <summary>A test on an empty data folder (PERSISTENT_DATA_PATH) and a reset engine; both are put back after it.</summary>
+/// <summary>
+/// A test on an empty data folder (PERSISTENT_DATA_PATH) and a reset engine; both are put back after
+/// it. The game server's clock starts at 01:00 UTC, outside the hot-time hours, whatever the time of
+/// the run.
+/// </summary>
 public abstract class FreshData : IDisposable
 {
 	readonly string oldPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
@@ -10,6 +14,7 @@ public abstract class FreshData : IDisposable
 
 	protected FreshData() {
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", path);
+		Environment.SetEnvironmentVariable("GAME_SERVER_TIME", "1797210000");
 		Engine.Reset();
 	}
 

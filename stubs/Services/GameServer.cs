@@ -171,10 +171,12 @@ namespace Stubs
 		{
 			if (File.Exists(StatePath)) return JsonNode.Parse(File.ReadAllText(StatePath)).AsObject();
 			_lastRealtime = Time.realtimeSinceStartup;
-			// first run: the clock starts at the wall clock, the coupons and the welcome mail are set up
+			// first run: the clock starts at GAME_SERVER_TIME (epoch seconds) if set, else at the wall
+			// clock; the coupons and the welcome mail are set up
+			string start = Environment.GetEnvironmentVariable("GAME_SERVER_TIME");
 			return new JsonObject
 			{
-				["clock"] = (double)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+				["clock"] = string.IsNullOrEmpty(start) ? (double)DateTimeOffset.UtcNow.ToUnixTimeSeconds() : double.Parse(start, System.Globalization.CultureInfo.InvariantCulture),
 				["nextGuest"] = 1,
 				["nextMail"] = 1,
 				["accounts"] = new JsonObject(),
