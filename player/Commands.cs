@@ -1,7 +1,8 @@
-// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD, fsm ACTION [field=value …], key NAME, look [PATH], quit.
+// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD [ARG …], fsm ACTION [field=value …], key NAME, look [PATH], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 
 public static class Commands
@@ -25,7 +26,7 @@ public static class Commands
 			case "look": Look(arg); break;
 			case "fsm": Fsm(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD, fsm ACTION [field=value …], key NAME, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD [ARG …], fsm ACTION [field=value …], key NAME, look [PATH], quit)"); break;
 		}
 	}
 
@@ -51,15 +52,37 @@ public static class Commands
 		Engine.Frame();
 	}
 
-	/// <summary>click TYPE METHOD: what a button wired in the scene does: an EventDelegate to METHOD of the scene's TYPE component.</summary>
+	/// <summary>
+	/// click TYPE METHOD [ARG …]: what a button wired in the scene does: an EventDelegate to METHOD of
+	/// the scene's TYPE component, with the arguments the button's inspector would give it.
+	/// </summary>
 	public static void Click(string arg)
 	{
 		string[] p = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-		if (p.Length != 2) { Console.WriteLine("click TYPE METHOD"); return; }
+		if (p.Length < 2) { Console.WriteLine("click TYPE METHOD [ARG …]"); return; }
 		MonoBehaviour target = Array.Find(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(), b => b.GetType().Name == p[0]);
 		if (target == null) { Console.WriteLine("no " + p[0] + " in the scene"); return; }
-		try { new EventDelegate(target, p[1]).Execute(); }
-		catch (Exception e) { Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message); }
+		try
+		{
+			if (p.Length == 2) new EventDelegate(target, p[1]).Execute();
+			else
+			{
+				MethodInfo method = Array.Find(target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic),
+					m => m.Name == p[1] && m.GetParameters().Length == p.Length - 2);
+				if (method == null) { Console.WriteLine(p[0] + " has no " + p[1] + " taking " + (p.Length - 2) + " arguments"); return; }
+				ParameterInfo[] types = method.GetParameters();
+				object[] values = new object[types.Length];
+				for (int i = 0; i < types.Length; i++)
+					values[i] = types[i].ParameterType.IsEnum ? Enum.Parse(types[i].ParameterType, p[i + 2])
+						: Convert.ChangeType(p[i + 2], types[i].ParameterType, CultureInfo.InvariantCulture);
+				method.Invoke(target, values);
+			}
+		}
+		catch (Exception e)
+		{
+			if (e is TargetInvocationException) e = e.InnerException;
+			Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message);
+		}
 		Engine.Frame();
 	}
 
