@@ -222,7 +222,9 @@ public class JobsBTests : FreshData
 	public void TheDoorClosesAfterItsTime() {
 		gm.doorObj.SetActive(true);
 		gm.endDoorAniStart(1);
-		Engine.Run(0.7f);
+		Engine.Run(0.9f);
+		Assert.True(gm.doorObj.activeSelf);
+		Engine.Run(0.2f);
 
 		Assert.False(gm.doorObj.activeSelf);
 	}
