@@ -49,7 +49,8 @@ public static class FsmCommand
 			if (string.IsNullOrEmpty(v.Name)) v.Name = f.Name;
 			fsm.FsmVariables.Add(v);
 		}
-		fsm.Fsm.EnterState(action);
+		try { fsm.Fsm.EnterState(action); }
+		catch (Exception e) { Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message + " (" + e.StackTrace.Split('\n')[0].Trim() + ")"); }
 		for (int i = 0; i < 300 && fsm.Fsm.IsRunning && !Engine.quit; i++)
 			Engine.Frame();
 		if (fsm.Fsm.lastEvents.Count > 0)

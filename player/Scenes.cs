@@ -55,6 +55,8 @@ public static class Scenes
 		title.titleImg = Obj("titleImg", uiRoot).AddComponent<UITexture>();
 		GameObject ga = new GameObject("googleAnalyticsMgr");
 		ga.AddComponent<googleAnalyticsMgr>()._ga = ga.AddComponent<GoogleAnalyticsV4>();
+		// The ads are set up at the title (kept across scenes), so a video is loaded by the time the game asks for one.
+		new GameObject("cfMgr").AddComponent<cfMgr>();
 	}
 
 	/// <summary>The tap game: startTouchBar with its panels and labels, shakeCam on the main camera.</summary>
@@ -155,6 +157,8 @@ public static class Scenes
 		game.cameraSize = cam;
 		game.uiCamera = uiCamera;
 		game.widthUi = widthUi;
+		// The scene's speed is the normal one; the speed button (startSpeedGame) doubles it.
+		game.gameSpeed = globalGameData.gameOriginSpeed;
 		mgr.AddComponent<characterStateDataMgr>();
 		mgr.AddComponent<inputMgr>();
 	}
