@@ -152,6 +152,12 @@ public static class Scenes
 
 		Camera cam = Obj("Main Camera", root).AddComponent<Camera>();
 		cam.gameObject.AddComponent<followCam>().camTransform = cam.transform;
+		// The special skills reach what the camera shows: enemies it meets join gameMgr.playerSkillColliderPool.
+		GameObject reach = Child("skillCollider", cam.gameObject);
+		reach.tag = "SKILLCOLLIDER";
+		BoxCollider2D box = reach.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = new Vector2(Screen.width, Screen.height);
 		GameObject mgr = new GameObject("gameMgr");
 		gameMgr game = mgr.AddComponent<gameMgr>();
 		game.cameraSize = cam;

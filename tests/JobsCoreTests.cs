@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The game's core jobs in the game scene: the mail, touch, camera, hero skill, sound and language.</summary>
+public class JobsCoreTests : InTheGame
+{
+	[Fact]
+	public void TheWelcomeMailIsShownAndPaidOnce()
+	{
+		// The new guest's one mail (50 cash) is fetched 2 s after the game starts.
+		Assert.Equal("Welcome! A gift for your start.", Label("/mailPopup(Clone)/comment"));
+		Assert.Equal(50, User["cash"].AsInt);
+		Assert.Equal("50", Label("/root/UI Root/uiCamera/main/ui/userInfo/cash/cashLabel"));
+	}
+
+	[Fact]
+	public void TapsOnTheGameFillTheFeverGaugeAndAreCounted()
+	{
+		globalGameData.feverValue = 0;
+		for (int i = 0; i < 3; i++) Commands.Run("tap /root/game Root");
+
+		Assert.Equal(3, User["achievementTotalTouchCount"].AsInt);
+		Assert.True(globalGameData.feverValue > 0);
+	}
+
+	[Fact]
+	public void TheCameraFollowsTheHeroAhead()
+	{
+		Engine.Run(2);
+		float hero = gameMgr.instance.playerCharacterObj.transform.position.x;
+
+		Assert.Equal(hero + 70, GameObject.Find("/root/Main Camera").transform.position.x, 1);
+	}
+
+	[Fact]
+	public void TheFireSkillHitsTheEnemiesInItsRange()
+	{
+		User["stateInfo"]["skillFire"].AsInt = 1;
+		Engine.Run(2);
+		List<GameObject> hit = gameMgr.instance.playerSkillColliderPool.FindAll(m => m != null);
+		Assert.NotEmpty(hit);
+		characterCtrl first = hit[0].GetComponent<characterCtrl>();
+		float before = first._hp / first._totalHp;
+
+		gameMgr.instance.playerCharacterObj.fireBtn("skillFire");
+		Engine.Run(3);
+
+		Assert.True(first == null || first._hp / first._totalHp < before);
+		Assert.Null(Engine.LastException);
+	}
+
+	[Fact]
+	public void ChangingTheLanguageReopensTheTitleInIt()
+	{
+		gameMgr.instance.changeLanguage(globalGameData.languageType.kr);
+		Engine.Run(1);
+
+		Assert.Equal("title_02_kr", GameObject.Find("/root/UI Root/titleImg").GetComponent<UITexture>().mainTexture.name);
+		Assert.Equal("자동", stringMgr.instance.getJsonToStringData("auto"));
+	}
+}
+
+public class JobsSoundTests : FreshData
+{
+	[Fact]
+	public void MusicTurnedOffInTheOptionsStaysMutedAtTheNextStart()
+	{
+		PlayerPrefs.SetInt(globalGameData.musicOption, 1);
+		Scenes.Register();
+		SceneManager.LoadScene("mainTitle");
+		Engine.Run(1);
+
+		AudioSource bgm = soundMgr.instance.loopSoundDic["bgmStage"];
+		Assert.True(bgm.isPlaying);
+		Assert.True(bgm.mute);
+		Assert.False(soundMgr.instance.GetComponent<AudioSource>().mute);
+	}
+}
