@@ -100,6 +100,16 @@ public class JobsPlayMakerTests : InTheGame
 	}
 
 	[Fact]
+	public void TheFormerResultShowsTheSelectedFellow()
+	{
+		OwnFellow("enemy1", 1);
+		Commands.Run("fsm fellowFormerResult");
+
+		Assert.Equal(stringMgr.instance.getJsonToStringData("fellowUpgradeSuccess"), Label("/root/fellowUpgrade/textPanel/text"));
+		Assert.Equal(1, GameObject.Find("/root/fellowUpgrade/character").transform.childCount);
+	}
+
+	[Fact]
 	public void AnEventMissionRewardIsPaidOnceAndMarkedTaken()
 	{
 		gameMgr.instance.loadEventPopup();
