@@ -24,6 +24,8 @@ public abstract class InTheGame : FreshData
 	{
 		gameMgr.instance = null;
 		globalGameData.loadGusetID = false;
+		// Auto play taps for the player; a new start has an empty fever gauge.
+		globalGameData.feverValue = 0;
 		base.Dispose();
 	}
 

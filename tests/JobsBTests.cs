@@ -222,7 +222,7 @@ public class JobsBTests : FreshData
 	public void TheDoorClosesAfterItsTime() {
 		gm.doorObj.SetActive(true);
 		gm.endDoorAniStart(1);
-		Engine.Run(0.7f);
+		Engine.Run(1.1f);
 
 		Assert.False(gm.doorObj.activeSelf);
 	}

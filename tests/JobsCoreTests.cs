@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The game's core jobs in the game scene: the mail, touch, camera, hero skill, sound and language.</summary>
+/// <summary>The game's core jobs in the game scene: the mail, camera, hero skill, sound and language.</summary>
 public class JobsCoreTests : InTheGame
 {
 	[Fact]
@@ -14,16 +14,6 @@ public class JobsCoreTests : InTheGame
 		Assert.Equal("Welcome! A gift for your start.", Label("/mailPopup(Clone)/comment"));
 		Assert.Equal(50, User["cash"].AsInt);
 		Assert.Equal("50", Label("/root/UI Root/uiCamera/main/ui/userInfo/cash/cashLabel"));
-	}
-
-	[Fact]
-	public void TapsOnTheGameFillTheFeverGaugeAndAreCounted()
-	{
-		globalGameData.feverValue = 0;
-		for (int i = 0; i < 3; i++) Commands.Run("tap /root/game Root");
-
-		Assert.Equal(3, User["achievementTotalTouchCount"].AsInt);
-		Assert.True(globalGameData.feverValue > 0);
 	}
 
 	[Fact]

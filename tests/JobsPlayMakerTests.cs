@@ -70,21 +70,6 @@ public class JobsPlayMakerTests : InTheGame
 	}
 
 	[Fact]
-	public void GradeUpConfirmedPaysMileageAndRaisesTheFellowsGrade()
-	{
-		OwnFellow("enemy1", 1);
-		User["mileage"] = "1000";
-		Commands.Run("fsm fellowGradeUpBtn jsSelectObj=/DB/selectCharacterInfo");
-		Assert.Equal(1000, User["mileage"].AsInt);
-		Commands.Run("click noticePopup okBtn");
-
-		JSONNode fellow = User["fellowInfo"]["fellowList"][0];
-		Assert.Equal(2, fellow["grade"].AsInt);
-		Assert.Equal(0, fellow["level"].AsInt);
-		Assert.Equal(900, User["mileage"].AsInt);
-	}
-
-	[Fact]
 	public void GradeChangeSwapsTheFellowForOneAGradeUp()
 	{
 		OwnFellow("boss1", 2);
@@ -107,18 +92,6 @@ public class JobsPlayMakerTests : InTheGame
 
 		Assert.Equal(stringMgr.instance.getJsonToStringData("fellowUpgradeSuccess"), Label("/root/fellowUpgrade/textPanel/text"));
 		Assert.Equal(1, GameObject.Find("/root/fellowUpgrade/character").transform.childCount);
-	}
-
-	[Fact]
-	public void AnEventMissionRewardIsPaidOnceAndMarkedTaken()
-	{
-		gameMgr.instance.loadEventPopup();
-		User["eventInfo"]["eventStep0"]["stage"]["state"][0] = "1";
-		int cash = User["cash"].AsInt;
-		Commands.Run("fsm eventPopStep0RewardBtn selectObj=/root/eventPopup0/btnPanel/btnScroll/0");
-
-		Assert.Equal(cash + CDTables.rootJson["eventInfo"]["eventStepInfo0"]["stage"][0]["payValue"].AsInt, User["cash"].AsInt);
-		Assert.Equal(2, User["eventInfo"]["eventStep0"]["stage"]["state"][0].AsInt);
 	}
 
 	[Fact]

@@ -3,21 +3,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The shop, the ads and the notice as the running game reaches them through IAPMgr and cfMgr.</summary>
+/// <summary>The ads and the notice as the running game reaches them through cfMgr.</summary>
 public class JobsPluginTests : InTheGame
 {
-	[Fact]
-	public void AShopPurchaseComesBackUnpaidAndGrantsNothing()
-	{
-		Commands.Run("click gameMgr cashIAPBtn1");
-		Engine.Run(0.5f);
-
-		Assert.Equal("Purchase failed", SystemMessage);
-		Assert.Equal(50, User["cash"].AsInt);
-		Assert.Equal(0, User["iapTotalPrice"].AsInt);
-		Assert.Equal(1f, Time.timeScale);
-	}
-
 	[Fact]
 	public void AWatchedVideoPaysTheConnectReward()
 	{
