@@ -57,6 +57,7 @@ public static class Scenes
 		title.titleImg = Obj("titleImg", uiRoot).AddComponent<UITexture>();
 		GameObject ga = new GameObject("googleAnalyticsMgr");
 		ga.AddComponent<googleAnalyticsMgr>()._ga = ga.AddComponent<GoogleAnalyticsV4>();
+		// The ads are set up at the title (kept across scenes), so a video is loaded by the time the game asks for one.
 		new GameObject("cfMgr").AddComponent<cfMgr>();
 	}
 
@@ -154,11 +155,18 @@ public static class Scenes
 
 		Camera cam = Obj("Main Camera", root).AddComponent<Camera>();
 		cam.gameObject.AddComponent<followCam>().camTransform = cam.transform;
+		// The special skills reach what the camera shows: enemies it meets join gameMgr.playerSkillColliderPool.
+		GameObject reach = Child("skillCollider", cam.gameObject);
+		reach.tag = "SKILLCOLLIDER";
+		BoxCollider2D box = reach.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = new Vector2(Screen.width, Screen.height);
 		GameObject mgr = new GameObject("gameMgr");
 		gameMgr game = mgr.AddComponent<gameMgr>();
 		game.cameraSize = cam;
 		game.uiCamera = uiCamera;
 		game.widthUi = widthUi;
+		// The scene's speed is the normal one; the speed button (startSpeedGame) doubles it.
 		game.gameSpeed = globalGameData.gameOriginSpeed;
 		mgr.AddComponent<characterStateDataMgr>();
 		mgr.AddComponent<inputMgr>();
