@@ -1,10 +1,7 @@
-using System;
-using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-public class FighterTests : FreshData
+public class FighterTests : GameMgrAsleep
 {
 	// A character prefab as the game's would carry it: its type and its targeting script.
 	static GameObject Prefab(string name, characterCtrl.ECHARACTERTYPE type) {
@@ -27,17 +24,7 @@ public class FighterTests : FreshData
 	[Fact]
 	public void HeroAndEnemyMeetFightAndTheEnemyFalls() {
 		((GameObject)Resources.Load("prefab/sound/SoundList")).AddComponent<soundMgr>();
-		CDTables tables = CDTables.instance;
-		Engine.RegisterScene("arena", () => {
-			new GameObject("root") { isPlaceholder = true };
-			new GameObject("characterStateDataMgr").AddComponent<characterStateDataMgr>();
-			new GameObject("Main Camera").AddComponent<followCam>();
-			new GameObject("gameMgr").AddComponent<gameMgr>();
-		});
-		SceneManager.LoadScene("arena");
-		// gameMgr keeps the pools and the game speed; its stage flow (Start) stays off here.
-		gameMgr gm = gameMgr.instance;
-		gm.gameObject.SetActive(false);
+		new GameObject("Main Camera").AddComponent<followCam>();
 
 		GameObject hero = Spawn(Prefab("player", characterCtrl.ECHARACTERTYPE.player), -200);
 		gm.playerCharacterObj = hero.GetComponent<playerCtrl>();

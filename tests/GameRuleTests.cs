@@ -1,28 +1,10 @@
-using System;
-using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // gameMgr's rules on the player's data: what a payment takes, what a saint buff gives, when a
 // relic counts for the event's missions.
-public class GameRuleTests : FreshData
+public class GameRuleTests : GameMgrAsleep
 {
-	readonly gameMgr gm;
-
-	public GameRuleTests() {
-		CDTables tables = CDTables.instance;
-		Engine.RegisterScene("rules", () => {
-			new GameObject("root") { isPlaceholder = true };
-			new GameObject("characterStateDataMgr").AddComponent<characterStateDataMgr>();
-			new GameObject("gameMgr").AddComponent<gameMgr>();
-		});
-		SceneManager.LoadScene("rules");
-		// gameMgr keeps the data rules; its stage flow (Start) stays off here.
-		gm = gameMgr.instance;
-		gm.gameObject.SetActive(false);
-	}
-
 	static string user(string key) { return CDTables.instance.GetData("tables/user/" + key).Value; }
 
 	[Fact]

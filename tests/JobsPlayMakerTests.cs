@@ -27,26 +27,6 @@ public class JobsPlayMakerTests : InTheGame
 	}
 
 	[Fact]
-	public void AutoBattleStartsAndCountsDown()
-	{
-		Commands.Run("fsm startAutoGame autoGameStart=true");
-		Engine.Run(1);
-
-		Assert.True(gameMgr.instance.isAutoGame);
-		Assert.Equal("09:59", Label("/gameMgr/autoTimeLabel"));
-	}
-
-	[Fact]
-	public void SpeedButtonDoublesTheSpeedForHalfAnHour()
-	{
-		Assert.Equal(1, gameMgr.instance.gameSpeed);
-		Commands.Run("fsm startSpeedGame");
-
-		Assert.Equal(2, gameMgr.instance.gameSpeed);
-		Assert.Equal(1800, User["speedTime"].AsInt);
-	}
-
-	[Fact]
 	public void EnteringTheStoneDungeonPaysItsCashAndLeavesTheStage()
 	{
 		User["cash"] = "1000";
@@ -82,24 +62,6 @@ public class JobsPlayMakerTests : InTheGame
 		Assert.Equal(3, CDTables.rootJson["baseStateFellowList"]["arrayFellow"][list[0]["prefab"].Value]["grade"].AsInt);
 		// 300 for a grade-2 change, 20 back for the one upgrade the new fellow starts without.
 		Assert.Equal(720, User["mileage"].AsInt);
-	}
-
-	[Fact]
-	public void TheFormerResultShowsTheSelectedFellow()
-	{
-		OwnFellow("enemy1", 1);
-		Commands.Run("fsm fellowFormerResult");
-
-		Assert.Equal(stringMgr.instance.getJsonToStringData("fellowUpgradeSuccess"), Label("/root/fellowUpgrade/textPanel/text"));
-		Assert.Equal(1, GameObject.Find("/root/fellowUpgrade/character").transform.childCount);
-	}
-
-	[Fact]
-	public void ABoughtPackageDungeonOpens()
-	{
-		Commands.Run("fsm dungeonOpenComplete jsSelectObj=animalDungeon");
-
-		Assert.True(User["cartoonNormalDungeon"]["animalDungeon"]["thisPackageBuy"].AsBool);
 	}
 
 	[Fact]

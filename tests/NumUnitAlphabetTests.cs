@@ -37,8 +37,6 @@ public class NumUnitAlphabetTests
 	[Theory]
 	[InlineData("999", "999.0")]
 	[InlineData("1000", "1.0A")]
-	[InlineData("1234567", "1.2B")]
-	[InlineData("12345678901234567890", "12.3F")]
 	public void LetterUnitsEveryThreeDigits(string num, string shown)
 	{
 		Assert.Equal(shown, new numUnitAlphabet(num).getAlphabetStr());

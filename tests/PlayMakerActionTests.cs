@@ -4,7 +4,7 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The NGUI PlayMaker actions of src, each run by the player's `fsm` command on widgets a scene would hold.</summary>
+/// <summary>The NGUI PlayMaker actions of src, each run by the player's `fsm` command on widgets a scene would hold, and the /DB and /JS keys the actions read.</summary>
 public class PlayMakerActionTests : FreshData
 {
 	static T Add<T>(string name, GameObject parent = null) where T : Component
@@ -102,5 +102,19 @@ public class PlayMakerActionTests : FreshData
 		Assert.Equal("Lv.1", weapon.text);
 		Assert.Equal("1", armor.text);
 		Assert.Equal("", other.text);
+	}
+
+	[Fact]
+	public void JsonPlaymakerDbKeysAreLiveJsKeysLastUntilRemoved() {
+		Fsm fsm = new Fsm();
+		JsonPlaymaker.GetJsonFromKey("/DB/tables/user/player/weaponLv", fsm).AsInt = 4;
+		Assert.Equal(4, CDTables.instance.GetData("tables/user/player/weaponLv").AsInt);
+		Assert.Null((object)JsonPlaymaker.GetJsonFromKey("/DB/tables/user/none", fsm));
+		Assert.Equal("athlete", JsonPlaymaker.GetStringFromKey("athlete", fsm));
+
+		JsonPlaymaker.SetStringFromKey(fsm, "/JS/card/lv", "3");
+		Assert.Equal("3", JsonPlaymaker.GetStringFromKey("/JS/card/lv", fsm));
+		JsonPlaymaker.jsonList.Remove(fsm);
+		Assert.Null((object)JsonPlaymaker.GetJsonFromKey("/JS/card/lv", fsm));
 	}
 }

@@ -1,25 +1,8 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class RelicTests : FreshData
+public class RelicTests : GameMgrAsleep
 {
-	public RelicTests() {
-		// The stats ask gameMgr only whether a dungeon is on and which mission is played: a
-		// gameMgr that has not woken (normal stage, mission 0) answers that.
-		GameObject sleeping = new GameObject("gameMgr");
-		sleeping.SetActive(false);
-		gameMgr.instance = sleeping.AddComponent<gameMgr>();
-		new GameObject("characterStateDataMgr").AddComponent<characterStateDataMgr>();
-	}
-
-	public override void Dispose() {
-		gameMgr.instance = null;
-		characterStateDataMgr.instance = null;
-		base.Dispose();
-	}
-
 	static void setRelic(int index, int lv) {
 		CDTables.instance.SetData("tables/user/relic/" + index + "/lv", lv.ToString());
 	}

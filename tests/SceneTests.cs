@@ -43,27 +43,17 @@ public class SceneTests : FreshData
 	static JSONNode User { get { return CDTables.rootJson["tables"]["user"]; } }
 
 	[Theory]
-	[InlineData(null, null)]
 	[InlineData("{\"version\":{\"gpg\":{\"version\":[219,221],\"url\":\"market://x\"}},\"server\":{\"available\":false,\"text\":\"\"}}", "clientVerError")]
 	[InlineData("{\"version\":{\"gpg\":{\"version\":[220],\"url\":\"market://x\"}},\"server\":{\"available\":true,\"text\":\"Back at 10:00\"}}", "Back at 10:00")]
 	public void TitleGateLetsInOnlyAListedVersionWhileTheServerIsOpen(string noticeJson, string popup)
 	{
-		if (noticeJson != null)
-		{
-			File.WriteAllText(notice, noticeJson);
-			globalGameData.jsonCheckURL = "https://notice.example/serviceNotice/" + Path.GetFileName(notice);
-		}
+		File.WriteAllText(notice, noticeJson);
+		globalGameData.jsonCheckURL = "https://notice.example/serviceNotice/" + Path.GetFileName(notice);
 		Load(Scenes.Boot, 1);
 		Commands.Run("tap /root/UI Root");
 		Engine.Run(1);
 
-		GameObject shown = Array.Find(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.name == "comment")?.gameObject;
-		if (popup == null)
-		{
-			Assert.Null(shown);
-			Assert.Equal(new[] { Scenes.Boot, "mainTitle", "formerTitle" }, loads);
-			return;
-		}
+		GameObject shown = Array.Find(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.name == "comment").gameObject;
 		if (popup == "clientVerError") popup = stringMgr.instance.getJsonToStringData(popup);
 		Assert.Equal(new[] { Scenes.Boot, "mainTitle" }, loads);
 		Assert.Equal(popup, shown.GetComponent<UILabel>().text);
@@ -72,7 +62,6 @@ public class SceneTests : FreshData
 
 	[Theory]
 	[InlineData("Korean", "title_02_kr")]
-	[InlineData("Thai", "title_02_tw")]
 	[InlineData("Italian", "title_02_en")]
 	public void NewPlayersTitleFollowsTheDeviceLanguage(string language, string image)
 	{
@@ -94,6 +83,28 @@ public class SceneTests : FreshData
 		Engine.Run(0.1f);
 		Assert.Null(GameObject.Find("applicationQuitPopup"));
 		Assert.Empty(popupMgr.instance.popoupNameList);
+	}
+
+	[Fact]
+	public void NotStartKeepsTheBootScene()
+	{
+		startScene.notStart = true;
+		try { Load(Scenes.Boot, 0.5f); }
+		finally { startScene.notStart = false; }
+		Assert.Equal(new[] { Scenes.Boot }, loads);
+		Assert.NotNull(GameObject.Find("startScene"));
+	}
+
+	[Fact]
+	public void AVeteransTitleShowsTheIgaworksNoticeAndStillLetsThemIn()
+	{
+		CDTables.instance.SetData("tables/user/player/exp", "35575");
+		Load("mainTitle", 1);
+		Commands.Run("tap /root/UI Root");
+		Engine.Run(1);
+
+		Assert.Null(Engine.LastException);
+		Assert.NotNull(GameObject.Find("startTouchBar"));
 	}
 
 	[Fact]

@@ -1,33 +1,19 @@
 using System;
 using DMSimpleJSON;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // The jobs of gameMgr.11-14 in the game scene: fellow shop slots, the package dungeon panel, the
 // daily reset, costumes, achievements, skills, quests, the clock, the event popups, purchases,
 // the auto-play upgrade, the fixed charge and the hidden button.
-public class JobsGameMgr11To14Tests : FreshData
+public class GameMgr11To14Tests : InTheGame
 {
 	gameMgr gm;
 
-	public JobsGameMgr11To14Tests() {
-		Scenes.Register();
-		SceneManager.LoadScene("mainTitle");
-		Engine.Run(1);
-		User["history"]["firstStart"].AsInt = 1;
-	}
+	public GameMgr11To14Tests() : base(false) { }
 
-	/// <summary>Loading, then the game scene with the saved data (the intro story already seen).</summary>
-	void Game() {
-		SceneManager.LoadScene("loading");
-		Engine.Run(Engine.AsyncLoadSeconds + 1);
-		gm = gameMgr.instance;
-	}
-
-	static JSONNode User { get { return CDTables.rootJson["tables"]["user"]; } }
-
-	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+	/// <summary>The game scene with the saved data.</summary>
+	void Game() { gm = Enter(); }
 
 	static string Str(string key) { return stringMgr.instance.getJsonToStringData(key); }
 
@@ -58,9 +44,9 @@ public class JobsGameMgr11To14Tests : FreshData
 		gm.dungeonInit();
 
 		string row = Ui + "dungeonPanel/dungeonTab/dungeonScorll/animalDungeon/";
-		Assert.Equal("Lv.1(" + string.Format(Str("currentStageView"), 1) + ")", Text(row + "openBg/currentStageText1"));
-		Assert.Equal(Str("dungeonComplete"), Text(row + "openBg/currentStageText2"));
-		Assert.Equal(Str("animalDungeonTitle"), Text(row + "name"));
+		Assert.Equal("Lv.1(" + string.Format(Str("currentStageView"), 1) + ")", Label(row + "openBg/currentStageText1"));
+		Assert.Equal(Str("dungeonComplete"), Label(row + "openBg/currentStageText2"));
+		Assert.Equal(Str("animalDungeonTitle"), Label(row + "name"));
 	}
 
 	[Fact]
@@ -92,7 +78,7 @@ public class JobsGameMgr11To14Tests : FreshData
 
 		gm.costumeSelectFreeViewBtn(scroll.Find("animalDungeon").gameObject);
 		Assert.Equal("UIbar_01", scroll.Find("animalDungeon/bg").GetComponent<UISprite>().spriteName);
-		Assert.Equal(Str("cosSkillHelp4") + "\n" + Str("cosSkillHelp0"), Text(Ui + "dungeonPanel/cosPanel/bg/comment"));
+		Assert.Equal(Str("cosSkillHelp4") + "\n" + Str("cosSkillHelp0"), Label(Ui + "dungeonPanel/cosPanel/bg/comment"));
 	}
 
 	[Fact]
@@ -145,7 +131,7 @@ public class JobsGameMgr11To14Tests : FreshData
 		gm.loadEventPopup();
 		Engine.Frame();
 		Assert.Null(GameObject.Find("eventPopup0"));
-		Assert.Equal(Str("eventHelp2"), Text("/root/UI Root/uiCamera/systemMessage/systemMsgLabel"));
+		Assert.Equal(Str("eventHelp2"), SystemMessage);
 	}
 
 	[Fact]
@@ -163,7 +149,7 @@ public class JobsGameMgr11To14Tests : FreshData
 		Assert.Equal(cash + 10, User["cash"].AsInt);
 		Assert.Equal(1, User["eventInfo"]["eventStep0"]["level"]["step"].AsInt);
 		Assert.False(GameObject.Find(btn + "/giftBtn").activeSelf);
-		Assert.Equal(string.Format(Str("eventHelp41"), 10), Text(btn + "/bg/label"));
+		Assert.Equal(string.Format(Str("eventHelp41"), 10), Label(btn + "/bg/label"));
 	}
 	[Fact]
 	public void TheSevenDayEventPaysItsDayFiveBoostOnceWhenItsPopupIsOpen() {
@@ -193,8 +179,8 @@ public class JobsGameMgr11To14Tests : FreshData
 		step["eventEndDay3Sec"].AsInt = gm.LOCAL_SECOND + 1000 + 2 * 86400;
 		gm.loadEventPopup();
 		gm.updateEventPopStep2();
-		Assert.Equal("0/3", Text("/root/eventPopup2/btnPanel/btn1/completeBtn/label"));
-		Assert.StartsWith("1" + Str("dayText"), Text("/root/eventPopup2/btnPanel/timeText"));
+		Assert.Equal("0/3", Label("/root/eventPopup2/btnPanel/btn1/completeBtn/label"));
+		Assert.StartsWith("1" + Str("dayText"), Label("/root/eventPopup2/btnPanel/timeText"));
 
 		gm.formerLife(0);
 		Engine.Run(3);
@@ -229,7 +215,7 @@ public class JobsGameMgr11To14Tests : FreshData
 		Commands.Run("click gameMgr cashIAPBtn1");
 		Engine.Run(0.2f);
 		Assert.Equal(cash, User["cash"].AsInt);
-		Assert.Equal(Str("iapFail"), Text("/root/UI Root/uiCamera/systemMessage/systemMsgLabel"));
+		Assert.Equal(Str("iapFail"), SystemMessage);
 		Assert.False(GameObject.Find("/root").transform.Find("loading").gameObject.activeSelf);
 
 		Stubs.Store.SetPaid("cartoon_g05000");
@@ -275,8 +261,8 @@ public class JobsGameMgr11To14Tests : FreshData
 		string shop3 = Ui + "shopPanel/shopScroll/shop3/";
 		Assert.Equal(50, User["cash"].AsInt);
 		Assert.Equal(1, User["player"]["autoTimeLv"].AsInt);
-		Assert.Equal(string.Format(Str("autoGameTitle"), 2, 300), Text(shop3 + "title"));
-		Assert.Equal(Str("autoGameComment") + "900" + Str("sec"), Text(shop3 + "comment"));
+		Assert.Equal(string.Format(Str("autoGameTitle"), 2, 300), Label(shop3 + "title"));
+		Assert.Equal(Str("autoGameComment") + "900" + Str("sec"), Label(shop3 + "comment"));
 	}
 
 	[Fact]

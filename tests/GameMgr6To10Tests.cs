@@ -1,29 +1,14 @@
 using DMSimpleJSON;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // The jobs of gameMgr.6-10 in the game scene the player builds: rebirth, revive, fellows, the stone
 // board, skills, relics, reward views, shops, tap combat and the Facebook reward.
-public class JobsBTests : FreshData
+public class GameMgr6To10Tests : InTheGame
 {
-	readonly gameMgr gm;
+	static gameMgr gm { get { return gameMgr.instance; } }
 
-	public JobsBTests() {
-		// The title sets the language; a player past the intro story then enters the game.
-		Scenes.Register();
-		SceneManager.LoadScene("mainTitle");
-		Engine.Run(1);
-		Set("tables/user/history/firstStart", "1");
-		SceneManager.LoadScene("cartoonDungeon");
-		Engine.Run(3);
-		gm = gameMgr.instance;
-	}
-
-	static JSONNode User { get { return CDTables.rootJson["tables"]["user"]; } }
 	static void Set(string path, string value) { CDTables.instance.SetData(path, value); }
-	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
-	static bool Shown(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
 
 	// A popup a scene FSM opens from its prefab.
 	static void Open(string popup) {
@@ -64,11 +49,11 @@ public class JobsBTests : FreshData
 
 		gm.fellowListInitialize();
 		string row = "/root/UI Root/uiCamera/main/ui/fellowPanel/fellowList/fellowScroll/0/fellowInfo/";
-		Assert.Equal("1/3", Text("/root/UI Root/uiCamera/main/ui/fellowPanel/fellowList/fellowCount"));
-		Assert.Equal("Slime +1", Text(row + "name"));
-		Assert.Equal("Lv 3", Text(row + "lv"));
+		Assert.Equal("1/3", Label("/root/UI Root/uiCamera/main/ui/fellowPanel/fellowList/fellowCount"));
+		Assert.Equal("Slime +1", Label(row + "name"));
+		Assert.Equal("Lv 3", Label(row + "lv"));
 		// An A fellow's next level costs 100 + 3 * 100 mapae.
-		Assert.Equal("400", Text(row + "btn/mapae"));
+		Assert.Equal("400", Label(row + "btn/mapae"));
 
 		int before = PlayerPrefs.GetInt(globalGameData.fellowSort);
 		gm.fellowSortBtn();
@@ -88,7 +73,7 @@ public class JobsBTests : FreshData
 		Assert.Equal(400, User["mileage"].AsInt);
 		Assert.Equal(2, User["fellowInfo"]["fellowList"][0]["grade"].AsInt);
 		Assert.Null(GameObject.Find("fellowUpGradePopup"));
-		Assert.StartsWith("Grade up to ", Text("/root/fellowUpgrade/textPanel/helpText"));
+		Assert.StartsWith("Grade up to ", Label("/root/fellowUpgrade/textPanel/helpText"));
 	}
 
 	[Fact]
@@ -105,7 +90,7 @@ public class JobsBTests : FreshData
 		Assert.Equal(2, stones["stoneCompomentList"][1].AsInt);
 		Assert.Equal(1, stones["stoneList"][1]["lv"].AsInt);
 		string board = "stoneDefenceManagerPopup/panel/stoneComponet/";
-		Assert.Equal("3/5", Text(board + "summonBtn/value"));
+		Assert.Equal("3/5", Label(board + "summonBtn/value"));
 		Assert.Equal("07_GargoyleUI_02", GameObject.Find(board + "1/icon").GetComponent<UISprite>().spriteName);
 	}
 
@@ -120,8 +105,8 @@ public class JobsBTests : FreshData
 		// The first tier costs 10 a level.
 		Assert.Equal(80, User["soulStone"].AsInt);
 		Assert.Equal(3, User["history"]["stoneDefence"]["stoneList"][0]["lv"].AsInt);
-		Assert.Equal("80", Text("stoneDefenceManagerPopup/panel/stonePay/stoneLabel"));
-		Assert.Equal("30", Text("stoneDefenceManagerPopup/panel/stoneUpgrade/stoneUpgradeScroll/0/btn/value"));
+		Assert.Equal("80", Label("stoneDefenceManagerPopup/panel/stonePay/stoneLabel"));
+		Assert.Equal("30", Label("stoneDefenceManagerPopup/panel/stoneUpgrade/stoneUpgradeScroll/0/btn/value"));
 	}
 
 	[Fact]
@@ -133,7 +118,7 @@ public class JobsBTests : FreshData
 
 		Assert.InRange(User["player"]["skillFireEndCollTime"].AsInt, 55, 60);
 		Assert.True(Shown("/root/UI Root/uiCamera/main/ui/skillBtn/skillFire/coolTime"));
-		Assert.Equal(User["player"]["skillFireEndCollTime"].Value, Text("/root/UI Root/uiCamera/main/ui/skillBtn/skillFire/timeLabel"));
+		Assert.Equal(User["player"]["skillFireEndCollTime"].Value, Label("/root/UI Root/uiCamera/main/ui/skillBtn/skillFire/timeLabel"));
 	}
 
 	[Fact]
@@ -141,10 +126,10 @@ public class JobsBTests : FreshData
 		gm.relicAddAndLevelup(3);
 
 		string row = "/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll/3/";
-		Assert.Equal("Weapon attack", Text(row + "name"));
-		Assert.Equal("[9FAFB0]Weapon attack +5%", Text(row + "spec1"));
-		Assert.Equal("Lv 1/10", Text(row + "lv"));
-		Assert.Equal("10", Text(row + "btn/value"));
+		Assert.Equal("Weapon attack", Label(row + "name"));
+		Assert.Equal("[9FAFB0]Weapon attack +5%", Label(row + "spec1"));
+		Assert.Equal("Lv 1/10", Label(row + "lv"));
+		Assert.Equal("10", Label(row + "btn/value"));
 	}
 
 	[Fact]
@@ -152,8 +137,8 @@ public class JobsBTests : FreshData
 		gm.packageDungeonRewardViewUiUpdate(2, CDTables.instance.GetData("packageDungeon1/stageDataArray").AsArray);
 
 		string view = "/root/UI Root/uiCamera/main/ui/dungeonPanel/dungeonTab/dungeonRewardView/";
-		Assert.Equal("3 st.", Text(view + "0/obj/stage"));
-		Assert.EndsWith("Hermit   drop30%", Text(view + "0/obj/fellow/text"));
+		Assert.Equal("3 st.", Label(view + "0/obj/stage"));
+		Assert.EndsWith("Hermit   drop30%", Label(view + "0/obj/fellow/text"));
 		Assert.True(Shown(view + "2/obj/relic"));
 		// Floors past the last one are hidden.
 		Assert.False(Shown(view + "3/obj"));
@@ -187,7 +172,7 @@ public class JobsBTests : FreshData
 		Assert.Equal(4, CDTables.rootJson["baseStateFellowList"]["arrayFellow"][list[0]["prefab"].Value]["grade"].AsInt);
 		Assert.Equal(1, list[5]["type"].AsInt);
 		Assert.True(CDTables.rootJson["relicInfo"]["relicArray"][list[5]["relicIndex"].AsInt]["smugglerValue"].AsInt > 0);
-		Assert.Equal("300", Text("smugglerShopPopup/panel/0/buyBtn/value"));
+		Assert.Equal("300", Label("smugglerShopPopup/panel/0/buyBtn/value"));
 		Assert.True(Shown("smugglerShopPopup/panel/5/relicIcon"));
 	}
 
@@ -198,10 +183,10 @@ public class JobsBTests : FreshData
 		gm.fellowShopInitStart();
 
 		Assert.Equal(5, User["fellowInfo"]["fellowShopList"].Count);
-		Assert.Equal("Free\n3/3", Text("fellowShopPopup/panel/freeRandomShop/buyBtn/text"));
+		Assert.Equal("Free\n3/3", Label("fellowShopPopup/panel/freeRandomShop/buyBtn/text"));
 		Assert.False(Shown("fellowShopPopup/panel/randomShop"));
 		// The last two offers are C fellows.
-		Assert.StartsWith("[ebebeb]C[ffffff]", Text("fellowShopPopup/panel/4/name"));
+		Assert.StartsWith("[ebebeb]C[ffffff]", Label("fellowShopPopup/panel/4/name"));
 	}
 
 	[Fact]

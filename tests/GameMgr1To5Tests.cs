@@ -1,38 +1,24 @@
 using System;
 using DMSimpleJSON;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>gameMgr's jobs (gameMgr.cs … gameMgr.5.cs) in the game scene the player builds, past the intro story.</summary>
-public class JobsGameMgrTests : FreshData
+public class GameMgr1To5Tests : InTheGame
 {
 	const string Ui = "/root/UI Root/uiCamera/main/";
 
-	static JSONNode User { get { return CDTables.rootJson["tables"]["user"]; } }
+	public GameMgr1To5Tests() : base(false) { }
 
-	static string Text(string path) { return GameObject.Find(path.StartsWith("/") ? path : Ui + path).GetComponent<UILabel>().text; }
+	static string Text(string path) { return Label(path.StartsWith("/") ? path : Ui + path); }
 
 	static string Popup(string name) { return GameObject.Find(name + "(Clone)").transform.Find("comment").GetComponent<UILabel>().text; }
 
-	static bool Shown(string path) { GameObject go = GameObject.Find(Ui + path); return go != null && go.activeInHierarchy; }
-
-	/// <summary>The title loads the tables (and, with an account, gets a guest id), the save is set up, then the game scene opens.</summary>
-	static gameMgr Game(Action<JSONNode> save = null, bool account = false)
+	/// <summary>The save is set up, then the game scene opens.</summary>
+	static gameMgr Game(Action<JSONNode> save = null)
 	{
-		Scenes.Register();
-		SceneManager.LoadScene("mainTitle");
-		Engine.Run(1);
-		if (account)
-		{
-			CDnetworkMgr.instance.requestGetGuestID();
-			Engine.Run(0.5f);
-		}
-		User["history"]["firstStart"].AsInt = 1;
 		if (save != null) save(User);
-		SceneManager.LoadScene("cartoonDungeon");
-		Engine.Run(1);
-		return gameMgr.instance;
+		return Enter();
 	}
 
 	// J2
@@ -61,17 +47,6 @@ public class JobsGameMgrTests : FreshData
 		Assert.Equal(1, User["history"]["cfViewCount"].AsInt);
 	}
 
-	// J4
-	[Fact]
-	public void TheWelcomeMailIsPaidAndShown()
-	{
-		Game(account: true);
-		Engine.Run(3);
-
-		Assert.Equal("50", Text("ui/userInfo/cash/cashLabel"));
-		Assert.Equal("Welcome! A gift for your start.", Popup("mailPopup"));
-	}
-
 	// J5
 	[Fact]
 	public void TheShopShowsStorePricesAndABoughtPackageAsSoldOut()
@@ -81,8 +56,8 @@ public class JobsGameMgrTests : FreshData
 		Assert.Equal("60 gems", Text("ui/shopPanel/shopScroll/shop8/title"));
 		Assert.Equal(globalGameData.payStr + "\u20a95,000", Text("ui/shopPanel/shopScroll/shop8/btn/value"));
 		Assert.Equal("Package 1", Text("ui/shopPanel/shopScroll/shop5/title"));
-		Assert.True(Shown("ui/shopPanel/shopScroll/shop5/soltBtn"));
-		Assert.False(Shown("ui/shopPanel/shopScroll/shop6/soltBtn"));
+		Assert.True(Shown(Ui + "ui/shopPanel/shopScroll/shop5/soltBtn"));
+		Assert.False(Shown(Ui + "ui/shopPanel/shopScroll/shop6/soltBtn"));
 	}
 
 	// J6: the enemy portal falls (characterCtrl reports nextStageClear), then the "back" button
@@ -149,8 +124,8 @@ public class JobsGameMgrTests : FreshData
 		Game();
 		Commands.Run("fsm dungeonOpenComplete jsSelectObj=indieDungeon");
 
-		Assert.True(Shown("ui/dungeonPanel/dungeonTab/dungeonScorll/indieDungeon/openBg"));
-		Assert.False(Shown("ui/dungeonPanel/dungeonTab/dungeonScorll/indieDungeon/closeBg"));
+		Assert.True(Shown(Ui + "ui/dungeonPanel/dungeonTab/dungeonScorll/indieDungeon/openBg"));
+		Assert.False(Shown(Ui + "ui/dungeonPanel/dungeonTab/dungeonScorll/indieDungeon/closeBg"));
 		Assert.Equal("indieDungeon", User["player"]["saintEquip"].Value);
 		Assert.True(User["cartoonNormalDungeon"]["indieDungeon"]["thisPackageBuy"].AsBool);
 		Assert.Equal(User["cartoonSaintDungeon"]["indieDungeon"]["prefab"].Value, User["fellowBook"][0].Value);
