@@ -122,7 +122,8 @@ public class GameMgr6To10Tests : InTheGame
 	}
 
 	[Fact]
-	public void AGainedRelicGetsARowInTheRelicPanel() {
+	public void AGainedRelicGetsARowInTheRelicPanelAndCountsForTheRelicMissions() {
+		JSONNode state = User["eventInfo"]["eventStep0"]["relic"]["state"];
 		gm.relicAddAndLevelup(3);
 
 		string row = "/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll/3/";
@@ -130,6 +131,12 @@ public class GameMgr6To10Tests : InTheGame
 		Assert.Equal("[9FAFB0]Weapon attack +5%", Label(row + "spec1"));
 		Assert.Equal("Lv 1/10", Label(row + "lv"));
 		Assert.Equal("10", Label(row + "btn/value"));
+		// The first relic completes the own-one-relic mission, the third the next.
+		Assert.Equal(1, state[0].AsInt);
+		Assert.Equal(0, state[1].AsInt);
+		gm.relicAddAndLevelup(4);
+		gm.relicAddAndLevelup(5);
+		Assert.Equal(1, state[1].AsInt);
 	}
 
 	[Fact]
@@ -200,7 +207,7 @@ public class GameMgr6To10Tests : InTheGame
 		Assert.Equal(cash + 50, User["cash"].AsInt);
 		Assert.True(User["history"]["faceBookLink"].AsBool);
 		Assert.False(Shown("/root/UI Root/uiCamera/main/topUi/cashFaceBook"));
-		Assert.Equal("Linked! 50 gems", GameObject.Find("noticePopup(Clone)/comment").GetComponent<UILabel>().text);
+		Assert.Equal("Linked! 50 gems", Label("noticePopup(Clone)/comment"));
 	}
 
 	[Fact]

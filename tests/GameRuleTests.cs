@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// gameMgr's rules on the player's data: what a payment takes, what a saint buff gives, when a
-// relic counts for the event's missions.
+// gameMgr's rules on the player's data: what a payment takes, what a saint buff gives, which
+// event step is played, what a package dungeon result shows.
 public class GameRuleTests : GameMgrAsleep
 {
 	static string user(string key) { return CDTables.instance.GetData("tables/user/" + key).Value; }
@@ -41,19 +41,6 @@ public class GameRuleTests : GameMgrAsleep
 
 		Assert.Equal("1200", ctrl._hp.getNumToString());
 		Assert.Equal("1200", ctrl._totalHp.getNumToString());
-	}
-
-	[Fact]
-	public void TheFirstRelicCompletesTheOwnOneRelicMission() {
-		DMSimpleJSON.JSONNode state = CDTables.instance.GetData("tables/user/eventInfo/eventStep0/relic/state");
-
-		gm.relicAddAndLevelup(3);
-		Assert.Equal(1, state[0].AsInt);
-		Assert.Equal(0, state[1].AsInt);
-
-		gm.relicAddAndLevelup(4);
-		gm.relicAddAndLevelup(5);
-		Assert.Equal(1, state[1].AsInt);
 	}
 
 	[Fact]

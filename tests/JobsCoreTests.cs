@@ -1,10 +1,8 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The game's core jobs in the game scene: the mail, camera, hero skill, sound and language.</summary>
+/// <summary>The game's core jobs in the game scene: the mail, camera, hero skill and language.</summary>
 public class JobsCoreTests : InTheGame
 {
 	[Fact]
@@ -50,22 +48,5 @@ public class JobsCoreTests : InTheGame
 
 		Assert.Equal("title_02_kr", GameObject.Find("/root/UI Root/titleImg").GetComponent<UITexture>().mainTexture.name);
 		Assert.Equal("자동", stringMgr.instance.getJsonToStringData("auto"));
-	}
-}
-
-public class JobsSoundTests : FreshData
-{
-	[Fact]
-	public void MusicTurnedOffInTheOptionsStaysMutedAtTheNextStart()
-	{
-		PlayerPrefs.SetInt(globalGameData.musicOption, 1);
-		Scenes.Register();
-		SceneManager.LoadScene("mainTitle");
-		Engine.Run(1);
-
-		AudioSource bgm = soundMgr.instance.loopSoundDic["bgmStage"];
-		Assert.True(bgm.isPlaying);
-		Assert.True(bgm.mute);
-		Assert.False(soundMgr.instance.GetComponent<AudioSource>().mute);
 	}
 }

@@ -108,6 +108,18 @@ public class SceneTests : FreshData
 	}
 
 	[Fact]
+	public void MusicTurnedOffInTheOptionsStaysMutedAtTheNextStart()
+	{
+		PlayerPrefs.SetInt(globalGameData.musicOption, 1);
+		Load("mainTitle", 1);
+
+		AudioSource bgm = soundMgr.instance.loopSoundDic["bgmStage"];
+		Assert.True(bgm.isPlaying);
+		Assert.True(bgm.mute);
+		Assert.False(soundMgr.instance.GetComponent<AudioSource>().mute);
+	}
+
+	[Fact]
 	public void NewPlayerGetsAGuestIdSignsInAndGoesToTheTapGame()
 	{
 		Load(Scenes.Boot, 1);
