@@ -8,9 +8,6 @@ namespace AssemblyCSharpMVpass
 {
 	public class MVRewardAdInfo
 	{
-		public bool converted;
-		public string rewardName;
-		public string rewardAmount;
 	}
 
 	public class MVUnity

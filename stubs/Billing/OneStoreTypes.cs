@@ -33,7 +33,5 @@ public class IapError
 	[Serializable]
 	public class Error
 	{
-		public string code;
-		public string message;
 	}
 }

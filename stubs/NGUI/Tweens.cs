@@ -57,7 +57,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public void PlayForward() { Play(true); }
 
-	public void PlayReverse() { Play(false); }
 
 	/// <summary>Back to the start of the current direction, shown at once; the delay applies again.</summary>
 	public void ResetToBeginning()

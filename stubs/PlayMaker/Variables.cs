@@ -47,7 +47,6 @@ namespace HutongGames.PlayMaker
 	{
 		public GameObject Value { get; set; }
 		public override object RawValue { get { return Value; } set { Value = (GameObject)value; } }
-		public static implicit operator FsmGameObject(GameObject value) { return new FsmGameObject { Value = value }; }
 	}
 
 	public class FsmColor : NamedVariable
@@ -61,7 +60,6 @@ namespace HutongGames.PlayMaker
 	{
 		public Vector3 Value { get; set; }
 		public override object RawValue { get { return Value; } set { Value = (Vector3)value; } }
-		public static implicit operator FsmVector3(Vector3 value) { return new FsmVector3 { Value = value }; }
 	}
 
 	public enum OwnerDefaultOption

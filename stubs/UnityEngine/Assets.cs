@@ -19,19 +19,14 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length { get { return 0; } }
 	}
 
 	public class Texture : Object
 	{
-		public int width { get; set; }
-		public int height { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 
 	public static class Resources
@@ -62,37 +57,23 @@ namespace UnityEngine
 		}
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static void UnloadUnusedAssets() { }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1;
-		public float pitch { get; set; } = 1;
 		public bool mute { get; set; }
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip is object; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1;
-		public static bool pause { get; set; }
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -100,48 +81,15 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	/// <summary>An orthographic camera looking down +z; viewport (0..1) spans 2*orthographicSize high.</summary>
 	public class Camera : Behaviour
 	{
 		public float orthographicSize { get; set; } = 5;
-		public bool orthographic { get; set; } = true;
-		public float fieldOfView { get; set; } = 60;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
 
-		public static Camera main
-		{
-			get
-			{
-				Camera first = null;
-				foreach (Camera c in allCameras)
-				{
-					if (c.CompareTag("MainCamera")) return c;
-					if (first is null) first = c;
-				}
-				return first;
-			}
-		}
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (GameObject g in Engine.AllObjects(true))
-					foreach (Component c in g.comps) if (c is Camera cam && cam.enabled) list.Add(cam);
-				return list.ToArray();
-			}
-		}
 
 		public Vector3 ViewportToWorldPoint(Vector3 p)
 		{
@@ -154,9 +102,7 @@ namespace UnityEngine
 			return new Vector3((p.x - c.x) / (2 * orthographicSize * aspect) + 0.5f, (p.y - c.y) / (2 * orthographicSize) + 0.5f, p.z - c.z);
 		}
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
-		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.forward);
@@ -183,12 +129,6 @@ namespace UnityEngine
 		internal override Vector2 Size { get { return size; } }
 	}
 
-	public class CircleCollider2D : Collider2D
-	{
-		public float radius { get; set; } = 0.5f;
-		internal override Vector2 Size { get { return Vector2.one * radius * 2; } }
-	}
-
 	/// <summary>
 	/// Serves scheme://host/some/path.ext from the file www/some/path.ext in the app's folder, done on
 	/// the next frame; a missing file gives error "404 Not Found".
@@ -199,7 +139,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public byte[] bytes { get; private set; }
 		string err;
-		public string error { get { return isDone ? err : null; } }
 		public WWW(string url)
 		{
 			this.url = url;
@@ -211,7 +150,6 @@ namespace UnityEngine
 		}
 		public string text { get { return isDone ? Encoding.UTF8.GetString(bytes) : ""; } }
 		public bool isDone { get { return Time.frameCount >= doneFrame; } }
-		public float progress { get { return isDone ? 1 : 0; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public void Dispose() { }
 	}
@@ -220,18 +158,11 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get; internal set; }
-	}
-
 	/// <summary>Loads a scene with the builder the player registered (Engine.RegisterScene), after the current frame.</summary>
 	public static class SceneManager
 	{
@@ -242,6 +173,5 @@ namespace UnityEngine.SceneManagement
 			Engine.LoadScene(sceneName, op);
 			return op;
 		}
-		public static Scene GetActiveScene() { return new Scene { name = Engine.sceneName }; }
 	}
 }

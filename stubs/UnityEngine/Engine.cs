@@ -39,7 +39,7 @@ namespace UnityEngine
 		/// <summary>How long a LoadSceneAsync takes to reach 90% in game time, as a phone's background load would.</summary>
 		public const float AsyncLoadSeconds = 5f;
 
-		internal class InvokeEntry { public MonoBehaviour owner; public string method; public double due; public float rate; }
+		internal class InvokeEntry { public MonoBehaviour owner; public string method; public double due; }
 
 		public static IReadOnlyList<GameObject> Roots { get { return roots.ToArray(); } }
 
@@ -81,7 +81,7 @@ namespace UnityEngine
 			{
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
 				if (Time.t + 1e-6 < i.due) continue;
-				if (i.rate > 0) i.due += i.rate; else invokes.Remove(i);
+				invokes.Remove(i);
 				Call(i.owner, i.method, null, false);
 			}
 			foreach (Coroutine co in routines.ToArray())
@@ -137,12 +137,6 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		/// <summary>The app goes to the background (true) or comes back (false).</summary>
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (MonoBehaviour b in LiveBehaviours()) Call(b, "OnApplicationPause", paused, false);
-		}
-
 		/// <summary>An existing object by path from a root ("/root/UI Root/x" or "root/UI Root/x"); creates nothing.</summary>
 		public static GameObject Lookup(string path)
 		{
@@ -170,7 +164,6 @@ namespace UnityEngine
 			foreach (GameObject r in roots.ToArray()) if (!r.kept) DestroyNow(r);
 			destroyQueue.RemoveAll(d => d.Key.destroyed);
 			sceneName = name;
-			Time.levelLoadTime = Time.t;
 			Action build;
 			if (!scenes.TryGetValue(name, out build)) { SceneLoaded?.Invoke(name, false); return; }
 			building++;
@@ -422,9 +415,9 @@ namespace UnityEngine
 			foreach (Coroutine co in routines) if (co.owner == (object)owner && which(co)) co.done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.t + time, rate = rate });
+			invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.t + time });
 		}
 
 		// ---- 2D trigger contacts: two colliders' boxes start to overlap ----
@@ -564,7 +557,7 @@ namespace UnityEngine
 
 		// ---- Instantiate: a copy of the hierarchy and its components, references inside it remapped ----
 
-		internal static Object Instantiate(Object original, Transform parent, bool keepLocal, Vector3 pos, Quaternion rot, bool setPos)
+		internal static Object Instantiate(Object original, Vector3 pos, Quaternion rot, bool setPos)
 		{
 			if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject og = original as GameObject ?? (original as Component)?.go;
@@ -591,9 +584,8 @@ namespace UnityEngine
 							f.SetValue(c, CopyValue(f.GetValue(stub ? c : p.Key), map, seen));
 			}
 			Transform ct = copy.tr, ot = og.tr;
-			if (parent is object) ct.SetParent(parent, false);
 			if (setPos) { ct.position = pos; ct.rotation = rot; }
-			else if (!(parent is object && keepLocal)) { ct.position = ot.position; ct.rotation = ot.rotation; }
+			else { ct.position = ot.position; ct.rotation = ot.rotation; }
 			building--;
 			if (building == 0) Settle();
 			return map[original];

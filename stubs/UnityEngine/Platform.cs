@@ -11,19 +11,13 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double t, ut, levelLoadTime;
+		internal static double t, ut;
 		static float dt, udt;
 		public static float timeScale = 1;
 		public static float time { get { return (float)t; } }
-		public static double timeAsDouble { get { return t; } }
 		public static float deltaTime { get { return dt; } }
-		public static float smoothDeltaTime { get { return dt; } }
-		public static float unscaledTime { get { return (float)ut; } }
 		public static float unscaledDeltaTime { get { return udt; } }
 		public static float realtimeSinceStartup { get { return (float)ut; } }
-		public static float timeSinceLevelLoad { get { return (float)(t - levelLoadTime); } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return (float)t; } }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float step)
@@ -34,16 +28,14 @@ namespace UnityEngine
 			ut += udt;
 			t += dt;
 		}
-		internal static void Reset() { t = ut = levelLoadTime = 0; dt = udt = 0; timeScale = 1; frameCount = 0; }
+		internal static void Reset() { t = ut = 0; dt = udt = 0; timeScale = 1; frameCount = 0; }
 	}
 
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 		public int tapCount { get; set; }
 	}
@@ -74,17 +66,7 @@ namespace UnityEngine
 		public static int touchCount { get { return now.Length; } }
 		public static Touch[] touches { get { return (Touch[])now.Clone(); } }
 		public static Touch GetTouch(int index) { return now[index]; }
-		public static bool touchSupported { get { return true; } }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static Vector3 mousePosition { get { return now.Length > 0 ? (Vector3)now[0].position : Vector3.zero; } }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && now.Length > 0; }
-		public static bool GetMouseButton(int button) { return button == 0 && now.Length > 0; }
-		public static bool GetMouseButtonUp(int button) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool anyKeyDown { get { return keys.Count > 0 || now.Length > 0; } }
-		public static float GetAxis(string axisName) { return 0; }
 	}
 
 	public enum RuntimePlatform
@@ -115,15 +97,7 @@ namespace UnityEngine
 				return p;
 			}
 		}
-		public static string temporaryCachePath { get { return persistentDataPath; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static string version { get { return "1.0"; } }
-		public static int targetFrameRate { get; set; } = 30;
-		public static bool runInBackground { get; set; }
 		/// <summary>SYSTEM_LANGUAGE (a SystemLanguage name), else English.</summary>
 		public static SystemLanguage systemLanguage
 		{
@@ -144,8 +118,6 @@ namespace UnityEngine
 		public static int width { get; private set; } = 720;
 		public static int height { get; private set; } = 1280;
 		public static bool fullScreen { get; set; } = true;
-		public static float dpi { get { return 320; } }
-		public static int sleepTimeout { get; set; }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
 		internal static void Reset() { width = 720; height = 1280; orientation = ScreenOrientation.Portrait; }
@@ -154,8 +126,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static int systemMemorySize { get { return 3072; } }
-		public static string deviceModel { get { return "Android phone"; } }
-		public static string operatingSystem { get { return "Android OS 8.0.0 / API-26"; } }
 		/// <summary>The same for one data folder (the stand-in's device): a hash of its path.</summary>
 		public static string deviceUniqueIdentifier
 		{
@@ -171,7 +141,6 @@ namespace UnityEngine
 	{
 		static int level = 3;
 		public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
-		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = Mathf.Clamp(index, 0, names.Length - 1); }
 	}
 
@@ -196,16 +165,10 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Prefs[key] = new[] { "int", value.ToString() }; }
 		public static void SetFloat(string key, float value) { Prefs[key] = new[] { "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture) }; }
-		public static void SetString(string key, string value) { Prefs[key] = new[] { "string", value }; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v = Get(key, "int"); return v != null ? int.Parse(v) : defaultValue; }
 		public static float GetFloat(string key) { return GetFloat(key, 0); }
 		public static float GetFloat(string key, float defaultValue) { string v = Get(key, "float"); return v != null ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { return Get(key, "string") ?? defaultValue; }
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { Prefs.Remove(key); }
-		public static void DeleteAll() { Prefs.Clear(); }
 		public static void Save() { if (prefs != null) System.IO.File.WriteAllText(File, JsonSerializer.Serialize(prefs)); }
 	}
 
@@ -215,16 +178,10 @@ namespace UnityEngine
 		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Log("warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Log("error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-		public static void LogException(Exception exception) { Engine.Report(exception); }
-		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-		public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0, bool depthTest = true) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0, bool depthTest = true) { }
 	}
@@ -233,9 +190,6 @@ namespace UnityEngine
 	{
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
-		public static object FromJson(string json, Type type) { return JsonSerializer.Deserialize(json, type, options); }
-		public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
-		public static string ToJson(object obj, bool prettyPrint) { return JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions { IncludeFields = true, WriteIndented = prettyPrint }); }
 	}
 
 	public class GUIContent
@@ -256,7 +210,6 @@ namespace UnityEngine
 		public GUIContent content = new GUIContent();
 		public string text { get { return content.text; } set { content.text = value; } }
 		public void OnFocus() { }
-		public void SelectAll() { }
 		public void Copy() { GUIUtility.systemCopyBuffer = content.text; }
 	}
 
@@ -268,12 +221,7 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { java = Stubs.JavaObject.Create(className, args); }
 		public void Call(string methodName, params object[] args) { if (java != null) java.Call(methodName, args); }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default; }
-		public void CallStatic(string methodName, params object[] args) { }
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default; }
-		public FieldType Get<FieldType>(string fieldName) { return default; }
-		public void Set<FieldType>(string fieldName, FieldType val) { }
 		public FieldType GetStatic<FieldType>(string fieldName) { return java != null && java.GetStatic(fieldName) is FieldType v ? v : default; }
-		public void SetStatic<FieldType>(string fieldName, FieldType val) { }
 		public void Dispose() { }
 	}
 

@@ -13,22 +13,18 @@ namespace UnityEngine.Events
 	{
 		internal readonly List<Delegate> calls = new List<Delegate>();
 		public void RemoveAllListeners() { calls.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void Invoke() { foreach (Delegate d in calls.ToArray()) ((UnityAction)d)(); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void Invoke(T0 arg0) { foreach (Delegate d in calls.ToArray()) ((UnityAction<T0>)d)(arg0); }
 	}
 }
@@ -52,7 +48,6 @@ namespace UnityEngine.UI
 
 	public class Graphic : MonoBehaviour
 	{
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class Text : Graphic
@@ -65,7 +60,6 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			public string text { get; set; }
-			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 		}
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -87,8 +81,6 @@ namespace UnityEngine.UI
 			}
 		}
 		public void AddOptions(List<OptionData> options) { this.options.AddRange(options); }
-		public void AddOptions(List<string> options) { foreach (string s in options) this.options.Add(new OptionData(s)); }
-		public void ClearOptions() { options.Clear(); m_value = 0; }
 		public void RefreshShownValue() { captionText = m_value < options.Count ? options[m_value].text : ""; }
 	}
 }
@@ -100,21 +92,14 @@ namespace UnityEngine.Advertisements
 	public class ShowOptions
 	{
 		public Action<ShowResult> resultCallback { get; set; }
-		public string gamerSid { get; set; }
 	}
 
 	public static class Advertisement
 	{
 		public static bool isSupported { get { return true; } }
 		public static bool isInitialized { get; private set; }
-		public static bool isShowing { get { return false; } }
-		public static void Initialize(string gameId) { Initialize(gameId, false); }
 		public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
 		public static bool IsReady() { return isInitialized; }
-		public static bool IsReady(string placementId) { return isInitialized; }
-		public static void Show() { Show(null, null); }
-		public static void Show(string placementId) { Show(placementId, null); }
-		public static void Show(ShowOptions showOptions) { Show(null, showOptions); }
 		public static void Show(string placementId, ShowOptions showOptions)
 		{
 			if (showOptions != null && showOptions.resultCallback != null)
