@@ -7,12 +7,6 @@ using UnityEngine;
 
 public static class Commands
 {
-	/// <summary>
-	/// What an object shows, for `look`: each describer returns a short text or null. The NGUI
-	/// stand-in adds its label text, sprite name, texture and slider value here.
-	/// </summary>
-	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>> { Widgets, Sound };
-
 	public static void Run(string line)
 	{
 		string[] parts = line.Trim().Split(new[] { ' ' }, 2);
@@ -143,11 +137,9 @@ public static class Commands
 	{
 		if (!go.activeSelf) return;
 		List<string> shows = new List<string>();
-		foreach (Func<GameObject, string> d in Describers)
-		{
-			string s = d(go);
+		// What the object shows: its widgets and its sound.
+		foreach (string s in new[] { Widgets(go), Sound(go) })
 			if (!string.IsNullOrEmpty(s)) shows.Add(s);
-		}
 		Console.WriteLine(new string(' ', depth * 2) + go.name + (shows.Count > 0 ? "  " + string.Join("  ", shows) : ""));
 		foreach (Transform child in go.transform) Print(child.gameObject, depth + 1);
 	}
