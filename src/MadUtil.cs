@@ -24,16 +24,14 @@ namespace Mad
 			}
 		}
 
-		private JsonSerializerOptions _options = new JsonSerializerOptions { IncludeFields = true };
-
 		public string jsonStrToJsonObj(IDictionary<string, object> obj)
 		{
-			return JsonSerializer.Serialize(obj, _options);
+			return JsonSerializer.Serialize(obj);
 		}
 
 		public T jsonObjToJsonStr<T>(string json)
 		{
-			return JsonSerializer.Deserialize<T>(json, _options);
+			return JsonUtility.FromJson<T>(json);
 		}
 
 		public string getDeviceUniqueId()
