@@ -58,7 +58,7 @@ namespace UnityEngine
 			building = 0; fillAll = quitSent = quit = inFrame = false;
 			pendingScene = null; pendingOp = null; sceneName = null;
 			SceneLoaded = null; PrefabMade = null; LastException = null;
-			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.cache.Clear(); Screen.Reset();
+			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.cache.Clear(); Screen.Reset(); Random.Reset();
 		}
 
 		/// <summary>One frame: 1/30 s of real time, Step * Time.timeScale of game time.</summary>

@@ -215,6 +215,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
+		// A reset engine (a test's new run) draws the same numbers each time.
+		internal static void Reset() { rng = new System.Random(1); }
 		// Integer Range excludes max; float Range includes it.
 		public static int Range(int min, int max) { return min >= max ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
