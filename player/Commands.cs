@@ -1,4 +1,4 @@
-// The player's commands, one a line: wait S, tap PATH, click TYPE METHOD [ARG …], fsm ACTION [field=value …], key NAME, look [PATH], quit.
+// The player's commands, one a line: wait S, tap PATH, click [PATH:]TYPE METHOD [ARG …], fsm ACTION [field=value …], open NAME, type PATH TEXT, key NAME, look [PATH], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,8 +19,10 @@ public static class Commands
 			case "key": Key(arg); break;
 			case "look": Look(arg); break;
 			case "fsm": Fsm(arg); break;
+			case "open": Open(arg); break;
+			case "type": Type(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD [ARG …], fsm ACTION [field=value …], key NAME, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click [PATH:]TYPE METHOD [ARG …], fsm ACTION [field=value …], open NAME, type PATH TEXT, key NAME, look [PATH], quit)"); break;
 		}
 	}
 
@@ -47,28 +49,55 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// click TYPE METHOD [ARG …]: what a button wired in the scene does: an EventDelegate to METHOD of
-	/// the scene's TYPE component, with the arguments the button's inspector would give it.
+	/// click [PATH:]TYPE METHOD [ARG …]: what a button wired in the scene does: an EventDelegate to
+	/// METHOD of the scene's TYPE component (of the object at PATH when given), with the arguments the
+	/// button's inspector would give it (an object as its path, a Vector3 as x,y,z). A parameter left
+	/// out takes its default; the last argument takes the rest of the line, so it may be a path with spaces.
 	/// </summary>
 	public static void Click(string arg)
 	{
+		GameObject on = null;
+		int colon = arg.IndexOf(':');
+		if (arg.StartsWith("/") && colon > 0)
+		{
+			on = Engine.Lookup(arg.Substring(0, colon));
+			if (on == null) { Console.WriteLine("nothing at " + arg.Substring(0, colon)); return; }
+			arg = arg.Substring(colon + 1);
+		}
 		string[] p = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-		if (p.Length < 2) { Console.WriteLine("click TYPE METHOD [ARG …]"); return; }
-		MonoBehaviour target = Array.Find(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(), b => b.GetType().Name == p[0]);
-		if (target == null) { Console.WriteLine("no " + p[0] + " in the scene"); return; }
+		if (p.Length < 2) { Console.WriteLine("click [PATH:]TYPE METHOD [ARG …]"); return; }
+		MonoBehaviour target = Array.Find(on != null ? on.GetComponents<MonoBehaviour>() : UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(), b => b.GetType().Name == p[0]);
+		if (target == null) { Console.WriteLine("no " + p[0] + (on != null ? " on " + on.name : " in the scene")); return; }
+		int given = p.Length - 2;
+		MethodInfo[] methods = Array.FindAll(target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), m => m.Name == p[1]
+			&& Array.FindAll(m.GetParameters(), a => !a.IsOptional).Length <= given && (given <= m.GetParameters().Length || m.GetParameters().Length > 0));
+		MethodInfo method = Array.Find(methods, m => m.GetParameters().Length == given) ?? (methods.Length > 0 ? methods[0] : null);
+		if (method == null) { Console.WriteLine(p[0] + " has no " + p[1] + " taking " + given + " arguments"); return; }
 		try
 		{
-			if (p.Length == 2) new EventDelegate(target, p[1]).Execute();
+			ParameterInfo[] types = method.GetParameters();
+			if (types.Length == 0) new EventDelegate(target, p[1]).Execute();
 			else
 			{
-				MethodInfo method = Array.Find(target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic),
-					m => m.Name == p[1] && m.GetParameters().Length == p.Length - 2);
-				if (method == null) { Console.WriteLine(p[0] + " has no " + p[1] + " taking " + (p.Length - 2) + " arguments"); return; }
-				ParameterInfo[] types = method.GetParameters();
 				object[] values = new object[types.Length];
 				for (int i = 0; i < types.Length; i++)
-					values[i] = types[i].ParameterType.IsEnum ? Enum.Parse(types[i].ParameterType, p[i + 2])
-						: Convert.ChangeType(p[i + 2], types[i].ParameterType, CultureInfo.InvariantCulture);
+				{
+					if (i >= given) { values[i] = types[i].DefaultValue; continue; }
+					string text = i == types.Length - 1 ? string.Join(" ", p, i + 2, p.Length - i - 2) : p[i + 2];
+					Type t = types[i].ParameterType;
+					if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+					{
+						GameObject go = Engine.Lookup(text);
+						if (go == null) { Console.WriteLine("nothing at " + text); return; }
+						values[i] = t == typeof(GameObject) ? go : go.GetComponent(t);
+					}
+					else if (t == typeof(Vector3))
+					{
+						float[] n = Array.ConvertAll(text.Split(','), f => float.Parse(f, CultureInfo.InvariantCulture));
+						values[i] = new Vector3(n[0], n[1], n[2]);
+					}
+					else values[i] = t.IsEnum ? Enum.Parse(t, text) : Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
+				}
 				method.Invoke(target, values);
 			}
 		}
@@ -78,6 +107,37 @@ public static class Commands
 			Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message);
 		}
 		Engine.Frame();
+	}
+
+	/// <summary>
+	/// open NAME: what a scene button whose FSM opens popup NAME does, as gameMgr's load…PopupPrefab
+	/// methods do: the prefab prefab/popup/NAME at the scene's top, at popupPoision, named NAME.
+	/// </summary>
+	public static void Open(string name)
+	{
+		GameObject at = GameObject.Find("/root/UI Root/popupPoision");
+		GameObject prefab = name.Length == 0 || at == null ? null : Resources.Load("prefab/popup/" + name) as GameObject;
+		if (prefab == null) { Console.WriteLine(at == null ? "no popupPoision in this scene" : "open NAME: NAME is a popup prefab's name"); return; }
+		GameObject popup = (GameObject)UnityEngine.Object.Instantiate(prefab, at.transform.position, Quaternion.identity);
+		popup.transform.name = prefab.name;
+		Engine.Frame();
+	}
+
+	/// <summary>type PATH TEXT: the user types TEXT into the NGUI input at PATH (the longest leading part of the line naming an object); its label shows TEXT.</summary>
+	public static void Type(string arg)
+	{
+		string[] words = arg.Split(' ');
+		for (int n = words.Length; n > 0; n--)
+		{
+			GameObject go = Engine.Lookup(string.Join(" ", words, 0, n));
+			if (go == null) continue;
+			UILabel label = go.GetComponent<UILabel>();
+			if (label == null) { Console.WriteLine("no input at " + go.name); return; }
+			label.text = string.Join(" ", words, n, words.Length - n);
+			Engine.Frame();
+			return;
+		}
+		Console.WriteLine("type PATH TEXT: nothing at " + arg);
 	}
 
 	/// <summary>key NAME: the key (a KeyCode name, e.g. Escape) is down for one frame.</summary>

@@ -40,7 +40,12 @@ public static class FsmCommand
 			catch (FormatException) { Console.WriteLine(words[0] + "." + f.Name + " (" + f.FieldType.Name + ") can't be " + pair.Substring(eq + 1)); return null; }
 		}
 
-		PlayMakerFSM fsm = new GameObject(words[0]).AddComponent<PlayMakerFSM>();
+		// The FSM's object is kept under the root "fsm", apart from the scene's top, where popupMgr
+		// would take an object named "…Popup…" for a popup.
+		GameObject holder = GameObject.Find("/fsm") ?? new GameObject("fsm");
+		GameObject owner = new GameObject(words[0]);
+		owner.transform.SetParent(holder.transform, false);
+		PlayMakerFSM fsm = owner.AddComponent<PlayMakerFSM>();
 		// Each variable field is bound to an FSM variable of its name, as the graph binds them.
 		foreach (FieldInfo f in type.GetFields())
 		{

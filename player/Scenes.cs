@@ -26,6 +26,14 @@ public static class Scenes
 		else if (path.StartsWith("prefab/character/")) Character(prefab);
 		// A notice popup's noticePopup closes the popup itself (its notiPopup).
 		else if (path == "prefab/popup/noticePopup" || path == "prefab/popup/fellowUpGradePopup") prefab.AddComponent<noticePopup>().notiPopup = prefab;
+		else if (path == "prefab/popup/optionPopup") OptionPopup(prefab);
+	}
+
+	/// <summary>The option popup: the parts its code finds by bare name, and the coupon field the user types into.</summary>
+	static void OptionPopup(GameObject popup)
+	{
+		foreach (string name in new[] { "cameraSize", "fbBtn", "gpgPanel", "gcPanel" }) Obj(name, popup);
+		Obj("Label", Obj("Input", Obj("textInput", Obj("coupon", Obj("info", popup))))).AddComponent<UILabel>();
 	}
 
 	/// <summary>SoundList holds the soundMgr, its one-shot AudioSource and the bgm loop source (a prefab of its own).</summary>

@@ -10,11 +10,6 @@ public class GameMgr6To10Tests : InTheGame
 
 	static void Set(string path, string value) { CDTables.instance.SetData(path, value); }
 
-	// A popup a scene FSM opens from its prefab.
-	static void Open(string popup) {
-		Object.Instantiate(Resources.Load("prefab/popup/" + popup)).name = popup;
-	}
-
 	[Fact]
 	public void RebirthResetsTheRunPaysMapaeForTheStageAndGoesToTheTapGame() {
 		gm.currentStage = 20;
@@ -78,11 +73,12 @@ public class GameMgr6To10Tests : InTheGame
 
 	[Fact]
 	public void TwoSummonedStonesFuseIntoALevelTwoStone() {
-		Open("stoneDefenceManagerPopup");
-		gm.stoneSummonBtn();
-		gm.stoneSummonBtn();
-		gm.stoneCompomentBtn(0);
-		gm.stoneCompomentBtn(1);
+		Commands.Run("open stoneDefenceManagerPopup");
+		Commands.Run("click gameMgr stoneManagerInit");
+		Commands.Run("click gameMgr stoneSummonBtn");
+		Commands.Run("click gameMgr stoneSummonBtn");
+		Commands.Run("click gameMgr stoneCompomentBtn 0");
+		Commands.Run("click gameMgr stoneCompomentBtn 1");
 		Engine.Run(2);
 
 		JSONNode stones = User["history"]["stoneDefence"];
@@ -96,7 +92,7 @@ public class GameMgr6To10Tests : InTheGame
 
 	[Fact]
 	public void AStoneUpgradeTakesSoulStonesForTheLevel() {
-		Open("stoneDefenceManagerPopup");
+		Commands.Run("open stoneDefenceManagerPopup");
 		Set("tables/user/soulStone", "100");
 		Set("tables/user/history/stoneDefence/stoneList/0/lv", "2");
 
@@ -107,6 +103,27 @@ public class GameMgr6To10Tests : InTheGame
 		Assert.Equal(3, User["history"]["stoneDefence"]["stoneList"][0]["lv"].AsInt);
 		Assert.Equal("80", Label("stoneDefenceManagerPopup/panel/stonePay/stoneLabel"));
 		Assert.Equal("30", Label("stoneDefenceManagerPopup/panel/stoneUpgrade/stoneUpgradeScroll/0/btn/value"));
+	}
+
+	[Fact]
+	public void TheRelicListShowsTheOwnedRelicsSortsThemBothWaysAndOpensARelicsInfo() {
+		gm.relicAddAndLevelup(3);
+		gm.relicAddAndLevelup(0);
+		Commands.Run("open relicUserListPopup");
+		Commands.Run("click gameMgr relicUserListPopupInitializeInit");
+
+		string list = "relicUserListPopup/panel/";
+		Assert.Equal("2/" + CDTables.rootJson["relicInfo"]["relicArray"].Count, Label(list + "count"));
+		Assert.Equal("Lv 1/10", Label(list + "relicScorll/3/lv"));
+		// The saved sort state 0 puts the lower index on top; state 1 the higher.
+		Commands.Run("click gameMgr relicSort");
+		Assert.True(GameObject.Find(list + "relicScorll/0").transform.localPosition.y > GameObject.Find(list + "relicScorll/3").transform.localPosition.y);
+		gm.relicSortState = 1;
+		Commands.Run("click gameMgr relicSort");
+		Assert.True(GameObject.Find(list + "relicScorll/0").transform.localPosition.y < GameObject.Find(list + "relicScorll/3").transform.localPosition.y);
+
+		Commands.Run("click gameMgr loadRelicInfoPopupPrefab " + list + "relicScorll/3");
+		Assert.NotNull(GameObject.Find("relicInfoPopup"));
 	}
 
 	[Fact]
@@ -170,9 +187,9 @@ public class GameMgr6To10Tests : InTheGame
 
 	[Fact]
 	public void TheSmugglerShopRerollsTwoGradeFourFellowsAndFourRelicsForSale() {
-		gm.setSmugglerShopUpdate(0);
-		Open("smugglerShopPopup");
-		gm.smugglerShopInitStart();
+		// A new player's shop is rolled when the game starts.
+		Commands.Run("open smugglerShopPopup");
+		Commands.Run("click gameMgr smugglerShopInitStart");
 
 		JSONNode list = User["history"]["smugglerShop"]["smugglerShopList"];
 		Assert.NotEqual(list[0]["prefab"].Value, list[1]["prefab"].Value);

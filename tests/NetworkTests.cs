@@ -40,8 +40,8 @@ public class CouponTests : InTheGame
 	[Fact]
 	public void ACouponPaysOnceAndIsRefusedTheSecondTime() {
 		int cash = User["cash"].AsInt;
-		GameObject option = new GameObject("optionPopup") { isPlaceholder = true };
-		option.transform.Find("info/coupon/textInput/Input/Label").GetComponent<UILabel>().text = "WELCOME";
+		Commands.Run("open optionPopup");
+		Commands.Run("type optionPopup/info/coupon/textInput/Input/Label WELCOME");
 
 		Commands.Run("fsm couponInput");
 		Engine.Run(0.5f);

@@ -81,16 +81,19 @@ public class JobsPlayMakerTests : InTheGame
 	}
 
 	[Fact]
-	public void TheOptionPopupsSoundButtonMutesTheSoundAndRemembersIt()
+	public void TheOptionPopupsButtonsMuteAndSizeTheCameraAndBackClosesIt()
 	{
-		// The option popup prefab, as its FSM opens it.
-		GameObject popup = new GameObject("optionPopup") { isPlaceholder = true };
-		foreach (string part in new[] { "cameraSize", "fbBtn", "gpgPanel", "gcPanel" }) popup.transform.Find(part);
+		Commands.Run("open optionPopup");
 		Commands.Run("fsm optionPopupInitialize");
-		Commands.Run("tap /optionPopup/soundOffBtn");
+		Commands.Run("tap optionPopup/soundOffBtn");
+		Commands.Run("tap cameraSize/sizeBtn3");
 
 		Assert.Equal(1, PlayerPrefs.GetInt(globalGameData.soundOption));
 		Assert.True(soundMgr.instance.GetComponent<AudioSource>().mute);
+		Assert.Equal(3, PlayerPrefs.GetInt(globalGameData.cameraSizeOption));
+		Assert.Equal(1.2f, gameMgr.instance.cameraSize.orthographicSize);
+		Commands.Run("key Escape");
+		Assert.Null(GameObject.Find("optionPopup"));
 	}
 }
 

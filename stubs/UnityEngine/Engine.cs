@@ -137,7 +137,7 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		/// <summary>An existing object by path from a root ("/root/UI Root/x" or "root/UI Root/x"); creates nothing.</summary>
+		/// <summary>An existing object by path from a root ("/root/UI Root/x" or "root/UI Root/x"), else, without a leading '/', as GameObject.Find finds it ("optionPopup/info"); creates nothing.</summary>
 		public static GameObject Lookup(string path)
 		{
 			string[] segs = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
@@ -148,7 +148,7 @@ namespace UnityEngine
 				Transform t = FindPath(r.tr, string.Join("/", segs, 1, segs.Length - 1), false);
 				if (t is object) return t.go;
 			}
-			return null;
+			return path.StartsWith("/") ? null : Find(path, false);
 		}
 
 		// ---- scenes ----
