@@ -73,6 +73,26 @@ public class SceneTests : FreshData
 	}
 
 	[Fact]
+	public void AJapaneseDeviceGetsTheLoadingStoryAndStageTextsInJapanese()
+	{
+		string old = Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE");
+		Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", "Japanese");
+		try { Load("mainTitle", 1); }
+		finally { Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", old); }
+		Load("loading", 3.1f);
+		Assert.StartsWith("ロード中 ", GameObject.Find("/root/UI Root/loadingText").GetComponent<UILabel>().text);
+		Engine.Run(Engine.AsyncLoadSeconds - 1);
+		Assert.Equal("本が破れてモンスターが飛び出した！", GameObject.Find("/root/game Root/player/speech").GetComponent<UILabel>().text);
+		Engine.Run(9);
+
+		Assert.Equal("第1巻：破れた本", GameObject.Find("/root/UI Root/uiCamera/main/topUi/topTextBg/titleLabel").GetComponent<UILabel>().text);
+		Assert.Equal("1階", GameObject.Find("/root/UI Root/uiCamera/main/topUi/topTextBg/stageLabel").GetComponent<UILabel>().text);
+		foreach (JSONNode text in CDTables.rootJson["language"]["arrayTranslation"].Childs)
+			foreach (string language in new[] { "kr", "en", "jp", "tw", "cn", "es", "de", "id", "fr" })
+				Assert.NotEqual("", text[language].Value.Trim());
+	}
+
+	[Fact]
 	public void BackAtTheTitleOpensTheQuitPopupAndBackAgainClosesIt()
 	{
 		Load(Scenes.Boot, 1);
