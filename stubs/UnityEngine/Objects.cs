@@ -100,14 +100,18 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
 
-		// On a placeholder, a component asked for is added: the prefab would have had it.
+		// On a placeholder, a component asked for (GetComponent, GetComponents) is added: the prefab would have had it.
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c;
 			return isPlaceholder && !destroyed && Engine.CanAdd(type) ? AddComponent(type) : null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component[] GetComponents(Type type) { return comps.FindAll(c => type.IsInstanceOfType(c)).ToArray(); }
+		public Component[] GetComponents(Type type)
+		{
+			Component[] found = comps.FindAll(c => type.IsInstanceOfType(c)).ToArray();
+			return found.Length == 0 && isPlaceholder && !destroyed && Engine.CanAdd(type) ? new[] { AddComponent(type) } : found;
+		}
 		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
