@@ -10,6 +10,7 @@ public static class Program
 	{
 		Scenes.Register();
 		Engine.SceneLoaded = (name, built) => Console.WriteLine(built ? "scene " + name + " loaded" : "scene " + name + " is not built yet");
+		HutongGames.PlayMaker.Fsm.EventGot = (fsm, name) => Console.WriteLine(fsm.Name + " got " + name);
 		SceneManager.LoadScene(Scenes.Boot);
 		Engine.Frame();
 		string line;

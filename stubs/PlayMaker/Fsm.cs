@@ -1,7 +1,7 @@
 // Stand-in for PlayMaker (HutongGames.PlayMaker): the FSM and its actions. FSM graphs are scene data
 // and are not written, so an FSM here runs one state: its actions get OnEnter, then OnUpdate each
-// frame until they Finish. An event sent to the FSM is recorded and, as the graph's transition
-// would, leaves the state (OnExit).
+// frame until they Finish. An event sent to the FSM is recorded (and told to EventGot) and, as the
+// graph's transition would, leaves the state (OnExit).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,6 +25,9 @@ namespace HutongGames.PlayMaker
 
 		/// <summary>Stand-in hook: the last events this FSM got, oldest first.</summary>
 		public readonly List<string> lastEvents = new List<string>();
+
+		/// <summary>Stand-in hook: told of each event an FSM gets, as it arrives (the player prints it).</summary>
+		public static Action<Fsm, string> EventGot;
 
 		List<FsmStateAction> actions = new List<FsmStateAction>();
 		bool inState;
@@ -83,6 +86,8 @@ namespace HutongGames.PlayMaker
 			if (string.IsNullOrEmpty(fsmEventName))
 				return;
 			lastEvents.Add(fsmEventName);
+			if (EventGot != null)
+				EventGot(this, fsmEventName);
 			if (lastEvents.Count > 16)
 				lastEvents.RemoveAt(0);
 			ExitState();
