@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -92,13 +93,14 @@ public static class Commands
 	static string Widgets(GameObject go)
 	{
 		List<string> shows = new List<string>();
-		foreach (UIWidget w in go.GetComponents<UIWidget>())
+		// The components the object has: GetComponents<T> would add a T to a placeholder.
+		foreach (UIWidget w in go.GetComponents<Component>().OfType<UIWidget>())
 		{
 			if (w is UILabel l && !string.IsNullOrEmpty(l.text)) shows.Add("\"" + l.text + "\"");
 			else if (w is UISprite s && !string.IsNullOrEmpty(s.spriteName)) shows.Add("sprite " + s.spriteName + (s.fillAmount < 1f ? " fill " + Number(s.fillAmount) : ""));
 			else if (w is UITexture t && t.mainTexture != null) shows.Add("texture " + t.mainTexture.name);
 		}
-		foreach (UIProgressBar b in go.GetComponents<UIProgressBar>())
+		foreach (UIProgressBar b in go.GetComponents<Component>().OfType<UIProgressBar>())
 			shows.Add("value " + Number(b.value));
 		return string.Join("  ", shows);
 	}
@@ -106,12 +108,32 @@ public static class Commands
 	/// <summary>What an AudioSource plays: its clip while playing, and whether it is muted.</summary>
 	static string Sound(GameObject go)
 	{
-		AudioSource a = go.GetComponents<AudioSource>().Length > 0 ? go.GetComponents<AudioSource>()[0] : null;
+		AudioSource a = go.GetComponents<Component>().OfType<AudioSource>().FirstOrDefault();
 		if (a == null) return null;
 		return (a.isPlaying && a.clip != null ? "playing " + a.clip.name : "") + (a.mute ? " muted" : "");
 	}
 
-	static string Number(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
+	/// <summary>
+	/// What look PATH adds for the object at PATH itself: its local position and rotation, its
+	/// widget's colour (r,g,b), alpha and size, its AudioSource's volume; on the UI root, NGUI's
+	/// sound volume (what NGUI plays the UI's sounds at).
+	/// </summary>
+	static string Details(GameObject go)
+	{
+		List<string> shows = new List<string> { "position " + Vector(go.transform.localPosition), "rotation " + Vector(go.transform.localEulerAngles) };
+		foreach (UIWidget w in go.GetComponents<Component>().OfType<UIWidget>())
+			shows.Add("colour " + Number(w.color.r) + "," + Number(w.color.g) + "," + Number(w.color.b) + "  alpha " + Number(w.alpha) + "  size " + w.width + "x" + w.height);
+		foreach (AudioSource a in go.GetComponents<Component>().OfType<AudioSource>())
+			shows.Add("volume " + Number(a.volume));
+		if (go.GetComponents<Component>().OfType<UIRoot>().Any())
+			shows.Add("sound volume " + Number(NGUITools.soundVolume));
+		return string.Join("  ", shows);
+	}
+
+	static string Vector(Vector3 v) { return Number(v.x) + "," + Number(v.y) + "," + Number(v.z); }
+
+	// Rounded first, so a -0.001 shows as 0, not -0.
+	static string Number(float f) { return (Math.Round(f, 2) + 0.0).ToString("0.##", CultureInfo.InvariantCulture); }
 
 	/// <summary>fsm ACTION [field=value …]: an FSM on a new object runs the PlayMaker action (FsmCommand).</summary>
 	public static PlayMakerFSM Fsm(string arg)
@@ -130,15 +152,15 @@ public static class Commands
 		}
 		GameObject go = Engine.Lookup(path);
 		if (go == null || !go.activeInHierarchy) Console.WriteLine("nothing at " + path);
-		else Print(go, 0);
+		else Print(go, 0, true);
 	}
 
-	static void Print(GameObject go, int depth)
+	static void Print(GameObject go, int depth, bool itself = false)
 	{
 		if (!go.activeSelf) return;
 		List<string> shows = new List<string>();
-		// What the object shows: its widgets and its sound.
-		foreach (string s in new[] { Widgets(go), Sound(go) })
+		// What the object shows: its widgets and its sound; for the object at PATH, its details too.
+		foreach (string s in new[] { Widgets(go), Sound(go), itself ? Details(go) : null })
 			if (!string.IsNullOrEmpty(s)) shows.Add(s);
 		Console.WriteLine(new string(' ', depth * 2) + go.name + (shows.Count > 0 ? "  " + string.Join("  ", shows) : ""));
 		foreach (Transform child in go.transform) Print(child.gameObject, depth + 1);
