@@ -1,8 +1,10 @@
-// The player's `fsm ACTION [field=value …]` command: a PlayMaker FSM on a new object runs one action
-// of src's HutongGames.PlayMaker.Actions, as a state of a scene's FSM graph would.
+// The player's `fsm ACTION [in=NAME] [field=value …]` command: a PlayMaker FSM on a new object (or
+// the one an earlier line named) runs one action of src's HutongGames.PlayMaker.Actions, as a state
+// of a scene's FSM graph would.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using HutongGames.PlayMaker;
 using UnityEngine;
@@ -12,8 +14,10 @@ public static class FsmCommand
 	/// <summary>
 	/// Reset, then the fields as PlayMaker's loader leaves them (no null variable), then the given
 	/// fields (text: a number, word, path, "x,y,z", array items split by ';'), then OnEnter and
-	/// OnUpdate each frame while the action runs (up to 10 s). Prints the events the FSM got.
-	/// Returns the FSM, or null when the action or a field is unknown.
+	/// OnUpdate each frame while the action runs (up to 10 s); prints the variables it stores. The
+	/// FSM is named after the action, or NAME with in=NAME; in=NAME of an FSM an earlier line made
+	/// runs the action as its next state, so its variables and /JS/ store carry over. Returns the
+	/// FSM, or null when the action or a field is unknown.
 	/// </summary>
 	public static PlayMakerFSM Run(string arg)
 	{
@@ -31,6 +35,9 @@ public static class FsmCommand
 		for (int i = 1; i < words.Count; i++)
 			if (words[i].Contains("=") || pairs.Count == 0) pairs.Add(words[i]);
 			else pairs[pairs.Count - 1] += " " + words[i];
+		string name = words[0];
+		int named = pairs.FindIndex(p => p.StartsWith("in="));
+		if (named >= 0) { name = pairs[named].Substring(3); pairs.RemoveAt(named); }
 		foreach (string pair in pairs)
 		{
 			int eq = pair.IndexOf('=');
@@ -40,7 +47,10 @@ public static class FsmCommand
 			catch (FormatException) { Console.WriteLine(words[0] + "." + f.Name + " (" + f.FieldType.Name + ") can't be " + pair.Substring(eq + 1)); return null; }
 		}
 
-		PlayMakerFSM fsm = new GameObject(words[0]).AddComponent<PlayMakerFSM>();
+		// The latest FSM of that name an earlier line made, else a new one.
+		GameObject owner = Engine.Roots.LastOrDefault(r => r.name == name && r.GetComponents<Component>().OfType<PlayMakerFSM>().Any(f => f.FsmName == name));
+		PlayMakerFSM fsm = owner != null ? owner.GetComponents<Component>().OfType<PlayMakerFSM>().First(f => f.FsmName == name) : new GameObject(name).AddComponent<PlayMakerFSM>();
+		fsm.FsmName = name;
 		// Each variable field is bound to an FSM variable of its name, as the graph binds them.
 		foreach (FieldInfo f in type.GetFields())
 		{
@@ -53,8 +63,10 @@ public static class FsmCommand
 		catch (Exception e) { Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message + " (" + e.StackTrace.Split('\n')[0].Trim() + ")"); }
 		for (int i = 0; i < 300 && fsm.Fsm.IsRunning && !Engine.quit; i++)
 			Engine.Frame();
-		if (fsm.Fsm.lastEvents.Count > 0)
-			Console.WriteLine("events: " + string.Join(", ", fsm.Fsm.lastEvents));
+		// What a get action stored: its variable fields.
+		foreach (FieldInfo f in type.GetFields())
+			if (f.GetValue(action) is NamedVariable v && f.GetCustomAttribute<UIHintAttribute>()?.Hint == UIHint.Variable)
+				Console.WriteLine(v.Name + " = " + Convert.ToString(v.RawValue is float n ? Math.Round(n, 4) : v.RawValue, CultureInfo.InvariantCulture));
 		return fsm;
 	}
 
