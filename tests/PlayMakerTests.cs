@@ -92,6 +92,27 @@ public class JobsPlayMakerTests : InTheGame
 		Assert.Equal(1, PlayerPrefs.GetInt(globalGameData.soundOption));
 		Assert.True(soundMgr.instance.GetComponent<AudioSource>().mute);
 	}
+
+	[Fact]
+	public void ATweenSetOnASceneObjectMovesItWhenPlayed()
+	{
+		// The button's prefab is not written: its placeholder answers GetComponents with the tween asked for.
+		string button = "/root/UI Root/uiCamera/main/topUi/gpgBtn";
+		Commands.Run("fsm NguiSetTweenPosition tweenTarget=" + button + " from=0,0,0 to=0,200,0");
+		Commands.Run("fsm NguiTweenPlay gameObject=" + button + " behaviour=TweenPosition waitFinish=true");
+
+		Assert.Equal(new Vector3(0, 200, 0), GameObject.Find(button).transform.localPosition);
+	}
+
+	[Fact]
+	public void SerializeShowsWhatAnEarlierActionOfTheSameFsmStoredUnderJs()
+	{
+		string label = "/root/UI Root/uiCamera/main/ui/userInfo/cash/cashLabel";
+		Commands.Run("fsm NguiSpriteGetFillMount in=card gameObject=/root/UI Root/uiCamera/main/topUi/gpgBtn/btn storeJs=/JS/row/fill");
+		Commands.Run("fsm NguiSerializeList in=card wigets=" + label + " jsNames=/JS/row/fill");
+
+		Assert.Equal("1", Label(label));
+	}
 }
 
 /// <summary>The NGUI PlayMaker actions of src, each run by the player's `fsm` command on widgets a scene would hold, and the /DB and /JS keys the actions read.</summary>
