@@ -65,7 +65,7 @@ public static class FsmCommand
 			Engine.Frame();
 		// What a get action stored: its variable fields.
 		foreach (FieldInfo f in type.GetFields())
-			if (f.GetValue(action) is NamedVariable v && f.GetCustomAttribute<UIHintAttribute>()?.Hint == UIHint.Variable)
+			if (f.GetValue(action) is NamedVariable v && !v.IsNone && f.GetCustomAttribute<UIHintAttribute>()?.Hint == UIHint.Variable)
 				Console.WriteLine(v.Name + " = " + Convert.ToString(v.RawValue is float n ? Math.Round(n, 4) : v.RawValue, CultureInfo.InvariantCulture));
 		return fsm;
 	}
