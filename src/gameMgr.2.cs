@@ -165,7 +165,6 @@ public partial class gameMgr : MonoBehaviour
 		userCashUpdate();
 		userGoldUpdate();
 		userEventPayUpdate();
-		checkAllEvent();
 
 		// The stone level update on this path runs only once, guarded by the history flag.
 		if(CDTables.rootJson ["tables"] ["user"] ["history"] ["stoneDefenceFirstResult"].AsBool == false)
@@ -183,6 +182,7 @@ public partial class gameMgr : MonoBehaviour
 		playerFreeViewObj = freeViewPlayerObject.GetComponent<playerCtrl>();
 		playerFreeViewObj._characterCtrl._aniMgr.setIdleAni();
 		playerFreeViewObj._characterCtrl._playerStartAni = true;
+		checkAllEvent();
 
 		iapInitialize();
 

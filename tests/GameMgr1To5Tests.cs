@@ -131,6 +131,16 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(User["cartoonSaintDungeon"]["indieDungeon"]["prefab"].Value, User["fellowBook"][0].Value);
 	}
 
+	// A game started in the event's step 3 (eventStep2) runs its start to the end
+	[Fact]
+	public void AGameStartedAtEventStep3FinishesItsStart()
+	{
+		gameMgr gm = Game(u => u["eventInfo"]["eventStep"].AsInt = 3);
+
+		Assert.Equal(eventMgr.EEVENTSTEP.eventStep2, eventMgr.instance.currentEventStep);
+		Assert.Equal(stringMgr.instance.getJsonToStringData("autoSkill"), gm.autoSkillLabel.text);
+	}
+
 	// J10
 	[Fact]
 	public void SpeedUpRunsTheGameAtTwiceTheSpeedForItsTime()
