@@ -39,6 +39,16 @@ public class JobsPlayMakerTests : InTheGame
 	}
 
 	[Fact]
+	public void EnteringWithNoSelectedObjectTakesTheDungeonType()
+	{
+		Commands.Run("fsm dungeonEnter dungeonType=1 freeEnter=true");
+		Engine.Run(1);
+
+		Assert.True(gameMgr.instance.isDungeon);
+		Assert.Equal(dungeonManager.EDUNGEONTYPE.stoneDefence, dungeonManager.instance.dungeonType);
+	}
+
+	[Fact]
 	public void AFellowJoinsTheFightAndItsButtonShowsLeave()
 	{
 		OwnFellow("enemy1", 1);

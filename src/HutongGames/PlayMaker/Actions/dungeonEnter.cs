@@ -31,7 +31,7 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             dungeonManager.EDUNGEONTYPE type = (dungeonManager.EDUNGEONTYPE)dungeonType.Value;
-            if(selectObj != null && dungeonType.Value >= 0)
+            if(selectObj.Value != null && dungeonType.Value >= 0)
             {
                 switch (System.Convert.ToString(selectObj.Value.name))
                 {
