@@ -99,8 +99,8 @@ public static class Scenes
 	/// A fighter: a Spine body with its renderer, a trigger box (its size is the attack range),
 	/// characterCtrl with animationMgr, the "hp" bar and "speech" bubble; effects show at the
 	/// character. The hero carries playerCtrl and the attachment control; the gargoyle is the
-	/// portal; every other character is an enemy (bosses with bossCtrl), its side set again at run
-	/// time when it is spawned as a boss or fellow.
+	/// portal; every other character is an enemy (bosses with bossCtrl, saints also with bossExtend),
+	/// its side set again at run time when it is spawned as a boss or fellow.
 	/// </summary>
 	static void Character(GameObject go)
 	{
@@ -125,6 +125,9 @@ public static class Scenes
 		go.AddComponent<enemyCtrl>();
 		if (go.name == "gargoyle") go.AddComponent<potalCtrl>();
 		else if (go.name.StartsWith("boss")) go.AddComponent<bossCtrl>();
+		// A saint (the first boss of a package dungeon, the data says) carries the saint part.
+		foreach (DMSimpleJSON.JSONNode dungeon in CDTables.rootJson["playData"]["cartoonNormalDungeon"].Childs)
+			if (dungeon["bossList"][0].Value == go.name) go.AddComponent<bossExtend>();
 	}
 
 	/// <summary>

@@ -117,6 +117,23 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.True(gm.buffLabel.gameObject.activeSelf);
 	}
 
+	// J8: a new summon brings the saint (it carries bossExtend) with its buff; it leaves when the summon time is over
+	[Fact]
+	public void ASummonedSaintBringsItsBuffAndLeavesWhenTheSummonTimeIsOver()
+	{
+		gameMgr gm = Game();
+		Commands.Run("fsm dungeonOpenComplete jsSelectObj=indieDungeon");
+		Commands.Run("click gameMgr startSkillBtn skillSummon");
+		Commands.Run("click playerCtrl summonBtn");
+
+		Engine.Run(globalGameData.summonTime - 2);
+		Assert.Contains(gm.playerPool, p => p != null && p.name == "boss32");
+		Assert.Equal(gameMgr.ESAINTBUFF.indie, gm._saintBuff);
+		Engine.Run(3);
+		Assert.DoesNotContain(gm.playerPool, p => p != null && p.name == "boss32");
+		Assert.Equal(gameMgr.ESAINTBUFF.none, gm._saintBuff);
+	}
+
 	// J9
 	[Fact]
 	public void OpeningAPackageDungeonUnlocksItAndEquipsItsSaint()
