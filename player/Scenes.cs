@@ -134,7 +134,7 @@ public static class Scenes
 	/// The game: gameMgr with characterStateDataMgr and inputMgr, followCam on the main camera, the
 	/// portrait UI (the landscape one hidden), the game at normal speed (x2 is a timed boost) and
 	/// the game root with its map and spawn points (5 rows a side, 2 portals, 5 story places; the
-	/// code skips index 0, the container).
+	/// code skips index 0, the container), and its storyManager.
 	/// </summary>
 	public static void BuildCartoonDungeon()
 	{
@@ -173,6 +173,8 @@ public static class Scenes
 		game.gameSpeed = globalGameData.gameOriginSpeed;
 		mgr.AddComponent<characterStateDataMgr>();
 		mgr.AddComponent<inputMgr>();
+		// The scene holds its storyManager, so its Start has read the story table before a stage clear asks it.
+		_ = storyManager.instance;
 	}
 
 	/// <summary>count points "1".."count" under a new container, rows 20 apart going down from y -200.</summary>

@@ -148,6 +148,17 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(User["cartoonSaintDungeon"]["indieDungeon"]["prefab"].Value, User["fellowBook"][0].Value);
 	}
 
+	// J6: the first stage clear after a restart plays the chapter story of the stage it reaches
+	[Fact]
+	public void TheFirstStageClearAfterARestartPlaysItsChapterStory()
+	{
+		gameMgr gm = Game(u => u["currentStage"] = "2");
+		gm.nextStageClear();
+		Engine.Run(2);
+
+		Assert.Equal(2, User["history"]["storyStep"].AsInt);
+	}
+
 	// A game started in the event's step 3 (eventStep2) runs its start to the end
 	[Fact]
 	public void AGameStartedAtEventStep3FinishesItsStart()
