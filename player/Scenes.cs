@@ -25,7 +25,7 @@ public static class Scenes
 		if (path == "prefab/sound/SoundList") SoundList(prefab);
 		else if (path.StartsWith("prefab/character/")) Character(prefab);
 		// A notice popup's noticePopup closes the popup itself (its notiPopup).
-		else if (path == "prefab/popup/noticePopup" || path == "prefab/popup/fellowUpGradePopup") prefab.AddComponent<noticePopup>().notiPopup = prefab;
+		else if (path == "prefab/popup/noticePopup" || path == "prefab/popup/fellowUpGradePopup" || path == "prefab/popup/linkPopup") prefab.AddComponent<noticePopup>().notiPopup = prefab;
 	}
 
 	/// <summary>SoundList holds the soundMgr, its one-shot AudioSource and the bgm loop source (a prefab of its own).</summary>
