@@ -92,6 +92,12 @@ public class DsHttpsObject : MonoBehaviour
 		}
 	}
 
+	// The player quits: the game server's clock goes on to the end of the run.
+	void OnApplicationQuit()
+	{
+		Stubs.GameServer.End();
+	}
+
 	private void setError(int id, int status, string msg)
 	{
 		HttpRequestError error = new HttpRequestError();

@@ -167,6 +167,15 @@ namespace Stubs
 			return (long)clock;
 		}
 
+		/// <summary> The run ends: the stored clock is carried to this moment, so the next run goes on from here. </summary>
+		public static void End()
+		{
+			if (!File.Exists(StatePath)) return;
+			JsonObject state = Load();
+			Tick(state);
+			Save(state);
+		}
+
 		static JsonObject Load()
 		{
 			if (File.Exists(StatePath)) return JsonNode.Parse(File.ReadAllText(StatePath)).AsObject();
