@@ -14,13 +14,14 @@ public static class Commands
 		switch (parts[0])
 		{
 			case "wait": Wait(arg); break;
+			case "pause": Pause(arg); break;
 			case "tap": Tap(arg); break;
 			case "click": Click(arg); break;
 			case "key": Key(arg); break;
 			case "look": Look(arg); break;
 			case "fsm": Fsm(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD [ARG …], fsm ACTION [field=value …], key NAME, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click TYPE METHOD [ARG …], fsm ACTION [field=value …], pause S, key NAME, look [PATH], quit)"); break;
 		}
 	}
 
@@ -30,6 +31,15 @@ public static class Commands
 		float s;
 		if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s) || s < 0) { Console.WriteLine("wait S: S is a number of seconds"); return; }
 		Engine.Run(s);
+	}
+
+	/// <summary>pause S: the app goes to the background for S seconds (the game server's clock moves on) and comes back.</summary>
+	public static void Pause(string arg)
+	{
+		float s;
+		if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s) || s < 0) { Console.WriteLine("pause S: S is a number of seconds"); return; }
+		Engine.Pause(s);
+		Engine.Frame();
 	}
 
 	/// <summary>

@@ -169,6 +169,21 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(stringMgr.instance.getJsonToStringData("autoSkill"), gm.autoSkillLabel.text);
 	}
 
+	// The app away for more than 10 minutes: the pause saves the local clock, the return reads the time away and shows the not-connected popup
+	[Fact]
+	public void ElevenMinutesAwayShowTheNotConnectedPopup()
+	{
+		gameMgr gm = Game(u => u["bestStage"] = "5");
+		Engine.Run(2);
+		int local = gm.LOCAL_SECOND;
+		Commands.Run("pause 700");
+		Assert.Equal(local, User["noConnectTime"].AsInt);
+		Engine.Run(1);
+
+		Assert.InRange(User["resultTime"].AsInt, 700, 705);
+		Assert.NotNull(GameObject.Find("notConnectResultPopup"));
+	}
+
 	// J10
 	[Fact]
 	public void SpeedUpRunsTheGameAtTwiceTheSpeedForItsTime()

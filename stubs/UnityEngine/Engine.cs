@@ -127,6 +127,18 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// The app goes to the background and comes back after `seconds`: OnApplicationPause(true) to
+		/// every script, no frame meanwhile while real time (realtimeSinceStartup) moves on, then
+		/// OnApplicationPause(false).
+		/// </summary>
+		public static void Pause(float seconds)
+		{
+			foreach (MonoBehaviour b in LiveBehaviours()) Call(b, "OnApplicationPause", true, false);
+			Time.ut += seconds;
+			foreach (MonoBehaviour b in LiveBehaviours()) Call(b, "OnApplicationPause", false, false);
+		}
+
 		/// <summary>Ends the run as the Unity player does: OnApplicationQuit to every script, PlayerPrefs saved.</summary>
 		public static void Quit()
 		{
