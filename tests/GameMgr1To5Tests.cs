@@ -81,6 +81,19 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(gold, User["gold"].Value);
 	}
 
+	// J7: on a normal stage from table step 100 on (mission 2), the enemy portal warns after 35 s
+	[Fact]
+	public void FromStep100ANormalStagesPortalWarns()
+	{
+		gameMgr gm = Game(u => u["currentMission"] = "1");
+		characterCtrl hero = gm.playerCharacterObj.GetComponent<characterCtrl>();
+		hero._hp = hero._totalHp = new numUnitAlphabet("1000000000000000000000000");
+		Engine.Run(35.5f);
+
+		Assert.Equal(100, gm.getCurrentStageStep());
+		Assert.True(gm.warningBg.activeSelf);
+	}
+
 	// J7: in a dungeon (and from table step 100 on) the enemy portal warns after 35 s, and its gargoyles hit 2 s after the warning
 	[Fact]
 	public void InADungeonThePortalWarnsAndItsGargoylesHitTheHero()
