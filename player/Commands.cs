@@ -1,4 +1,4 @@
-// The player's commands, one a line: wait S, tap PATH, click [PATH:]TYPE METHOD [ARG …], fsm ACTION [in=NAME] [field=value …], open NAME, type PATH TEXT, key NAME, look [PATH], quit.
+// The player's commands, one a line: wait S, tap PATH, click [PATH:]TYPE METHOD [ARG …], fsm ACTION [in=NAME] [field=value …], open NAME, type PATH TEXT, pause S, key NAME, look [PATH], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +15,7 @@ public static class Commands
 		switch (parts[0])
 		{
 			case "wait": Wait(arg); break;
+			case "pause": Pause(arg); break;
 			case "tap": Tap(arg); break;
 			case "click": Click(arg); break;
 			case "key": Key(arg); break;
@@ -23,7 +24,7 @@ public static class Commands
 			case "open": Open(arg); break;
 			case "type": Type(arg); break;
 			case "quit": Engine.Quit(); break;
-			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click [PATH:]TYPE METHOD [ARG …], fsm ACTION [in=NAME] [field=value …], open NAME, type PATH TEXT, key NAME, look [PATH], quit)"); break;
+			default: Console.WriteLine("unknown command: " + parts[0] + " (wait S, tap PATH, click [PATH:]TYPE METHOD [ARG …], fsm ACTION [in=NAME] [field=value …], open NAME, type PATH TEXT, pause S, key NAME, look [PATH], quit)"); break;
 		}
 	}
 
@@ -33,6 +34,15 @@ public static class Commands
 		float s;
 		if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s) || s < 0) { Console.WriteLine("wait S: S is a number of seconds"); return; }
 		Engine.Run(s);
+	}
+
+	/// <summary>pause S: the app goes to the background for S seconds (the game server's clock moves on) and comes back.</summary>
+	public static void Pause(string arg)
+	{
+		float s;
+		if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out s) || s < 0) { Console.WriteLine("pause S: S is a number of seconds"); return; }
+		Engine.Pause(s);
+		Engine.Frame();
 	}
 
 	/// <summary>

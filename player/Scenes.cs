@@ -25,7 +25,7 @@ public static class Scenes
 		if (path == "prefab/sound/SoundList") SoundList(prefab);
 		else if (path.StartsWith("prefab/character/")) Character(prefab);
 		// A notice popup's noticePopup closes the popup itself (its notiPopup).
-		else if (path == "prefab/popup/noticePopup" || path == "prefab/popup/fellowUpGradePopup") prefab.AddComponent<noticePopup>().notiPopup = prefab;
+		else if (path == "prefab/popup/noticePopup" || path == "prefab/popup/fellowUpGradePopup" || path == "prefab/popup/linkPopup") prefab.AddComponent<noticePopup>().notiPopup = prefab;
 		else if (path == "prefab/popup/optionPopup") OptionPopup(prefab);
 	}
 
@@ -107,8 +107,8 @@ public static class Scenes
 	/// A fighter: a Spine body with its renderer, a trigger box (its size is the attack range),
 	/// characterCtrl with animationMgr, the "hp" bar and "speech" bubble; effects show at the
 	/// character. The hero carries playerCtrl and the attachment control; the gargoyle is the
-	/// portal; every other character is an enemy (bosses with bossCtrl), its side set again at run
-	/// time when it is spawned as a boss or fellow.
+	/// portal; every other character is an enemy (bosses with bossCtrl, saints also with bossExtend),
+	/// its side set again at run time when it is spawned as a boss or fellow.
 	/// </summary>
 	static void Character(GameObject go)
 	{
@@ -133,13 +133,16 @@ public static class Scenes
 		go.AddComponent<enemyCtrl>();
 		if (go.name == "gargoyle") go.AddComponent<potalCtrl>();
 		else if (go.name.StartsWith("boss")) go.AddComponent<bossCtrl>();
+		// A saint (the first boss of a package dungeon, the data says) carries the saint part.
+		foreach (DMSimpleJSON.JSONNode dungeon in CDTables.rootJson["playData"]["cartoonNormalDungeon"].Childs)
+			if (dungeon["bossList"][0].Value == go.name) go.AddComponent<bossExtend>();
 	}
 
 	/// <summary>
 	/// The game: gameMgr with characterStateDataMgr and inputMgr, followCam on the main camera, the
 	/// portrait UI (the landscape one hidden), the game at normal speed (x2 is a timed boost) and
 	/// the game root with its map and spawn points (5 rows a side, 2 portals, 5 story places; the
-	/// code skips index 0, the container).
+	/// code skips index 0, the container), and its storyManager.
 	/// </summary>
 	public static void BuildCartoonDungeon()
 	{
@@ -178,6 +181,8 @@ public static class Scenes
 		game.gameSpeed = globalGameData.gameOriginSpeed;
 		mgr.AddComponent<characterStateDataMgr>();
 		mgr.AddComponent<inputMgr>();
+		// The scene holds its storyManager, so its Start has read the story table before a stage clear asks it.
+		_ = storyManager.instance;
 	}
 
 	/// <summary>count points "1".."count" under a new container, rows 20 apart going down from y -200.</summary>

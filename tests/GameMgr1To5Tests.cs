@@ -81,6 +81,19 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(gold, User["gold"].Value);
 	}
 
+	// J7: on a normal stage from table step 100 on (mission 2), the enemy portal warns after 35 s
+	[Fact]
+	public void FromStep100ANormalStagesPortalWarns()
+	{
+		gameMgr gm = Game(u => u["currentMission"] = "1");
+		characterCtrl hero = gm.playerCharacterObj.GetComponent<characterCtrl>();
+		hero._hp = hero._totalHp = new numUnitAlphabet("1000000000000000000000000");
+		Engine.Run(35.5f);
+
+		Assert.Equal(100, gm.getCurrentStageStep());
+		Assert.True(gm.warningBg.activeSelf);
+	}
+
 	// J7: in a dungeon (and from table step 100 on) the enemy portal warns after 35 s, and its gargoyles hit 2 s after the warning
 	[Fact]
 	public void InADungeonThePortalWarnsAndItsGargoylesHitTheHero()
@@ -117,6 +130,23 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.True(gm.buffLabel.gameObject.activeSelf);
 	}
 
+	// J8: a new summon brings the saint (it carries bossExtend) with its buff; it leaves when the summon time is over
+	[Fact]
+	public void ASummonedSaintBringsItsBuffAndLeavesWhenTheSummonTimeIsOver()
+	{
+		gameMgr gm = Game();
+		Commands.Run("fsm dungeonOpenComplete jsSelectObj=indieDungeon");
+		Commands.Run("click gameMgr startSkillBtn skillSummon");
+		Commands.Run("click playerCtrl summonBtn");
+
+		Engine.Run(globalGameData.summonTime - 2);
+		Assert.Contains(gm.playerPool, p => p != null && p.name == "boss32");
+		Assert.Equal(gameMgr.ESAINTBUFF.indie, gm._saintBuff);
+		Engine.Run(3);
+		Assert.DoesNotContain(gm.playerPool, p => p != null && p.name == "boss32");
+		Assert.Equal(gameMgr.ESAINTBUFF.none, gm._saintBuff);
+	}
+
 	// J9
 	[Fact]
 	public void OpeningAPackageDungeonUnlocksItAndEquipsItsSaint()
@@ -129,6 +159,42 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal("indieDungeon", User["player"]["saintEquip"].Value);
 		Assert.True(User["cartoonNormalDungeon"]["indieDungeon"]["thisPackageBuy"].AsBool);
 		Assert.Equal(User["cartoonSaintDungeon"]["indieDungeon"]["prefab"].Value, User["fellowBook"][0].Value);
+	}
+
+	// J6: the first stage clear after a restart plays the chapter story of the stage it reaches
+	[Fact]
+	public void TheFirstStageClearAfterARestartPlaysItsChapterStory()
+	{
+		gameMgr gm = Game(u => u["currentStage"] = "2");
+		gm.nextStageClear();
+		Engine.Run(2);
+
+		Assert.Equal(2, User["history"]["storyStep"].AsInt);
+	}
+
+	// A game started in the event's step 3 (eventStep2) runs its start to the end
+	[Fact]
+	public void AGameStartedAtEventStep3FinishesItsStart()
+	{
+		gameMgr gm = Game(u => u["eventInfo"]["eventStep"].AsInt = 3);
+
+		Assert.Equal(eventMgr.EEVENTSTEP.eventStep2, eventMgr.instance.currentEventStep);
+		Assert.Equal(stringMgr.instance.getJsonToStringData("autoSkill"), gm.autoSkillLabel.text);
+	}
+
+	// The app away for more than 10 minutes: the pause saves the local clock, the return reads the time away and shows the not-connected popup
+	[Fact]
+	public void ElevenMinutesAwayShowTheNotConnectedPopup()
+	{
+		gameMgr gm = Game(u => u["bestStage"] = "5");
+		Engine.Run(2);
+		int local = gm.LOCAL_SECOND;
+		Commands.Run("pause 700");
+		Assert.Equal(local, User["noConnectTime"].AsInt);
+		Engine.Run(1);
+
+		Assert.InRange(User["resultTime"].AsInt, 700, 705);
+		Assert.NotNull(GameObject.Find("notConnectResultPopup"));
 	}
 
 	// J10
