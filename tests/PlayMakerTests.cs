@@ -80,10 +80,10 @@ public class JobsPlayMakerTests : InTheGame
 		Commands.Run("fsm dungeonOpenComplete jsSelectObj=animalDungeon");
 		User["cartoonNormalDungeon"]["animalDungeon"]["currentPage"].AsInt = 1;
 		CDTables.rootJson["selectDungeonInfo"] = JSON.Parse("{\"name\":\"animalDungeon\",\"hardMode\":false}");
-		GameObject popup = new GameObject("packageDungeonRewardInfoPopup") { isPlaceholder = true };
+		Commands.Run("open packageDungeonRewardInfoPopup");
 		Commands.Run("fsm packageDungeonRewardInfoPopupInitalize");
 
-		Transform scroll = popup.transform.Find("panel/scroll");
+		Transform scroll = GameObject.Find("packageDungeonRewardInfoPopup/panel/scroll").transform;
 		Assert.True(scroll.Find("0/completeIcon").gameObject.activeSelf);
 		Assert.True(scroll.Find("1/nowIcon").gameObject.activeSelf);
 		Assert.False(scroll.Find("2/nowIcon").gameObject.activeSelf);
