@@ -137,7 +137,7 @@ public class GameMgr1To5Tests : InTheGame
 		gameMgr gm = Game();
 		Commands.Run("fsm dungeonOpenComplete jsSelectObj=indieDungeon");
 		Commands.Run("click gameMgr startSkillBtn skillSummon");
-		Commands.Run("click playerCtrl summonBtn");
+		Commands.Run("click /root/game Root/player:playerCtrl summonBtn");
 
 		Engine.Run(globalGameData.summonTime - 2);
 		Assert.Contains(gm.playerPool, p => p != null && p.name == "boss32");
