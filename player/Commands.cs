@@ -102,11 +102,7 @@ public static class Commands
 						if (go == null) { Console.WriteLine("nothing at " + text); return; }
 						values[i] = t == typeof(GameObject) ? go : go.GetComponent(t);
 					}
-					else if (t == typeof(Vector3))
-					{
-						float[] n = Array.ConvertAll(text.Split(','), f => float.Parse(f, CultureInfo.InvariantCulture));
-						values[i] = new Vector3(n[0], n[1], n[2]);
-					}
+					else if (t == typeof(Vector3)) values[i] = FsmCommand.FromText(t, text);
 					else values[i] = t.IsEnum ? Enum.Parse(t, text) : Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
 				}
 				method.Invoke(target, values);

@@ -51,14 +51,14 @@ public static class FsmCommand
 		// would take an object named "…Popup…" for a popup. The latest FSM of that name an earlier
 		// line made, else a new one.
 		GameObject holder = GameObject.Find("/fsm") ?? new GameObject("fsm");
-		GameObject owner = holder.transform.Cast<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name && g.GetComponents<Component>().OfType<PlayMakerFSM>().Any(f => f.FsmName == name));
-		if (owner == null)
+		PlayMakerFSM fsm = holder.GetComponentsInChildren<PlayMakerFSM>().LastOrDefault(f => f.FsmName == name);
+		if (fsm == null)
 		{
-			owner = new GameObject(name);
+			GameObject owner = new GameObject(name);
 			owner.transform.SetParent(holder.transform, false);
+			fsm = owner.AddComponent<PlayMakerFSM>();
+			fsm.FsmName = name;
 		}
-		PlayMakerFSM fsm = owner.GetComponents<Component>().OfType<PlayMakerFSM>().FirstOrDefault(f => f.FsmName == name) ?? owner.AddComponent<PlayMakerFSM>();
-		fsm.FsmName = name;
 		// Each variable field is bound to an FSM variable of its name, as the graph binds them.
 		foreach (FieldInfo f in type.GetFields())
 		{
@@ -92,7 +92,7 @@ public static class FsmCommand
 		return value;
 	}
 
-	static object FromText(Type t, string text)
+	internal static object FromText(Type t, string text)
 	{
 		CultureInfo inv = CultureInfo.InvariantCulture;
 		if (t.IsArray)

@@ -110,7 +110,7 @@ namespace UnityEngine
 		public Component[] GetComponents(Type type)
 		{
 			Component[] found = comps.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-			return found.Length == 0 && isPlaceholder && !destroyed && Engine.CanAdd(type) ? new[] { AddComponent(type) } : found;
+			return found.Length == 0 && GetComponent(type) is Component added ? new[] { added } : found;
 		}
 		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
