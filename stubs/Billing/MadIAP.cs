@@ -2,6 +2,8 @@
 // store plugin for ONE store). Products load, on a later frame, with the metadata the stand-in store
 // (Stubs.Store) has for their ids in the chosen store; a purchase is answered by the store, which
 // says unpaid unless a test called Stubs.Store.SetPaid; nothing is ever waiting to be consumed.
+// ONE store is handed to the project's own backend, MadOneStoreIAP, which this listens to: its
+// product info and purchases come through MadOneStoreIAP and ONE store's Java stand-in.
 // The receipt-check service (setDaeriService / setRalvarenService) is kept and never called: no
 // receipt or key is checked here.
 using System.Collections;
@@ -9,7 +11,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-public class MadIAP : MonoBehaviour
+public class MadIAP : MonoBehaviour, OneStoreListener
 {
 	public enum StoreType
 	{
@@ -102,12 +104,59 @@ public class MadIAP : MonoBehaviour
 	private bool _checkApply;
 	private string _checkKey;
 	private DsRequestErrorDelegate _errorDelegate;
+	private IDictionary<ProductType, PurchaseProductInfo> _productsInfo;
+	private InitDelegate _initDelegate;
+	private BuyDelegate _buyDelegate;
 
 	public void initProducts(StoreType storeType, IDictionary<ProductType, PurchaseProductInfo> productsInfo, InitDelegate initDelegate, NotiNotYetConsumeDelegate notiNotYetConsumeDelegate)
 	{
 		_storeType = storeType;
 		available = false;
+		if (storeType == StoreType.ONESTORE)
+		{
+			_productsInfo = productsInfo;
+			_initDelegate = initDelegate;
+			MadOneStoreIAP.instance.Initialize(oneStoreAppId, this, productsInfo);
+			return;
+		}
 		StartCoroutine(loadProducts(productsInfo, initDelegate));
+	}
+
+	public void OnInitialized(IapResponse.Response response)
+	{
+		_metadata.Clear();
+		foreach (PurchaseProductInfo info in _productsInfo.Values)
+		{
+			foreach (string productId in info.getProductIds(StoreType.ONESTORE))
+			{
+				MadOneStoreIAP.ProductInfo product = MadOneStoreIAP.instance.getProductInfo(productId);
+				if (product != null) _metadata[productId] = product.metaData;
+			}
+		}
+		available = _metadata.Count > 0;
+		if (_initDelegate != null) _initDelegate(available);
+	}
+
+	public void OnInitializeFailed(string errorMsg)
+	{
+		if (_initDelegate != null) _initDelegate(false);
+	}
+
+	/// <summary> MadOneStoreIAP reports a purchase through ProcessPurchase or OnPurchaseFailed, never here. </summary>
+	public void OnPurchaseComplete(IapError.Error error)
+	{
+	}
+
+	public void OnPurchaseFailed(string errorMsg)
+	{
+		if (_buyDelegate != null) _buyDelegate(false);
+	}
+
+	/// <summary> The verified receipt of a paid purchase. </summary>
+	public bool ProcessPurchase(string IapData)
+	{
+		if (_buyDelegate != null) _buyDelegate(true);
+		return true;
 	}
 
 	IEnumerator loadProducts(IDictionary<ProductType, PurchaseProductInfo> productsInfo, InitDelegate initDelegate)
@@ -175,6 +224,12 @@ public class MadIAP : MonoBehaviour
 
 	public void buyProduct(string productId, BuyDelegate buyDelegate)
 	{
+		if (_storeType == StoreType.ONESTORE)
+		{
+			_buyDelegate = buyDelegate;
+			MadOneStoreIAP.instance.RequestPaymenet(productId, userId);
+			return;
+		}
 		StartCoroutine(purchase(productId, buyDelegate));
 	}
 
