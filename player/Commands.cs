@@ -155,7 +155,7 @@ public static class Commands
 		Engine.Frame();
 	}
 
-	/// <summary>What an NGUI object shows: label text, sprite name (and fill), texture, bar value.</summary>
+	/// <summary>What an object shows: NGUI label text, sprite name (and fill), texture, bar value; a UnityEngine.UI Text's text, a Dropdown's options and choice.</summary>
 	static string Widgets(GameObject go)
 	{
 		List<string> shows = new List<string>();
@@ -168,6 +168,9 @@ public static class Commands
 		}
 		foreach (UIProgressBar b in go.GetComponents<Component>().OfType<UIProgressBar>())
 			shows.Add("value " + Number(b.value));
+		foreach (Component c in go.GetComponents<Component>())
+			if (c is UnityEngine.UI.Text x && !string.IsNullOrEmpty(x.text)) shows.Add("\"" + x.text + "\"");
+			else if (c is UnityEngine.UI.Dropdown d) shows.Add("options " + string.Join(" | ", d.options.Select(o => "\"" + o.text + "\"")) + "  choice " + d.value);
 		return string.Join("  ", shows);
 	}
 

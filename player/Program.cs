@@ -1,5 +1,5 @@
 // The start: a console program doing the Unity player's part (see README). It registers the scene
-// builders, loads the boot scene, runs frames and reads commands from standard input.
+// builders, loads the boot scene (or the one its first argument names, e.g. "sample"), runs frames and reads commands from standard input.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,7 +11,7 @@ public static class Program
 		Scenes.Register();
 		Engine.SceneLoaded = (name, built) => Console.WriteLine(built ? "scene " + name + " loaded" : "scene " + name + " is not built yet");
 		HutongGames.PlayMaker.Fsm.EventGot = (fsm, name) => Console.WriteLine(fsm.Name + " got " + name);
-		SceneManager.LoadScene(Scenes.Boot);
+		SceneManager.LoadScene(args.Length > 0 ? args[0] : Scenes.Boot);
 		Engine.Frame();
 		string line;
 		while (!Engine.quit && (line = Console.ReadLine()) != null)

@@ -16,6 +16,10 @@ public static class Scenes
 		Engine.RegisterScene("formerTitle", BuildFormerTitle);
 		Engine.RegisterScene("loading", BuildLoading);
 		Engine.RegisterScene("cartoonDungeon", BuildCartoonDungeon);
+		// The plugin sample app (its own boot scene "sample"); "MadSocial_sample" has no script here and stays unbuilt.
+		Engine.RegisterScene("sample", BuildSample);
+		Engine.RegisterScene("DsPluginSample", BuildDsPluginSample);
+		Engine.RegisterScene("iapsample", BuildIAPSample);
 		Engine.PrefabMade = Prefab;
 	}
 
@@ -190,6 +194,38 @@ public static class Scenes
 	{
 		GameObject points = Child(name, map);
 		for (int i = 1; i <= count; i++) Child(i.ToString(), points).transform.localPosition = new Vector3(x, -200 - 20 * (i - 1), 0);
+	}
+
+	/// <summary>The sample app's menu: DsUnityBaseSample on the Canvas with its three scene buttons, and its analytics.</summary>
+	public static void BuildSample()
+	{
+		GameObject canvas = Obj("Canvas", null);
+		Buttons(Obj("Panel", canvas), "btnSocialSample", "btnIAPSample", "btnDsPluginSample");
+		canvas.AddComponent<DsUnityBaseSample>()._ga = Obj("GAv4", null).AddComponent<GoogleAnalyticsV4>();
+	}
+
+	/// <summary>The ads sample: DsPluginSample on the Canvas with Back and the video ad, IGAWorks notice and AdMob buttons (results show in a NotiPopup).</summary>
+	public static void BuildDsPluginSample()
+	{
+		GameObject canvas = Obj("Canvas", null);
+		Buttons(canvas, "btnBack");
+		Buttons(Obj("Buttons", Obj("BottomPanel", canvas)), "VideoAds", "IgaworksNotiPopup", "Admob");
+		canvas.AddComponent<DsPluginSample>();
+	}
+
+	/// <summary>The billing sample: MadIAPSample on the Canvas with the product Dropdown and the buy button Button1.</summary>
+	public static void BuildIAPSample()
+	{
+		GameObject canvas = Obj("Canvas", null);
+		GameObject panel = Obj("Panel", canvas);
+		Buttons(panel, "Button1");
+		canvas.AddComponent<MadIAPSample>()._dropDown = Obj("Dropdown", panel).AddComponent<UnityEngine.UI.Dropdown>();
+	}
+
+	/// <summary>A UnityEngine.UI Button on a new object under parent for each name.</summary>
+	static void Buttons(GameObject parent, params string[] names)
+	{
+		foreach (string name in names) Obj(name, parent).AddComponent<UnityEngine.UI.Button>();
 	}
 
 	/// <summary>"/root" with the loading overlay (hidden) and "/root/UI Root", which the code reaches by path.</summary>
