@@ -1,5 +1,6 @@
 // The start: a console program doing the Unity player's part (see README). It registers the scene
-// builders, loads the boot scene (or the one its first argument names, e.g. "sample"), runs frames and reads commands from standard input.
+// builders, loads the boot scene (or the one its first argument names, e.g. "sample"), runs frames
+// and reads commands from standard input.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
