@@ -4,8 +4,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The game's data store: Tables' path API (GetData/SetData) over the same static rootJson, loaded
-/// with the game's tables from the data file Resources/DB and then the user's part (tables/user)
-/// from the local save fileMgr wrote, when there is one.
+/// with Tables' own tables, the game's tables from the data file Resources/DB, the FB2 actions'
+/// state from Resources/FB2 and then the user's part (tables/user) from the local save fileMgr
+/// wrote, when there is one.
 /// </summary>
 public class CDTables : Tables
 {
@@ -25,12 +26,17 @@ public class CDTables : Tables
 	void Awake () {
 		DMScene.DontDestroyOnScene( this.gameObject );
 		_instance = this;
+		// Tables' own tables first (the FB2 actions' cards and upgrades), as Tables' Awake, which
+		// this Awake hides, loads them.
+		LoadTables();
 		// Each table of the data file replaces the one of the same name; other keys (FB2 tables
 		// loaded by Tables) stay.
 		JSONNode db = JSON.Parse( Resources.Load<TextAsset>("DB").text );
 		foreach( KeyValuePair<string,JSONNode> table in db.AsObject.Dict ) {
 			rootJson[ table.Key ] = table.Value;
 		}
+		// The FB2 actions' save and match state (user, league, play/<side>).
+		ReplaceJson( rootJson, JSON.Parse( Resources.Load<TextAsset>("FB2").text ) );
 		JSONNode user = fileMgr.instance.fileLoad();
 		if( user != null ) {
 			rootJson["tables"]["user"] = user;
