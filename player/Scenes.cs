@@ -17,6 +17,8 @@ public static class Scenes
 		Engine.RegisterScene("loading", BuildLoading);
 		Engine.RegisterScene("cartoonDungeon", BuildCartoonDungeon);
 		Engine.PrefabMade = Prefab;
+		// PlayMaker's global variables (the project's PlayMakerGlobals): FB2's common UI, made on first use.
+		HutongGames.PlayMaker.FsmVariables.GlobalVariables.Add(new HutongGames.PlayMaker.FsmGameObject { Name = "uiCommon" });
 	}
 
 	/// <summary>What the prefabs the code instantiates carry and relies on; any other prefab stays a blank placeholder.</summary>
@@ -27,6 +29,18 @@ public static class Scenes
 		// A notice popup's noticePopup closes the popup itself (its notiPopup).
 		else if (path == "prefab/popup/noticePopup" || path == "prefab/popup/fellowUpGradePopup" || path == "prefab/popup/linkPopup") prefab.AddComponent<noticePopup>().notiPopup = prefab;
 		else if (path == "prefab/popup/optionPopup") OptionPopup(prefab);
+		else if (path == "Ui/Common/UI_Common") UICommon(prefab);
+	}
+
+	/// <summary>FB2's common UI: UI_Common (the Back notices) and the FSM that takes the "UI / …" events, with its fade (a tween its graph plays).</summary>
+	static void UICommon(GameObject ui)
+	{
+		ui.AddComponent<UI_Common>();
+		PlayMakerFSM fsm = ui.AddComponent<PlayMakerFSM>();
+		fsm.FsmName = "UI_Common";
+		TweenAlpha fade = Obj("fade", ui).AddComponent<TweenAlpha>();
+		fade.enabled = false;
+		fsm.FsmVariables.Add(new HutongGames.PlayMaker.FsmGameObject { Name = "fade", Value = fade.gameObject });
 	}
 
 	/// <summary>The option popup: the parts its code finds by bare name, and the coupon field the user types into.</summary>
