@@ -126,6 +126,21 @@ public class JobsPlayMakerTests : InTheGame
 
 		Assert.Equal("1", Label(label));
 	}
+
+	[Fact]
+	public void TheFB2CardMergesTheSavedCardWithItsTableRowAndShowsMaxPastItsGradesLevels()
+	{
+		string label = "/root/UI Root/uiCamera/main/ui/userInfo/cash/cashLabel";
+		Commands.Run("fsm FB2ID2CardDisplay valueKeyJs=characters/0 keys=lv formats=LV {0} storeJs=/DB/card");
+		Commands.Run("fsm NguiSerializeList wigets=" + label + " jsNames=/DB/card/lv");
+
+		// Level 3 shown as the next, 4, past the 3 upgrade rows of grade 3 (the table's pitcher01).
+		Assert.Equal("MAX 4", Label(label));
+		JSONNode card = CDTables.rootJson["card"];
+		Assert.Equal(65, card["stat"][0].AsInt);
+		Assert.Equal("true", card["stars"]["2"].Value);
+		Assert.Equal("false", card["stars"]["3"].Value);
+	}
 }
 
 /// <summary>The NGUI PlayMaker actions of src, each run by the player's `fsm` command on widgets a scene would hold, and the /DB and /JS keys the actions read.</summary>
