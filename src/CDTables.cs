@@ -1,6 +1,5 @@
 using UnityEngine;
 using DMSimpleJSON;
-using System.Collections.Generic;
 
 /// <summary>
 /// The game's data store: Tables' path API (GetData/SetData) over the same static rootJson, loaded
@@ -31,10 +30,7 @@ public class CDTables : Tables
 		LoadTables();
 		// Each table of the data file replaces the one of the same name; other keys (FB2 tables
 		// loaded by Tables) stay.
-		JSONNode db = JSON.Parse( Resources.Load<TextAsset>("DB").text );
-		foreach( KeyValuePair<string,JSONNode> table in db.AsObject.Dict ) {
-			rootJson[ table.Key ] = table.Value;
-		}
+		ReplaceJson( rootJson, JSON.Parse( Resources.Load<TextAsset>("DB").text ) );
 		// The FB2 actions' save and match state (user, league, play/<side>).
 		ReplaceJson( rootJson, JSON.Parse( Resources.Load<TextAsset>("FB2").text ) );
 		JSONNode user = fileMgr.instance.fileLoad();
