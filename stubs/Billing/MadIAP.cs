@@ -124,17 +124,7 @@ public class MadIAP : MonoBehaviour, OneStoreListener
 
 	public void OnInitialized(IapResponse.Response response)
 	{
-		_metadata.Clear();
-		foreach (PurchaseProductInfo info in _productsInfo.Values)
-		{
-			foreach (string productId in info.getProductIds(StoreType.ONESTORE))
-			{
-				MadOneStoreIAP.ProductInfo product = MadOneStoreIAP.instance.getProductInfo(productId);
-				if (product != null) _metadata[productId] = product.metaData;
-			}
-		}
-		available = _metadata.Count > 0;
-		if (_initDelegate != null) _initDelegate(available);
+		productsLoaded(_productsInfo, _initDelegate);
 	}
 
 	public void OnInitializeFailed(string errorMsg)
@@ -162,6 +152,12 @@ public class MadIAP : MonoBehaviour, OneStoreListener
 	IEnumerator loadProducts(IDictionary<ProductType, PurchaseProductInfo> productsInfo, InitDelegate initDelegate)
 	{
 		yield return null;
+		productsLoaded(productsInfo, initDelegate);
+	}
+
+	/// <summary> The products the store has, with their metadata: ONE store's as MadOneStoreIAP read them from its product info, another store's from Stubs.Store. </summary>
+	void productsLoaded(IDictionary<ProductType, PurchaseProductInfo> productsInfo, InitDelegate initDelegate)
+	{
 		_storeProductIds.Clear();
 		_metadata.Clear();
 		foreach (PurchaseProductInfo info in productsInfo.Values)
@@ -169,7 +165,7 @@ public class MadIAP : MonoBehaviour, OneStoreListener
 			foreach (string productId in info.getProductIds(_storeType))
 			{
 				string storeProductId = info.getStoreProductId(productId, _storeType);
-				ProductMetadata metadata = Stubs.Store.Metadata(storeProductId);
+				ProductMetadata metadata = _storeType == StoreType.ONESTORE ? oneStoreMetadata(productId) : Stubs.Store.Metadata(storeProductId);
 				if (metadata != null)
 				{
 					_storeProductIds[productId] = storeProductId;
@@ -183,6 +179,12 @@ public class MadIAP : MonoBehaviour, OneStoreListener
 		{
 			initDelegate(available);
 		}
+	}
+
+	ProductMetadata oneStoreMetadata(string productId)
+	{
+		MadOneStoreIAP.ProductInfo product = MadOneStoreIAP.instance.getProductInfo(productId);
+		return product == null ? null : product.metaData;
 	}
 
 	public void setDaeriService(string url, string serviceName, string daeriKey)
