@@ -15,7 +15,7 @@ public static class FsmCommand
 	/// Reset, then the fields as PlayMaker's loader leaves them (no null variable), then the given
 	/// fields (text: a number, word, path, "x,y,z", array items split by ';'), then OnEnter and
 	/// OnUpdate each frame while the action runs (up to 10 s); prints the variables it stores. The
-	/// FSM is named after the action, or NAME with in=NAME; in=NAME of an FSM an earlier line made
+	/// FSM is named after the action, or NAME with in=NAME (its object "NAME (fsm)"); in=NAME of an FSM an earlier line made
 	/// runs the action as its next state, so its variables and /JS/ store carry over. Returns the
 	/// FSM, or null when the action or a field is unknown.
 	/// </summary>
@@ -48,13 +48,14 @@ public static class FsmCommand
 		}
 
 		// The FSM's object is kept under the root "fsm", apart from the scene's top, where popupMgr
-		// would take an object named "…Popup…" for a popup. The latest FSM of that name an earlier
-		// line made, else a new one.
+		// would take an object named "…Popup…" for a popup, and named "NAME (fsm)", so that an
+		// action's GameObject.Find of a scene object never finds it. The latest FSM of that name an
+		// earlier line made, else a new one.
 		GameObject holder = GameObject.Find("/fsm") ?? new GameObject("fsm");
 		PlayMakerFSM fsm = holder.GetComponentsInChildren<PlayMakerFSM>().LastOrDefault(f => f.FsmName == name);
 		if (fsm == null)
 		{
-			GameObject owner = new GameObject(name);
+			GameObject owner = new GameObject(name + " (fsm)");
 			owner.transform.SetParent(holder.transform, false);
 			fsm = owner.AddComponent<PlayMakerFSM>();
 			fsm.FsmName = name;

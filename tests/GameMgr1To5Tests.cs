@@ -81,17 +81,25 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(gold, User["gold"].Value);
 	}
 
-	// J7: on a normal stage from table step 100 on (mission 2), the enemy portal warns after 35 s
+	// J7: on a normal stage from table step 100 on (mission 2), the enemy portal warns after 35 s; a
+	// hero with the top weapon and armour holds the stage until its gargoyles hit the player's portal
 	[Fact]
 	public void FromStep100ANormalStagesPortalWarns()
 	{
-		gameMgr gm = Game(u => u["currentMission"] = "1");
-		characterCtrl hero = gm.playerCharacterObj.GetComponent<characterCtrl>();
-		hero._hp = hero._totalHp = new numUnitAlphabet("1000000000000000000000000");
+		gameMgr gm = Game(u => {
+			u["currentMission"] = "1";
+			u["player"]["weaponLv"] = "115";
+			u["player"]["armorLv"] = "115";
+		});
 		Engine.Run(35.5f);
 
 		Assert.Equal(100, gm.getCurrentStageStep());
 		Assert.True(gm.warningBg.activeSelf);
+		float portalHp = gm.playerPotalObj._hpSlider.value;
+
+		Engine.Run(6);
+		Assert.Equal(100, gm.getCurrentStageStep());
+		Assert.Equal(portalHp - 0.1f, gm.playerPotalObj._hpSlider.value, 2);
 	}
 
 	// J7: in a dungeon (and from table step 100 on) the enemy portal warns after 35 s, and its gargoyles hit 2 s after the warning
