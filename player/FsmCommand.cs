@@ -15,9 +15,9 @@ public static class FsmCommand
 	/// Reset, then the fields as PlayMaker's loader leaves them (no null variable), then the given
 	/// fields (text: a number, word, path, "x,y,z", array items split by ';'), then OnEnter and
 	/// OnUpdate each frame while the action runs (up to 10 s); prints the variables it stores. The
-	/// FSM is named after the action, or NAME with in=NAME (its object "NAME (fsm)"); in=NAME of an FSM an earlier line made
-	/// runs the action as its next state, so its variables and /JS/ store carry over. Returns the
-	/// FSM, or null when the action or a field is unknown.
+	/// FSM is named after the action, or NAME with in=NAME (its object "NAME (fsm)"); in=NAME of an
+	/// FSM an earlier line made runs the action as its next state, so its variables and /JS/ store
+	/// carry over. Returns the FSM, or null when the action or a field is unknown.
 	/// </summary>
 	public static PlayMakerFSM Run(string arg)
 	{
