@@ -228,8 +228,8 @@ public partial class gameMgr : MonoBehaviour
 		{ autoSkillStart(false); }
 
 		// Auto skill is shown only when relic 67 has a level above 0. This reads the relic object
-		// after the cleanup above.
-		if (tempClassObject ["67"] ["lv"].AsInt > 0)
+		// after the cleanup above; a save without one has no relic 67.
+		if (tempClassObject != null && tempClassObject ["67"] ["lv"].AsInt > 0)
 		{
 			autoSkillView(true);
 		}

@@ -190,6 +190,16 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(stringMgr.instance.getJsonToStringData("autoSkill"), gm.autoSkillLabel.text);
 	}
 
+	// A save whose relic node is not an object runs its start to the end (no relic 67: no auto skill)
+	[Fact]
+	public void AGameWithoutARelicObjectFinishesItsStart()
+	{
+		gameMgr gm = Game(u => u["relic"] = "0");
+
+		Assert.Null(Engine.LastException);
+		Assert.False(gm.autoSkillLabel.gameObject.activeSelf);
+	}
+
 	// The app away for more than 10 minutes: the pause saves the local clock, the return reads the time away and shows the not-connected popup
 	[Fact]
 	public void ElevenMinutesAwayShowTheNotConnectedPopup()
