@@ -655,8 +655,8 @@ public partial class gameMgr : MonoBehaviour{
 		case globalGameData.payType.gold:
 			numUnitAlphabet userGold = new numUnitAlphabet(goldValue);
 			gold = preGold - userGold;
-			// A result below zero reads as zero, so paying all of the gold is refused too.
-			if(gold.IsZero()){
+			// A result below zero reads as zero; paying exactly all of the gold is let through.
+			if(gold.IsZero() && preGold.getNumToString() != userGold.getNumToString()){
 				string errorMsg = stringMgr.instance.getJsonToStringData("goldFail");
 				systemMessage(errorMsg,1);
 				return false;

@@ -17,6 +17,8 @@ public class GameRuleTests : GameMgrAsleep
 		Assert.Equal("700", user("gold"));
 		Assert.False(gm.payment(globalGameData.payType.gold, 0, "5000"));
 		Assert.Equal("700", user("gold"));
+		Assert.True(gm.payment(globalGameData.payType.gold, 0, "700"));
+		Assert.Equal("0", user("gold"));
 
 		Assert.True(gm.payment(globalGameData.payType.cash, 100, string.Empty));
 		Assert.False(gm.payment(globalGameData.payType.cash, 100, string.Empty));
