@@ -217,7 +217,8 @@ public partial class gameMgr : MonoBehaviour {
 
             //젬 
             // (보스)미션 클리어 보상
-            int stage = getCurrentStageStep();
+            // The stage counted from the start, not wrapped into one table cycle.
+            int stage = currentMission * globalGameData.maxStageCount + currentStage;
             // bestStage 갱신 여부에 따른 리더보드 전송
             if (bestStage < stage) {
                 bestStage = stage;

@@ -81,6 +81,19 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(gold, User["gold"].Value);
 	}
 
+	// J6: past one cycle of the stage table (1000 stages) the best stage still rises and pays the top gem tier
+	[Fact]
+	public void ClearingAStagePastTheTablesCycleRaisesTheBestStage()
+	{
+		gameMgr gm = Game(u => { u["currentMission"] = "10"; u["currentStage"] = "5"; u["bestStage"] = "999"; });
+		int cash = User["cash"].AsInt;
+		gm.nextStageClear();
+		Engine.Run(2);
+
+		Assert.Equal("1005", User["bestStage"].Value);
+		Assert.Equal(cash + 3, User["cash"].AsInt);
+	}
+
 	// J7: on a normal stage from table step 100 on (mission 2), the enemy portal warns after 35 s; a
 	// hero with the top weapon and armour holds the stage until its gargoyles hit the player's portal
 	[Fact]
