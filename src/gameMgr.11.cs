@@ -723,11 +723,14 @@ public partial class gameMgr : MonoBehaviour
 
 	/// <summary>
 	/// Refreshes the countdown label each second with the seconds left in the current 86400-second
-	/// day. For example, second 90000 gives 90000 % 86400 = 3600, so 82800 remain.
+	/// day. For example, second 90000 gives 90000 % 86400 = 3600, so 82800 remain. The daily reset
+	/// runs once the clock is in a later day, also when it jumped past the boundary (a resync after
+	/// a pause).
 	/// </summary>
 	IEnumerator dungeonInitTime()
 	{
 		int remainTime	=	0;
+		int day			=	LOCAL_SECOND/86400;
 
 		while(true)
 		{
@@ -737,8 +740,9 @@ public partial class gameMgr : MonoBehaviour
 
 			dungeonTimeUpdateLabel.text	=	getStringTime3(remainTime);
 
-			if(remainTime == 86400)
+			if(second/86400 > day)
 			{
+				day = second/86400;
 				dungeonEnterDataInit();
 			}
 

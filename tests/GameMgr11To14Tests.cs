@@ -65,6 +65,16 @@ public class GameMgr11To14Tests : InTheGame
 	}
 
 	[Fact]
+	public void ADayAwayResetsDungeonEntriesOnTheReturn() {
+		Game();
+		User["dungeon"]["currentEnterCount"].AsInt = 3;
+		Commands.Run("pause 86400");
+		Engine.Run(3);
+
+		Assert.Equal(0, User["dungeon"]["currentEnterCount"].AsInt);
+	}
+
+	[Fact]
 	public void CostumeRowsFollowOwnershipAndAPickedRowShowsItsSkillHelp() {
 		Game();
 		Commands.Run("fsm dungeonOpenComplete jsSelectObj=animalDungeon");
