@@ -285,11 +285,12 @@ public partial class gameMgr : MonoBehaviour
 
         packetValue.text = (index + 1).ToString();
 
-        // A running cool time replaces the claim text; the completed text below takes priority
-        // over both because it is applied last.
+        // A running cool time replaces the claim text and disables the button; the completed text
+        // below takes priority over both because it is applied last.
         if (CDTables.rootJson["tables"]["user"]["dayConnectCoolTime"].AsInt > 0)
         {
             btnText.text = stringMgr.instance.getJsonToStringData("connectRewardBtn4");
+            btn.isEnabled = false;
         }
 
         if (complete)
@@ -314,6 +315,7 @@ public partial class gameMgr : MonoBehaviour
         GameObject btnTextObj = GameObject.Find("/root/UI Root/uiCamera/main/ui/shopPanel/shopScroll/shop1/btn/value");
         UILabel btnText = btnTextObj.GetComponent<UILabel>();
         btnText.text = stringMgr.instance.getJsonToStringData("connectRewardBtn4");
+        btnTextObj.transform.parent.GetComponent<UIButton>().isEnabled = false;
 
         // The cool time is set before the reward is paid and before the countdown starts, so the
         // coroutine reads the full secTime on its first tick.

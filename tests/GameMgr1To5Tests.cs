@@ -45,6 +45,8 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(stringMgr.instance.getJsonToStringData("connectRewardBtn4"), Text("ui/shopPanel/shopScroll/shop1/btn/value"));
 		Assert.StartsWith("00:04:5", Text("ui/shopPanel/shopScroll/shop1/time"));
 		Assert.Equal(1, User["history"]["cfViewCount"].AsInt);
+		// The button is off while the cool time runs.
+		Assert.False(GameObject.Find(Ui + "ui/shopPanel/shopScroll/shop1/btn").GetComponent<UIButton>().isEnabled);
 	}
 
 	// J5
