@@ -82,7 +82,7 @@ public class characterCtrl : MonoBehaviour {
 	float _speechZenTime;
 	float _speechShowTime;
 
-	gameMgr.ESAINTBUFF _buff = gameMgr.ESAINTBUFF.none;
+	public gameMgr.ESAINTBUFF _buff = gameMgr.ESAINTBUFF.none;
 	float _buffPer = 1f;
 	GameObject _buffEffect;
 

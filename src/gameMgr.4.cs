@@ -948,15 +948,16 @@ public partial class gameMgr : MonoBehaviour {
                 ctrl.endBuff();
             }
             else {
+                ESAINTBUFF buffBefore = ctrl._buff;
                 // The buff strength passed in is 1 + per, for example 1.22.
                 ctrl.startBuff(_saintBuff, ctrl._shadowEffectTransform.position, (1.0f + per)); // 특성정보 추가
 
                 string buffStr = stringMgr.instance.getJsonToStringData(str) + " " + string.Format("{0:0.##}%", (per * 100));
                 buffLabel.text = buffStr;
 
-                if ( _saintBuff == ESAINTBUFF.drifting ) {
-                    // The drifting buff multiplies HP by 1 + per, as the label shows. Each call
-                    // compounds on the current HP.
+                if ( _saintBuff == ESAINTBUFF.drifting && buffBefore != ESAINTBUFF.drifting ) {
+                    // The drifting buff multiplies HP by 1 + per, as the label shows, once for a
+                    // fighter that did not have it yet.
                     ctrl._hp = ctrl._hp * (1.0f + per);
                     ctrl._totalHp = ctrl._totalHp * (1.0f + per);
                 }

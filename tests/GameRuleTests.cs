@@ -43,6 +43,10 @@ public class GameRuleTests : GameMgrAsleep
 
 		Assert.Equal("1200", ctrl._hp.getNumToString());
 		Assert.Equal("1200", ctrl._totalHp.getNumToString());
+
+		// Applied again for a fighter that joins, it leaves a buffed one as it is.
+		gm.setSaintBuff(gameMgr.ESAINTBUFF.drifting);
+		Assert.Equal("1200", ctrl._totalHp.getNumToString());
 	}
 
 	[Fact]
