@@ -848,9 +848,12 @@ public partial class gameMgr : MonoBehaviour {
         int dropIndex = 0;
         int randomPresent = UnityEngine.Random.Range(0, 10000);
         int index = 0;
-        // Any roll at or above the normal threshold picks from the rare list. Both lists must be
-        // non-empty for their branch.
-        if (randomPresent >= dropNormal) {
+        // Rolls past the normal and rare rates pick from the epic list, those past the normal rate
+        // from the rare list; a grade with no relics in the table falls to the grade below.
+        if (randomPresent >= dropNormal + dropRare && epicList.Count > 0) {
+            index = UnityEngine.Random.Range(0, epicList.Count);
+            dropIndex = epicList[index];
+        }else if (randomPresent >= dropNormal && rareList.Count > 0) {
             index = UnityEngine.Random.Range(0, rareList.Count);
             dropIndex = rareList[index];
         }else {

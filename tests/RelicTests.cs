@@ -38,6 +38,16 @@ public class RelicTests : GameMgrAsleep
 	}
 
 	[Fact]
+	public void ARollPastTheNormalAndRareRatesDropsAnEpicRelic() {
+		CDTables.instance.SetData("relicInfo/relicArray/3/dungeonDrop", "1");
+		CDTables.instance.SetData("relicInfo/relicArray/3/rare", "2");
+		CDTables.instance.SetData("playData/relicDropRate/normal", "0");
+		CDTables.instance.SetData("playData/relicDropRate/rare", "0");
+
+		Assert.Equal(3, gm.relicDrop());
+	}
+
+	[Fact]
 	public void ABoughtCostumeRaisesTheDamageOfItsSkill() {
 		characterStateDataMgr stats = characterStateDataMgr.instance;
 		Assert.Equal("20", stats.getPlayerStateSkillDamageState("skillFire").getNumToString());
