@@ -381,6 +381,7 @@ public partial class gameMgr : MonoBehaviour{
 			return null;
 		}
 		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
+		popupInstant.transform.name = fellowUpgrade.name;
 		Transform commentText = popupInstant.transform.FindChild("comment");
 		UILabel commentL = commentText.GetComponent<UILabel>();
 		commentL.text = comment;

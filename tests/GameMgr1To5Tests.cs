@@ -12,7 +12,7 @@ public class GameMgr1To5Tests : InTheGame
 
 	static string Text(string path) { return Label(path.StartsWith("/") ? path : Ui + path); }
 
-	static string Popup(string name) { return GameObject.Find(name + "(Clone)").transform.Find("comment").GetComponent<UILabel>().text; }
+	static string Popup(string name) { return GameObject.Find(name).transform.Find("comment").GetComponent<UILabel>().text; }
 
 	/// <summary>The save is set up, then the game scene opens.</summary>
 	static gameMgr Game(Action<JSONNode> save = null)

@@ -224,7 +224,16 @@ public class GameMgr6To10Tests : InTheGame
 		Assert.Equal(cash + 50, User["cash"].AsInt);
 		Assert.True(User["history"]["faceBookLink"].AsBool);
 		Assert.False(Shown("/root/UI Root/uiCamera/main/topUi/cashFaceBook"));
-		Assert.Equal("Linked! 50 gems", Label("noticePopup(Clone)/comment"));
+		Assert.Equal("Linked! 50 gems", Label("noticePopup/comment"));
+	}
+
+	[Fact]
+	public void ANewNoticePopupReplacesTheOpenOne() {
+		gm.payHelpPopup();
+		gm.payHelpPopup();
+		Engine.Run(0.1f);
+
+		Assert.Single(Object.FindObjectsOfType<noticePopup>());
 	}
 
 	[Fact]

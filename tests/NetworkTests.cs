@@ -46,12 +46,12 @@ public class CouponTests : InTheGame
 		Commands.Run("fsm couponInput");
 		Engine.Run(0.5f);
 		Assert.Equal(cash + 100, User["cash"].AsInt);
-		Assert.Null(GameObject.Find("noticePopup(Clone)"));
+		Assert.Null(GameObject.Find("noticePopup"));
 
 		Commands.Run("fsm couponInput");
 		Engine.Run(0.5f);
 		Assert.Equal(cash + 100, User["cash"].AsInt);
-		Assert.Equal(stringMgr.instance.getJsonToStringData("couponFail1"), Label("noticePopup(Clone)/comment"));
+		Assert.Equal(stringMgr.instance.getJsonToStringData("couponFail1"), Label("noticePopup/comment"));
 		Assert.Null(Engine.LastException);
 		Engine.Reset();
 		Assert.Equal(cash + 100, CDTables.instance.GetData("tables/user/cash").AsInt);
