@@ -60,7 +60,7 @@ public partial class gameMgr : MonoBehaviour {
 			// Thresholds are checked from highest to lowest, so the first match wins. Only the top
 			// step uses the costume-boosted percentage.
 			if(globalGameData.feverValue >= globalGameData.fourStepValue){
-				globalGameData.feverCurrentStep = 3;
+				globalGameData.feverCurrentStep = 4;
 				feverLabel.text = string.Format("{0}%", getCostumFeverAddPer());
 				feverLabel.color = new Color(1.0f, 0f, 0f);
 			}else if(globalGameData.feverValue >= globalGameData.threeStepValue){

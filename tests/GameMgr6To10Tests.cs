@@ -183,6 +183,11 @@ public class GameMgr6To10Tests : InTheGame
 
 		Assert.Equal(5, User["achievementTotalTouchCount"].AsInt);
 		Assert.Equal("10%", gm.feverLabel.text);
+
+		// A full gauge is the top (fourth) step.
+		for (int i = 0; i < 20; i++) Commands.Run("tap /root/game Root");
+		Engine.Run(0.1f);
+		Assert.Equal(4, globalGameData.feverCurrentStep);
 	}
 
 	[Fact]
