@@ -31,8 +31,8 @@ public partial class gameMgr : MonoBehaviour {
 		JSONNode jsUserStageInfo = CDTables.instance.GetData(sKeys);
 		// The loop covers stages 1 to bestStage: an index i stands for stage i+1.
 		int stageArrayCount = jsUserStageInfo.AsInt+1;
-		// This value is set at a milestone stage and is never reset. So it carries over to every
-		// later stage in the loop.
+		// This value is set at a milestone stage and reset after its check, so only milestone
+		// stages are checked.
 		int stageCheckInt = -1;
 		for(int i=0; i<stageArrayCount; i++) {
 			switch(i+1) {
@@ -79,11 +79,10 @@ public partial class gameMgr : MonoBehaviour {
 				stageCheckInt = 13;
 				break;
 			}
-			// Stage 10 sets the value to 0, which fails this test. From stage 20 on, the value
-			// stays above 0, so pageAchievmentCheck runs for that stage and for every later stage
-			// index too.
-			if(stageCheckInt > 0) {
-				achievementMgr.instance.pageAchievmentCheck(i);
+			// A milestone (stage 10 sets 0) checks the page achievements with its stage number.
+			if(stageCheckInt >= 0) {
+				achievementMgr.instance.pageAchievmentCheck(i+1);
+				stageCheckInt = -1;
 			}
 		}
 		// 업적 - 터치횟수

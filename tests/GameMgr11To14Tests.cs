@@ -103,6 +103,16 @@ public class GameMgr11To14Tests : InTheGame
 	}
 
 	[Fact]
+	public void TheCompletionCheckCompletesTheStageTenAchievement() {
+		User["bestStage"].AsInt = 9;
+		Game();
+		gm.completeCheck();
+
+		Assert.True(User["achievement"]["page"][0]["complete"].AsBool);
+		Assert.False(User["achievement"]["page"][1]["complete"].AsBool);
+	}
+
+	[Fact]
 	public void ASavedSkillCooldownCountsDownToZeroAndIsSaved() {
 		User["player"]["skillFireEndCollTime"].AsInt = 3;
 		Game();
