@@ -106,6 +106,7 @@ public partial class gameMgr : MonoBehaviour
 				if(tempGetObjectCount < 0)
 				{					
 					tempClassObject.Remove(i);
+					i--;
 				}
 				else if(tempArray.Count <= tempGetObjectCount)
 				{

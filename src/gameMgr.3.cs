@@ -569,8 +569,10 @@ public partial class gameMgr : MonoBehaviour
             
             if (view)
             {
-                // Each call with true starts another timeout coroutine by name, and a false call
-                // does not stop it; each running one counts up the shared loadingTimeout.
+                // Each call with true starts the timeout coroutine by name afresh, so one runs and
+                // counts loadingTimeout from 0; a false call does not stop it.
+                StopCoroutine("timeoutCheck");
+                loadingTimeout = 0;
                 StartCoroutine("timeoutCheck");
                 
             }

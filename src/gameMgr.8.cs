@@ -365,6 +365,7 @@ public partial class gameMgr : MonoBehaviour
         if (maxLevel < node["maxLevel"].AsInt)
         {
             userRelicNode["maxLevel"].AsInt = node["maxLevel"].AsInt;
+            maxLevel = node["maxLevel"].AsInt;
         }
 
         string payValue = node["payValue"].Value;

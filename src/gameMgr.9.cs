@@ -523,7 +523,7 @@ public partial class gameMgr : MonoBehaviour{
 		int cash = userData["cash"].AsInt;
 		long mapae = userData["mapae"].AsLong;
 		// The high mapae balance is read from the history node, not from the user node.
-		long highmapae = CDTables.rootJson["tables"]["user"]["history"]["highMapae"].AsInt;
+		long highmapae = CDTables.rootJson["tables"]["user"]["history"]["highMapae"].AsLong;
 		long mileage = userData["mileage"].AsLong;
 		long soulStone = userData["soulStone"].AsLong;
 		int jungsu = userData["jungsu"].AsInt;

@@ -418,14 +418,16 @@ public partial class gameMgr : MonoBehaviour {
 				}
 			}
 
-			// The payment and popup run even when nothing was reset, in which case src is 0.
+			// The payment and popup run only when a relic was reset.
 			naem += "\n\n";
 			string tMent = string.Format (
 				               stringMgr.instance.getJsonToStringData ("relicRewardComment"), naem, src);
 			// 보상 지급
-			payRise (globalGameData.payType.cash, src, "" , false , 3);
+			if (isOver) {
+				payRise (globalGameData.payType.cash, src, "" , false , 3);
 
-			loadNoticePopupPrefab(tMent, null);
+				loadNoticePopupPrefab(tMent, null);
+			}
 		}
 	}
 
