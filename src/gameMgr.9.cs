@@ -381,6 +381,7 @@ public partial class gameMgr : MonoBehaviour{
 			return null;
 		}
 		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
+		popupInstant.transform.name = fellowUpgrade.name;
 		Transform commentText = popupInstant.transform.FindChild("comment");
 		UILabel commentL = commentText.GetComponent<UILabel>();
 		commentL.text = comment;
@@ -522,7 +523,7 @@ public partial class gameMgr : MonoBehaviour{
 		int cash = userData["cash"].AsInt;
 		long mapae = userData["mapae"].AsLong;
 		// The high mapae balance is read from the history node, not from the user node.
-		long highmapae = CDTables.rootJson["tables"]["user"]["history"]["highMapae"].AsInt;
+		long highmapae = CDTables.rootJson["tables"]["user"]["history"]["highMapae"].AsLong;
 		long mileage = userData["mileage"].AsLong;
 		long soulStone = userData["soulStone"].AsLong;
 		int jungsu = userData["jungsu"].AsInt;
@@ -655,8 +656,8 @@ public partial class gameMgr : MonoBehaviour{
 		case globalGameData.payType.gold:
 			numUnitAlphabet userGold = new numUnitAlphabet(goldValue);
 			gold = preGold - userGold;
-			// A result below zero reads as zero, so paying all of the gold is refused too.
-			if(gold.IsZero()){
+			// A result below zero reads as zero; paying exactly all of the gold is let through.
+			if(gold.IsZero() && preGold.getNumToString() != userGold.getNumToString()){
 				string errorMsg = stringMgr.instance.getJsonToStringData("goldFail");
 				systemMessage(errorMsg,1);
 				return false;

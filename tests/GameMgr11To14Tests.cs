@@ -65,6 +65,16 @@ public class GameMgr11To14Tests : InTheGame
 	}
 
 	[Fact]
+	public void ADayAwayResetsDungeonEntriesOnTheReturn() {
+		Game();
+		User["dungeon"]["currentEnterCount"].AsInt = 3;
+		Commands.Run("pause 86400");
+		Engine.Run(3);
+
+		Assert.Equal(0, User["dungeon"]["currentEnterCount"].AsInt);
+	}
+
+	[Fact]
 	public void CostumeRowsFollowOwnershipAndAPickedRowShowsItsSkillHelp() {
 		Game();
 		Commands.Run("fsm dungeonOpenComplete jsSelectObj=animalDungeon");
@@ -90,6 +100,16 @@ public class GameMgr11To14Tests : InTheGame
 		User["achievement"]["level"][0]["complete"].AsBool = true;
 		gm.achievementBtnNewImgCheck();
 		Assert.True(gm.achievemenNewIcon.activeSelf);
+	}
+
+	[Fact]
+	public void TheCompletionCheckCompletesTheStageTenAchievement() {
+		User["bestStage"].AsInt = 9;
+		Game();
+		gm.completeCheck();
+
+		Assert.True(User["achievement"]["page"][0]["complete"].AsBool);
+		Assert.False(User["achievement"]["page"][1]["complete"].AsBool);
 	}
 
 	[Fact]

@@ -12,7 +12,7 @@ public class GameMgr1To5Tests : InTheGame
 
 	static string Text(string path) { return Label(path.StartsWith("/") ? path : Ui + path); }
 
-	static string Popup(string name) { return GameObject.Find(name + "(Clone)").transform.Find("comment").GetComponent<UILabel>().text; }
+	static string Popup(string name) { return GameObject.Find(name).transform.Find("comment").GetComponent<UILabel>().text; }
 
 	/// <summary>The save is set up, then the game scene opens.</summary>
 	static gameMgr Game(Action<JSONNode> save = null)
@@ -45,6 +45,8 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal(stringMgr.instance.getJsonToStringData("connectRewardBtn4"), Text("ui/shopPanel/shopScroll/shop1/btn/value"));
 		Assert.StartsWith("00:04:5", Text("ui/shopPanel/shopScroll/shop1/time"));
 		Assert.Equal(1, User["history"]["cfViewCount"].AsInt);
+		// The button is off while the cool time runs.
+		Assert.False(GameObject.Find(Ui + "ui/shopPanel/shopScroll/shop1/btn").GetComponent<UIButton>().isEnabled);
 	}
 
 	// J5
@@ -79,6 +81,19 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Equal("1 st.", Text("topUi/topTextBg/stageLabel"));
 		Assert.Equal("0", User["currentStage"].Value);
 		Assert.Equal(gold, User["gold"].Value);
+	}
+
+	// J6: past one cycle of the stage table (1000 stages) the best stage still rises and pays the top gem tier
+	[Fact]
+	public void ClearingAStagePastTheTablesCycleRaisesTheBestStage()
+	{
+		gameMgr gm = Game(u => { u["currentMission"] = "10"; u["currentStage"] = "5"; u["bestStage"] = "999"; });
+		int cash = User["cash"].AsInt;
+		gm.nextStageClear();
+		Engine.Run(2);
+
+		Assert.Equal("1005", User["bestStage"].Value);
+		Assert.Equal(cash + 3, User["cash"].AsInt);
 	}
 
 	// J7: on a normal stage from table step 100 on (mission 2), the enemy portal warns after 35 s; a
@@ -188,6 +203,16 @@ public class GameMgr1To5Tests : InTheGame
 
 		Assert.Equal(eventMgr.EEVENTSTEP.eventStep2, eventMgr.instance.currentEventStep);
 		Assert.Equal(stringMgr.instance.getJsonToStringData("autoSkill"), gm.autoSkillLabel.text);
+	}
+
+	// A save whose relic node is not an object runs its start to the end (no relic 67: no auto skill)
+	[Fact]
+	public void AGameWithoutARelicObjectFinishesItsStart()
+	{
+		gameMgr gm = Game(u => u["relic"] = "0");
+
+		Assert.Null(Engine.LastException);
+		Assert.False(gm.autoSkillLabel.gameObject.activeSelf);
 	}
 
 	// The app away for more than 10 minutes: the pause saves the local clock, the return reads the time away and shows the not-connected popup

@@ -183,6 +183,11 @@ public class GameMgr6To10Tests : InTheGame
 
 		Assert.Equal(5, User["achievementTotalTouchCount"].AsInt);
 		Assert.Equal("10%", gm.feverLabel.text);
+
+		// A full gauge is the top (fourth) step.
+		for (int i = 0; i < 20; i++) Commands.Run("tap /root/game Root");
+		Engine.Run(0.1f);
+		Assert.Equal(4, globalGameData.feverCurrentStep);
 	}
 
 	[Fact]
@@ -224,7 +229,16 @@ public class GameMgr6To10Tests : InTheGame
 		Assert.Equal(cash + 50, User["cash"].AsInt);
 		Assert.True(User["history"]["faceBookLink"].AsBool);
 		Assert.False(Shown("/root/UI Root/uiCamera/main/topUi/cashFaceBook"));
-		Assert.Equal("Linked! 50 gems", Label("noticePopup(Clone)/comment"));
+		Assert.Equal("Linked! 50 gems", Label("noticePopup/comment"));
+	}
+
+	[Fact]
+	public void ANewNoticePopupReplacesTheOpenOne() {
+		gm.payHelpPopup();
+		gm.payHelpPopup();
+		Engine.Run(0.1f);
+
+		Assert.Single(Object.FindObjectsOfType<noticePopup>());
 	}
 
 	[Fact]

@@ -17,6 +17,8 @@ public class GameRuleTests : GameMgrAsleep
 		Assert.Equal("700", user("gold"));
 		Assert.False(gm.payment(globalGameData.payType.gold, 0, "5000"));
 		Assert.Equal("700", user("gold"));
+		Assert.True(gm.payment(globalGameData.payType.gold, 0, "700"));
+		Assert.Equal("0", user("gold"));
 
 		Assert.True(gm.payment(globalGameData.payType.cash, 100, string.Empty));
 		Assert.False(gm.payment(globalGameData.payType.cash, 100, string.Empty));
@@ -40,6 +42,10 @@ public class GameRuleTests : GameMgrAsleep
 		gm.setSaintBuff(gameMgr.ESAINTBUFF.drifting);
 
 		Assert.Equal("1200", ctrl._hp.getNumToString());
+		Assert.Equal("1200", ctrl._totalHp.getNumToString());
+
+		// Applied again for a fighter that joins, it leaves a buffed one as it is.
+		gm.setSaintBuff(gameMgr.ESAINTBUFF.drifting);
 		Assert.Equal("1200", ctrl._totalHp.getNumToString());
 	}
 
