@@ -342,6 +342,7 @@ public class CDnetworkMgr : MonoBehaviour
         JSONClass jsonObj = new JSONClass();
         jsonObj["id"] = CDTables.rootJson["tables"]["user"]["id"];
         jsonObj["accountKey"] = type;
+        fb = false;
 
         // Only "gc", "gp" and "fb" add a provider id. Any other type sends just id and accountKey.
         if (type.Equals("gc"))
@@ -359,7 +360,7 @@ public class CDnetworkMgr : MonoBehaviour
             jsonObj["fb_id"] = id;
             jsonObj["fb_info"] = string.Empty;
             // This flag remembers that the link was Facebook until the reply arrives. It is
-            // cleared after a successful reply, but it stays set if the request fails.
+            // cleared after a successful reply, and by the next link request if this one fails.
             fb = true;
         }
 
@@ -567,14 +568,15 @@ public class CDnetworkMgr : MonoBehaviour
             if (rNode["success"].AsBool)
             {
                 int userID = rNode["info"].AsInt;
-                // A relic array is removed from the server copy before it replaces the local
-                // table. Per the comment above, relic cubes are not taken from the server.
+                // A relic array in the server copy is swapped for the local relic data before the
+                // copy replaces the local table. Per the comment below, relic cubes are not taken
+                // from the server.
                 JSONArray relic = rNode["userData"]["relic"].AsArray;
 
                 // 유물가챠 큐브는 서버에서 받아오지 않는다
                 if (relic != null)
                 {
-                    rNode["userData"].Remove("relic");
+                    rNode["userData"]["relic"] = CDTables.rootJson["tables"]["user"]["relic"];
                 }
 
                 long curExp = CDTables.rootJson["tables"]["user"]["player"]["exp"].AsLong;

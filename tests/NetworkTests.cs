@@ -19,14 +19,18 @@ public class NetworkTests : FreshData
 		CDnetworkMgr.instance.requestGetGuestID();
 		Engine.Run(0.5f);
 		user["cash"] = "123";
+		user["relic"] = JSON.Parse("[1]");
 		CDnetworkMgr.instance.requsetSetUserData(false);
 		Engine.Run(0.5f);
 		user["cash"] = "7";
+		user["relic"].Add(new JSONData("2"));
 
 		CDnetworkMgr.instance.requsetGetUserData(false, false);
 		Engine.Run(0.5f);
 
 		Assert.Equal(123, user["cash"].AsInt);
+		// relic cubes (an array) are not taken from the server: the local ones stay
+		Assert.Equal(2, user["relic"].Count);
 		Assert.True(user["startGame"].AsBool);
 		Assert.Null(Engine.LastException);
 		Engine.Reset();
