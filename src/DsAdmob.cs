@@ -59,6 +59,7 @@ using GoogleMobileAds.Api;
         }
         
         private void loadAdInterstitial() {
+            CancelInvoke("loadAdInterstitial");
             if(_adInterstitial != null) {
                 _adInterstitial.Destroy();
                 _adInterstitial = null;
@@ -99,10 +100,11 @@ using GoogleMobileAds.Api;
         }
         
         /// <summary>
-        /// A failed load still runs the callback so the caller is not left waiting.
+        /// A failed load still runs the callback so the caller is not left waiting, and the next
+        /// load is tried after a pause instead of at once.
         /// </summary>
         private void onInterstitialFailedToLoad(object sender, EventArgs args) {
-            loadAdInterstitial();
+            Invoke("loadAdInterstitial", 30f);
             if(_interstitialClosedDelegate != null) {
                 _interstitialClosedDelegate();
                 _interstitialClosedDelegate = null;

@@ -30,3 +30,26 @@ public class VideoAdsTests : FreshData
 		Assert.False(rewarded);
 	}
 }
+
+public class AdmobTests : FreshData
+{
+	public override void Dispose()
+	{
+		GoogleMobileAds.Api.InterstitialAd.noFill = false;
+		base.Dispose();
+	}
+
+	[Fact]
+	public void AnInterstitialThatFailsToLoadIsAskedForAgainLaterNotEveryFrame()
+	{
+		GoogleMobileAds.Api.InterstitialAd.noFill = true;
+		GoogleMobileAds.Api.InterstitialAd.requests = 0;
+		DsAdmob.instance.initInterstitial("unit");
+		Engine.Run(10f);
+		Assert.Equal(1, GoogleMobileAds.Api.InterstitialAd.requests);
+
+		GoogleMobileAds.Api.InterstitialAd.noFill = false;
+		Engine.Run(25f);
+		Assert.True(DsAdmob.instance.isInterstitialLoaded());
+	}
+}

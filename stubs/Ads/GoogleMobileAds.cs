@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads Unity plugin (AdMob), interstitials: an ad loads at once
-// (OnAdLoaded on the next frame) and, shown, is closed by the player (OnAdClosed on the next frame).
+// (OnAdLoaded on the next frame) and, shown, is closed by the player (OnAdClosed on the next frame);
+// while a test sets noFill, every load fails instead (OnAdFailedToLoad on the next frame).
 using System;
 
 namespace GoogleMobileAds.Api
@@ -29,6 +30,11 @@ namespace GoogleMobileAds.Api
 		private bool _loaded;
 		private bool _destroyed;
 
+		/// <summary> Test hook (no SDK API): while set, loads fail, as with no network or no ad fill. </summary>
+		public static bool noFill;
+		/// <summary> Test hook: the ad requests made since the last reset. </summary>
+		public static int requests;
+
 		public InterstitialAd(string adUnitId)
 		{
 			_adUnitId = adUnitId;
@@ -36,8 +42,14 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
+			requests++;
 			Stubs.Later.Run(() => {
 				if (_destroyed) return;
+				if (noFill)
+				{
+					if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
+					return;
+				}
 				_loaded = true;
 				if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
 			});

@@ -182,6 +182,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, co => true); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
+		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
