@@ -131,7 +131,7 @@ public class MadOneStoreIAP : MonoBehaviour {
         } 
     }
 
-    private void Destroy() {
+    private void OnDestroy() {
         // 종료시 adapter 객체 해제
         // The adapter object is released on termination
         if (unityPlayerClass != null) {
@@ -237,9 +237,11 @@ public class MadOneStoreIAP : MonoBehaviour {
                                                                             "\\", 
                                                                             (decimal)product.price); 
 
-            // A store product with no shop mapping gives a null key, so Add throws; a duplicate
-            // mapping throws as well.
+            // A store product with no shop mapping is skipped; a duplicate mapping throws.
             string productId = getProductId (product.id);
+            if (productId == null) {
+                continue;
+            }
             _productMetaData.Add(productId, new ProductInfo(product.id, productMetaData));
         }
     }
@@ -362,9 +364,12 @@ public class MadOneStoreIAP : MonoBehaviour {
 
     public void RequestPaymenet (string productId, string developerPayload) {
         // Uses the shop item id, so this needs the product-info response first; an unknown id
-        // returns with no callback.
+        // is reported to the listener as a failed purchase.
         ProductInfo product = getProductInfo (productId);
         if (product == null) {
+            if (_oneStoreListener != null) {
+                _oneStoreListener.OnPurchaseFailed ("unknown product");
+            }
             return;
         }
         string oneStoreProductId = product.storeId;

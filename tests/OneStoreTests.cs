@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>A ONE store build (globalGameData.madIapStoreType): billing goes through the game's own MadOneStoreIAP.</summary>
@@ -32,5 +34,16 @@ public class OneStoreTests : InTheGame
 		Commands.Run("click gameMgr cashIAPBtn1");
 		Engine.Run(0.2f);
 		Assert.Equal(cash + 60, User["cash"].AsInt);
+	}
+
+	[Fact]
+	public void StoreProductsTheShopTableLacksAreLeftOutAndTheRestLoad() {
+		MadIAP.PurchaseProductInfo info = new MadIAP.PurchaseProductInfo(ProductType.Consumable);
+		info.addProductInfo("cash1", "0910064518", MadIAP.StoreType.ONESTORE);
+		bool? loaded = null;
+		MadIAP.instance.initProducts(MadIAP.StoreType.ONESTORE, new Dictionary<ProductType, MadIAP.PurchaseProductInfo> { { ProductType.Consumable, info } }, ok => loaded = ok, null);
+		Engine.Run(0.2f);
+		Assert.True(loaded);
+		Assert.Equal(new[] { "cash1" }, MadIAP.instance.getProductIdList());
 	}
 }
