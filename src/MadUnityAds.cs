@@ -34,6 +34,8 @@ public class MadUnityAds : MadVideoAdsInterface
 
 		if (UnityEngine.Advertisements.Advertisement.isInitialized) {
 			_available = true;
+			_zoneId = zoneId;
+			StartCoroutine(checkReady());
 			return;
 		}
 
@@ -66,6 +68,7 @@ public class MadUnityAds : MadVideoAdsInterface
 
 			if (!_available) {
 				yield return null;
+				continue;
 			}
 
 			if (_ready != Advertisement.IsReady ()) {
@@ -86,8 +89,10 @@ public class MadUnityAds : MadVideoAdsInterface
 	
 	public override void show (OnShowResult resultDelegate)
 	{
-		if (!_available && resultDelegate != null) {
-			resultDelegate(false);
+		if (!_available) {
+			if (resultDelegate != null) {
+				resultDelegate(false);
+			}
 			return;
 		}
 		
@@ -122,7 +127,9 @@ public class MadUnityAds : MadVideoAdsInterface
 			// Readiness is refreshed after each result, so the caller's ready flag follows the
 			// next ad.
 			_ready = Advertisement.IsReady();
-			_onReady(_ready);
+			if (_onReady != null) {
+				_onReady(_ready);
+			}
 		}
 	}
 }

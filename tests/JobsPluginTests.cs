@@ -29,6 +29,18 @@ public class VideoAdsTests : FreshData
 		MadVideoAds.instance.showAds(ok => rewarded = ok);
 		Assert.False(rewarded);
 	}
+
+	[Fact]
+	public void UnityAdsInitialisedEarlierAreReadyForASecondInstance()
+	{
+		new GameObject("first").AddComponent<MadUnityAds>().init("game", "player", "zone", ok => { });
+		bool? ready = null;
+		MadUnityAds second = new GameObject("second").AddComponent<MadUnityAds>();
+		second.init("game", "player", "zone", ok => ready = ok);
+		Engine.Run(1.5f);
+		Assert.True(ready);
+		Assert.True(second.isReady());
+	}
 }
 
 public class AdmobTests : FreshData
