@@ -17,7 +17,7 @@ public class MadMVS : MadVideoAdsInterface {
 	private int _adLoadFailCnt = 0;
 	private bool _enableTestMode = false;
 	private bool _available = false;
-	private bool _ready = true;
+	private bool _ready = false;
 	private string _userId;
 	private string _zoneId;
 	
@@ -38,8 +38,8 @@ public class MadMVS : MadVideoAdsInterface {
 		string adUnitId = KRewardUnitIDForAndroid;
 		#if UNITY_ANDROID && !UNITY_EDITOR
 		MVRewardAdsUnity.sharedInstanceForAndroid(adUnitId);
-		#elif UNITY_IOS || UNITY_IPHONE && !UNITY_EDITOR
-		MVRewardAdsUnity.sharedInstanceForIOS(adUnitId);
+		#elif (UNITY_IOS || UNITY_IPHONE) && !UNITY_EDITOR
+		MVRewardAdsUnity.sharedInstanceForIOS(KRewardUnitIDForiOS);
 		#endif
 		
 		_adLoadFailCnt = 0;
@@ -56,8 +56,10 @@ public class MadMVS : MadVideoAdsInterface {
 	}
 	
 	public override void show(MadVideoAdsInterface.OnShowResult resultDelegate) {
-		if(!_available && resultDelegate != null){
-			resultDelegate(false);
+		if(!_available){
+			if(resultDelegate != null){
+				resultDelegate(false);
+			}
 			return;
 		}
 		this._onShowResult = resultDelegate;
@@ -73,7 +75,7 @@ public class MadMVS : MadVideoAdsInterface {
 		#if UNITY_ANDROID && !UNITY_EDITOR
 		appId = MVSDKAppIDForAndroid;
 		gps_adid = string.Empty;
-		#elif UNITY_IOS || UNITY_IPHONE && !UNITY_EDITOR
+		#elif (UNITY_IOS || UNITY_IPHONE) && !UNITY_EDITOR
 		appId = MVSDKAppIDForiOS;
 		#elif UNITY_EDITOR
 		appId = MVSDKAppIDForAndroid;
@@ -82,7 +84,7 @@ public class MadMVS : MadVideoAdsInterface {
 			
 		#if UNITY_ANDROID && !UNITY_EDITOR
 		MVUnity.InitMVSDKInUnity(appId, apiKey, gps_adid);
-		#elif UNITY_IOS || UNITY_IPHONE && !UNITY_EDITOR
+		#elif (UNITY_IOS || UNITY_IPHONE) && !UNITY_EDITOR
 		MVUnity.InitMVSDKWithGpsForIos(appId, apiKey);
 		#endif
 	}
@@ -115,7 +117,9 @@ public class MadMVS : MadVideoAdsInterface {
 		_adLoadFailCnt = 0;
 		_ready = true;
 
-		_onReady(_ready);
+		if(_onReady != null){
+			_onReady(_ready);
+		}
 	}
 	
 	private void onVideoLoadFail(string message)
@@ -126,7 +130,9 @@ public class MadMVS : MadVideoAdsInterface {
 		}
 		
 		_ready = false;
-		_onReady(_ready);
+		if(_onReady != null){
+			_onReady(_ready);
+		}
 	}
 	
 	private void onAdShow(string message)
