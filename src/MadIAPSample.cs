@@ -90,19 +90,17 @@ public class MadIAPSample : MonoBehaviour {
     }
     
     /// <summary>
-    /// On failure the current id stays set, so the coroutine keeps waiting and never retries or
-    /// advances.
+    /// On success or failure alike the id leaves the queue and the current id is cleared, so the
+    /// coroutine goes on to the next one.
     /// </summary>
     private void onNotYetConsumeResult(bool success, string completeConsumeId) {
-        if (success) {
-            if(_notYetConsumeIdList.Contains(completeConsumeId)) {
-                _notYetConsumeIdList.Remove(completeConsumeId);
-            }
-            _runNotYetConsumeId = null;
+        if(_notYetConsumeIdList.Contains(completeConsumeId)) {
+            _notYetConsumeIdList.Remove(completeConsumeId);
+        }
+        _runNotYetConsumeId = null;
 
-            if (_notYetConsumeIdList.Count < 1) {
-                StopCoroutine("runNotYetConsum");
-            }
+        if (_notYetConsumeIdList.Count < 1) {
+            StopCoroutine("runNotYetConsum");
         }
     }
 

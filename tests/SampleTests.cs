@@ -55,4 +55,16 @@ public class SampleTests : FreshData
 		Assert.Equal("60 Cash - ₩5,000", GameObject.Find("/Canvas/Panel/Dropdown").GetComponent<Dropdown>().captionText);
 		Assert.Equal("실패", Shown("결재결과", "msg").text);
 	}
+
+	[Fact]
+	public void PurchasesLeftUnconsumedAreEachTriedEvenWhenOneFails()
+	{
+		Load("iapsample", 0.5f);
+		// the billing library reports two purchases not yet consumed; the store consumes neither
+		GameObject canvas = GameObject.Find("/Canvas");
+		canvas.SendMessage("onNotiNotYetConsume", "item0");
+		canvas.SendMessage("onNotiNotYetConsume", "item1");
+		Engine.Run(5f);
+		Assert.Empty(canvas.GetComponent<MadIAPSample>()._notYetConsumeIdList);
+	}
 }
