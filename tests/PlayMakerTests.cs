@@ -75,6 +75,22 @@ public class JobsPlayMakerTests : InTheGame
 	}
 
 	[Fact]
+	public void GradeChangeWithOnlyTheFellowItselfLeftInItsPoolSaysThereIsNoneToChangeTo()
+	{
+		OwnFellow("boss1", 2);
+		// The other grade-3 fellows are owned at their maxUpgrade, so they leave the pool.
+		for (int i = 2; i <= 4; i++)
+			User["fellowInfo"]["fellowList"][i - 1] = JSON.Parse("{\"prefab\":\"boss" + i + "\",\"level\":1,\"upgradeValue\":10,\"grade\":3,\"combat\":0}");
+		User["mileage"] = "1000";
+		Commands.Run("fsm fellowChangeGradeUpBtn jsSelectObj=/DB/selectCharacterInfo");
+		Commands.Run("click noticePopup okBtn");
+
+		Assert.Equal("No fellow to change to", SystemMessage);
+		Assert.Equal(4, User["fellowInfo"]["fellowList"].Count);
+		Assert.Equal(1000, User["mileage"].AsInt);
+	}
+
+	[Fact]
 	public void TheRewardInfoPopupListsEachStageAndMarksTheCurrentOne()
 	{
 		Commands.Run("fsm dungeonOpenComplete jsSelectObj=animalDungeon");

@@ -159,12 +159,12 @@ namespace HutongGames.PlayMaker.Actions
             int randNum = 0;
 
             int userRealGrade = jsonSelectObj["userRealGrade"].AsInt;
-            // Picks a random candidate one tier up; real grades 3 to 6 all draw from grade5. If
-            // the selected prefab was the only candidate, removing it empties the list and
-            // grade3[0] throws.
+            // Picks a random candidate one tier up, other than the selected prefab; real grades 3
+            // to 6 all draw from grade5.
             switch (userRealGrade)
             {
                 case 1:
+                    grade3.Remove(selectPrefab);
                     if(grade3.Count == 0)
                     {
                         message = stringMgr.instance.getJsonToStringData("fellowMaxUpgradeValue");
@@ -172,13 +172,13 @@ namespace HutongGames.PlayMaker.Actions
                         Finish();
                         return;
                     }
-                    grade3.Remove(selectPrefab);
 
                     randNum = Random.Range(0, grade3.Count);
                     changeFellowPrefab = grade3[randNum];
                     break;
 
                 case 2:
+                    grade4.Remove(selectPrefab);
                     if (grade4.Count == 0)
                     {
                         message = stringMgr.instance.getJsonToStringData("fellowMaxUpgradeValue");
@@ -186,7 +186,6 @@ namespace HutongGames.PlayMaker.Actions
                         Finish();
                         return;
                     }
-                    grade4.Remove(selectPrefab);
 
                     randNum = Random.Range(0, grade4.Count);
                     changeFellowPrefab = grade4[randNum];
@@ -196,6 +195,7 @@ namespace HutongGames.PlayMaker.Actions
                 case 4:
                 case 5:
                 case 6:
+                    grade5.Remove(selectPrefab);
                     if (grade5.Count == 0)
                     {
                         message = stringMgr.instance.getJsonToStringData("fellowMaxUpgradeValue");
@@ -203,7 +203,6 @@ namespace HutongGames.PlayMaker.Actions
                         Finish();
                         return;
                     }
-                    grade5.Remove(selectPrefab);
 
                     randNum = UnityEngine.Random.Range(0, grade5.Count);
                     changeFellowPrefab = grade5[randNum];
