@@ -244,6 +244,19 @@ public class PlayMakerActionTests : FreshData
 		Assert.Equal("menuClick", ev.eventClick);
 	}
 
+	[Theory]
+	[InlineData(" targetObject=/plain nguiEvent=picked")]
+	[InlineData("")]
+	public void EventInterceptWithoutAnEventComponentToRouteFinishesAndLeavesItsState(string fields)
+	{
+		new GameObject("plain");
+		PlayMakerFSM fsm = Commands.Fsm("NguiSetEventIntercept" + fields);
+		Assert.False(fsm.Fsm.IsRunning);
+
+		fsm.SendEvent("next");
+		Assert.Equal(new[] { "next" }, fsm.Fsm.lastEvents);
+	}
+
 	[Fact]
 	public void SerializeFillsTheWidgetsNamedLikeTheDataKeys()
 	{

@@ -26,9 +26,9 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
-			if(targetObject.Value)
+			ev = targetObject.Value ? targetObject.Value.GetComponent<NGuiPlaymakerEvent>() : null;
+			if(ev)
 			{
-				ev = targetObject.Value.GetComponent<NGuiPlaymakerEvent>();
 				backup = new NguiSetEventTarget.NguiEvent(ev);
 				// eventChange and storeValue are cleared so that only nguiEvent fires.
 				ev.targetObject = Owner;
@@ -42,7 +42,9 @@ namespace HutongGames.PlayMaker.Actions
 		}
 		public override void OnExit()
 		{
-			// Assumes OnEnter found a target with NGuiPlaymakerEvent; otherwise ev is null here.
+			// Nothing was rerouted when OnEnter found no target with NGuiPlaymakerEvent.
+			if(!ev)
+				return;
 			backup.Set(ev);
 
 			// Optionally replays the original event to its earlier target once routing is
