@@ -151,7 +151,7 @@ namespace HutongGames.PlayMaker.Actions
 					// share that one card node.
 					pitcherS = playStore["characters"][ (string)playStore["athlete"] ].AsObject;
 
-					pitcherT = Tables.rootJson["characters"][ (string)playStore["id"]].AsObject;
+					pitcherT = Tables.rootJson["characters"][ (string)pitcherS["id"]].AsObject;
 					table = "character";
 
 					JSONNode card = Key2Card(pitcherS, pitcherT, IsLvUp);
