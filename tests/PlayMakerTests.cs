@@ -157,6 +157,30 @@ public class JobsPlayMakerTests : InTheGame
 		Assert.Equal("true", card["stars"]["2"].Value);
 		Assert.Equal("false", card["stars"]["3"].Value);
 	}
+
+	[Fact]
+	public void TheFB2AthleteCardOfOneSavedCharacterMergesThatCharactersTableRow()
+	{
+		CDTables.rootJson["user"]["athlete"] = "1";
+		Commands.Run("fsm FB2ID2CardDisplay storeJs=/DB/card");
+
+		// Character 1 is a level-1 hitter01 (shown as the next level), the table's grade-2 row, in every slot.
+		JSONNode card = CDTables.rootJson["card"];
+		Assert.Equal("2", card["pitcher"]["lv"].Value);
+		Assert.Equal("true", card["pitcher"]["stars"]["1"].Value);
+		Assert.Equal(20, card["reguler"][2]["stat"][0].AsInt);
+	}
+
+	[Fact]
+	public void AnFB2BonusWhoseFilterNoTableRowPassesFinishesAndStoresNoKey()
+	{
+		CDTables.rootJson["bonus"] = "/DB/characters/hitter01";
+		CDTables.rootJson["league"]["bonusRole"][0]["where"]["grade"][0] = "5";
+		PlayMakerFSM fsm = Commands.Fsm("FB2BonusIndex2Key storeKeyJs=/DB/bonus");
+
+		Assert.False(fsm.Fsm.IsRunning);
+		Assert.Equal("", CDTables.rootJson["bonus"].Value);
+	}
 }
 
 /// <summary>The NGUI PlayMaker actions of src, each run by the player's `fsm` command on widgets a scene would hold, and the /DB and /JS keys the actions read.</summary>

@@ -54,9 +54,9 @@ namespace HutongGames.PlayMaker.Actions
 					}
 				}
 				//ランダム
-				string rkey = bonus["key"].Value+"/"+ slist[ Random.Range(0,slist.Count)];
+				string rkey = slist.Count == 0 ? string.Empty : bonus["key"].Value+"/"+ slist[ Random.Range(0,slist.Count)];
 				
-				// Stored key has the form "<table key>/<entry key>".
+				// Stored key has the form "<table key>/<entry key>", or is empty when no entry matches.
 				JsonPlaymaker.SetStringFromKey(Fsm, storeKeyJs.Value, rkey);
 			}
 			else
