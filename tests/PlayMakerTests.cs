@@ -232,6 +232,15 @@ public class PlayMakerActionTests : FreshData
 	}
 
 	[Fact]
+	public void TweenPlayWithNoTweenOfTheGroupFinishes()
+	{
+		new GameObject("panel").AddComponent<TweenPosition>();
+		PlayMakerFSM fsm = Commands.Fsm("NguiTweenPlay gameObject=/panel behaviour=TweenPosition tweenGroup=1");
+
+		Assert.False(fsm.Fsm.IsRunning);
+	}
+
+	[Fact]
 	public void ScrollViewAndSpringPanelActionsMoveTheirPanels()
 	{
 		UIScrollView view = Add<UIScrollView>("view");

@@ -50,7 +50,10 @@ namespace HutongGames.PlayMaker.Actions
             IsFinish = false;
             var go = Fsm.GetOwnerDefaultTarget(gameObject);
             if (go == null)
+            {
+                Finish();
                 return;
+            }
 
             UITweener tw = null;
             // The type is looked up by name, so the string must be a name System.Type.GetType can
@@ -67,7 +70,10 @@ namespace HutongGames.PlayMaker.Actions
             }
 
             if (tw == null)
+            {
+                Finish();
                 return;
+            }
             // ResetToBeginning runs before the factor is set, so an explicit setFactor takes
             // priority over the reset.
             if(resetToBeginning.Value)
