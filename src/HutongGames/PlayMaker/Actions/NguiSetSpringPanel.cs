@@ -22,14 +22,18 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			GameObject go = Fsm.GetOwnerDefaultTarget(springpanelTarget);
-			// Returns without calling Finish, so the state stays in this action when there is no
-			// target or no SpringPanel.
 			if (go == null)
+			{
+				Finish();
 				return;
+			}
 
 			SpringPanel panel = go.GetComponent<SpringPanel>();
 			if (panel == null)
+			{
+				Finish();
 				return;
+			}
 			panel.target = target.Value;
 			panel.enabled = true;
 

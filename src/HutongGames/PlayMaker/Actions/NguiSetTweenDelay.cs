@@ -32,9 +32,11 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
-			// Returns without calling Finish when the target is missing.
 			if (go == null)
+			{
+				Finish();
 				return;
+			}
 			UITweener tween = null;
 			
 			// behaviour is resolved by name with Type.GetType, so it must be a type that resolves

@@ -30,9 +30,11 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
-			// Returns without calling Finish when the target is missing.
 			if (go == null)
+			{
+				Finish();
 				return;
+			}
 			UITweener tween = null;
 			
 			var tweens = includeChild.Value ? go.GetComponentsInChildren(Type.GetType(behaviour.Value)) :
