@@ -241,7 +241,7 @@ public class PlayMakerActionTests : FreshData
 	}
 
 	[Fact]
-	public void ScrollViewAndSpringPanelActionsMoveTheirPanels()
+	public void ScrollBarScrollViewAndSpringPanelActionsMoveTheirPanels()
 	{
 		UIScrollView view = Add<UIScrollView>("view");
 		view.gameObject.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 100, 100);
@@ -249,7 +249,9 @@ public class PlayMakerActionTests : FreshData
 		view.verticalScrollBar = Add<UIScrollBar>("vbar");
 		SpringPanel spring = Add<SpringPanel>("list");
 		spring.enabled = false;
+		UIScrollBar bar = Add<UIScrollBar>("bar");
 
+		Commands.Run("fsm NguiScrollBarPosition gameObject=/bar setValue=0.5");
 		Commands.Run("fsm NguiScrollViewPosition gameObject=/view verticalValue=1");
 		Commands.Run("fsm NguiSetSpringPanel springpanelTarget=/list target=0,300,0");
 		Commands.Run("wait 2");
@@ -257,6 +259,7 @@ public class PlayMakerActionTests : FreshData
 		Assert.Equal(1f, view.verticalScrollBar.value);
 		Assert.Equal(new Vector3(0, 100, 0), view.transform.localPosition);
 		Assert.Equal(new Vector3(0, 300, 0), spring.transform.localPosition);
+		Assert.Equal(0.5f, bar.value);
 	}
 
 	[Fact]

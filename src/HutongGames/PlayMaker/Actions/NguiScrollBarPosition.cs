@@ -50,9 +50,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnUpdate()
 		{
-			// Scaled by frame time, so a setValue of 0.5 at 60 fps adds about 0.0083 per frame. A
-			// one-shot run moves the bar by only a single frame's worth.
-			uiBar.value += setValue.Value * Time.deltaTime;
+			uiBar.value = setValue.Value;
 			uiBar.ForceUpdate();
 		}
 	}
