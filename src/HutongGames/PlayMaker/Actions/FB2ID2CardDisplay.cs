@@ -38,7 +38,11 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnUpdate()
 		{
-			JSONClass des = Key2Card(playerJs.Value, valueKeyJs.Value, isLvUp.Value, Fsm).AsObject;
+			JSONNode card = Key2Card(playerJs.Value, valueKeyJs.Value, isLvUp.Value, Fsm);
+			// A key that cannot be resolved gives no card, and nothing is stored.
+			if( card == null)
+				return;
+			JSONClass des = card.AsObject;
 				
 			CardFormats( des, keys, formats);
 			JsonPlaymaker.SetJsonFromKey(Fsm, storeJs.Value, des);
