@@ -169,6 +169,8 @@ namespace HutongGames.PlayMaker.Actions
 		/// </summary>
 		public override void OnUpdate()
 		{
+			if( method == eMethod.None)
+				return;
 			FsmGameObject fgo = FsmVariables.GlobalVariables.FindFsmGameObject( "uiCommon");
 			PlayMakerFSM fsmUI = fgo.Value.GetComponent<PlayMakerFSM>();
 			GameObject fade = fsmUI.FsmVariables.FindFsmGameObject( "fade").Value;
