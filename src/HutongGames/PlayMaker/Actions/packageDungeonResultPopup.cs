@@ -81,8 +81,8 @@ namespace HutongGames.PlayMaker.Actions
 				int relicKeyOld = -1;
 				
 				// Groups the taken relic IDs into at most two kinds. E.g. [3,3,7,7,7] gives
-				// relicIndex 3 with count 2 and relicIndex2 7 with count 3; a third kind replaces
-				// relicIndex2 and is counted in relicCount2.
+				// relicIndex 3 with count 2 and relicIndex2 7 with count 3; a third kind is not
+				// shown.
 				for(int i = 0; i < dungeonManager.instance.takeRelicList.Count; i++)
 				{
 					if(i == 0)
@@ -99,7 +99,7 @@ namespace HutongGames.PlayMaker.Actions
 							relicIndex = relicKeyOld;
 							relicCount++;
 						}
-						else
+						else if(relicIndex2 == -1)
 						{
 							relicIndex2 = relicKeyOld;
 						}
