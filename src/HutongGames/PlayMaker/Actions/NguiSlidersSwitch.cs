@@ -81,19 +81,15 @@ namespace HutongGames.PlayMaker.Actions
         {
             for (int i = 0; i < activeCount; i++)
             {
-                if (maxWidget[i].IsNone || maxWidget[i].Value == null)
-                    continue;
-
-                maxWidget[i].Value.SetActive(true);
+                if (!maxWidget[i].IsNone && maxWidget[i].Value != null)
+                    maxWidget[i].Value.SetActive(true);
                 uiSliders[i].value = 1;
             }
 
             for (int i = activeCount; i < maxWidget.Length; i++)
             {
-                if (maxWidget[i].IsNone || maxWidget[i].Value == null)
-                    continue;
-
-                maxWidget[i].Value.SetActive(false);
+                if (!maxWidget[i].IsNone && maxWidget[i].Value != null)
+                    maxWidget[i].Value.SetActive(false);
 
                 // The slider at activeCount is skipped because ValueUpdate sets its fraction.
                 if(i != activeCount)
