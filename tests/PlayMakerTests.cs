@@ -75,6 +75,22 @@ public class JobsPlayMakerTests : InTheGame
 	}
 
 	[Fact]
+	public void GradeChangeWithOnlyTheFellowItselfLeftInItsPoolSaysThereIsNoneToChangeTo()
+	{
+		OwnFellow("boss1", 2);
+		// The other grade-3 fellows are owned at their maxUpgrade, so they leave the pool.
+		for (int i = 2; i <= 4; i++)
+			User["fellowInfo"]["fellowList"][i - 1] = JSON.Parse("{\"prefab\":\"boss" + i + "\",\"level\":1,\"upgradeValue\":10,\"grade\":3,\"combat\":0}");
+		User["mileage"] = "1000";
+		Commands.Run("fsm fellowChangeGradeUpBtn jsSelectObj=/DB/selectCharacterInfo");
+		Commands.Run("click noticePopup okBtn");
+
+		Assert.Equal("No fellow to change to", SystemMessage);
+		Assert.Equal(4, User["fellowInfo"]["fellowList"].Count);
+		Assert.Equal(1000, User["mileage"].AsInt);
+	}
+
+	[Fact]
 	public void TheRewardInfoPopupListsEachStageAndMarksTheCurrentOne()
 	{
 		Commands.Run("fsm dungeonOpenComplete jsSelectObj=animalDungeon");
@@ -141,6 +157,30 @@ public class JobsPlayMakerTests : InTheGame
 		Assert.Equal("true", card["stars"]["2"].Value);
 		Assert.Equal("false", card["stars"]["3"].Value);
 	}
+
+	[Fact]
+	public void TheFB2AthleteCardOfOneSavedCharacterMergesThatCharactersTableRow()
+	{
+		CDTables.rootJson["user"]["athlete"] = "1";
+		Commands.Run("fsm FB2ID2CardDisplay storeJs=/DB/card");
+
+		// Character 1 is a level-1 hitter01 (shown as the next level), the table's grade-2 row, in every slot.
+		JSONNode card = CDTables.rootJson["card"];
+		Assert.Equal("2", card["pitcher"]["lv"].Value);
+		Assert.Equal("true", card["pitcher"]["stars"]["1"].Value);
+		Assert.Equal(20, card["reguler"][2]["stat"][0].AsInt);
+	}
+
+	[Fact]
+	public void AnFB2BonusWhoseFilterNoTableRowPassesFinishesAndStoresNoKey()
+	{
+		CDTables.rootJson["bonus"] = "/DB/characters/hitter01";
+		CDTables.rootJson["league"]["bonusRole"][0]["where"]["grade"][0] = "5";
+		PlayMakerFSM fsm = Commands.Fsm("FB2BonusIndex2Key storeKeyJs=/DB/bonus");
+
+		Assert.False(fsm.Fsm.IsRunning);
+		Assert.Equal("", CDTables.rootJson["bonus"].Value);
+	}
 }
 
 /// <summary>The NGUI PlayMaker actions of src, each run by the player's `fsm` command on widgets a scene would hold, and the /DB and /JS keys the actions read.</summary>
@@ -192,7 +232,16 @@ public class PlayMakerActionTests : FreshData
 	}
 
 	[Fact]
-	public void ScrollViewAndSpringPanelActionsMoveTheirPanels()
+	public void TweenPlayWithNoTweenOfTheGroupFinishes()
+	{
+		new GameObject("panel").AddComponent<TweenPosition>();
+		PlayMakerFSM fsm = Commands.Fsm("NguiTweenPlay gameObject=/panel behaviour=TweenPosition tweenGroup=1");
+
+		Assert.False(fsm.Fsm.IsRunning);
+	}
+
+	[Fact]
+	public void ScrollBarScrollViewAndSpringPanelActionsMoveTheirPanels()
 	{
 		UIScrollView view = Add<UIScrollView>("view");
 		view.gameObject.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 100, 100);
@@ -200,7 +249,9 @@ public class PlayMakerActionTests : FreshData
 		view.verticalScrollBar = Add<UIScrollBar>("vbar");
 		SpringPanel spring = Add<SpringPanel>("list");
 		spring.enabled = false;
+		UIScrollBar bar = Add<UIScrollBar>("bar");
 
+		Commands.Run("fsm NguiScrollBarPosition gameObject=/bar setValue=0.5");
 		Commands.Run("fsm NguiScrollViewPosition gameObject=/view verticalValue=1");
 		Commands.Run("fsm NguiSetSpringPanel springpanelTarget=/list target=0,300,0");
 		Commands.Run("wait 2");
@@ -208,6 +259,7 @@ public class PlayMakerActionTests : FreshData
 		Assert.Equal(1f, view.verticalScrollBar.value);
 		Assert.Equal(new Vector3(0, 100, 0), view.transform.localPosition);
 		Assert.Equal(new Vector3(0, 300, 0), spring.transform.localPosition);
+		Assert.Equal(0.5f, bar.value);
 	}
 
 	[Fact]
@@ -226,6 +278,19 @@ public class PlayMakerActionTests : FreshData
 		Assert.Same(ev.gameObject, fsm.FsmVariables.FindFsmGameObject("storeEventObject").Value);
 		Assert.Same(menu, ev.targetObject);
 		Assert.Equal("menuClick", ev.eventClick);
+	}
+
+	[Theory]
+	[InlineData(" targetObject=/plain nguiEvent=picked")]
+	[InlineData("")]
+	public void EventInterceptWithoutAnEventComponentToRouteFinishesAndLeavesItsState(string fields)
+	{
+		new GameObject("plain");
+		PlayMakerFSM fsm = Commands.Fsm("NguiSetEventIntercept" + fields);
+		Assert.False(fsm.Fsm.IsRunning);
+
+		fsm.SendEvent("next");
+		Assert.Equal(new[] { "next" }, fsm.Fsm.lastEvents);
 	}
 
 	[Fact]

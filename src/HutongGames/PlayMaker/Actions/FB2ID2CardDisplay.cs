@@ -38,7 +38,11 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnUpdate()
 		{
-			JSONClass des = Key2Card(playerJs.Value, valueKeyJs.Value, isLvUp.Value, Fsm).AsObject;
+			JSONNode card = Key2Card(playerJs.Value, valueKeyJs.Value, isLvUp.Value, Fsm);
+			// A key that cannot be resolved gives no card, and nothing is stored.
+			if( card == null)
+				return;
+			JSONClass des = card.AsObject;
 				
 			CardFormats( des, keys, formats);
 			JsonPlaymaker.SetJsonFromKey(Fsm, storeJs.Value, des);
@@ -151,7 +155,7 @@ namespace HutongGames.PlayMaker.Actions
 					// share that one card node.
 					pitcherS = playStore["characters"][ (string)playStore["athlete"] ].AsObject;
 
-					pitcherT = Tables.rootJson["characters"][ (string)playStore["id"]].AsObject;
+					pitcherT = Tables.rootJson["characters"][ (string)pitcherS["id"]].AsObject;
 					table = "character";
 
 					JSONNode card = Key2Card(pitcherS, pitcherT, IsLvUp);
