@@ -92,9 +92,9 @@ public class goldManager : MonoBehaviour {
 			// An empty list returns an empty string.
 			return gold;
 		}
-		// Indices up to 26 get one letter; beyond that a leading letter is added. For example,
-		// index 27 gives "AB".
-		if( listCount > 26 ) {
+		// Indices up to 25 get one letter; from 26 on a leading letter is added. For example,
+		// index 26 gives "AA" and index 27 "AB".
+		if( listCount >= 26 ) {
 			dotInt = listCount / 26;
 			if(dotInt > 26 ){
 				cToLetter = (char)( (dotInt%26)+65);		// 65 = A
@@ -271,19 +271,18 @@ public class goldManager : MonoBehaviour {
 				return false;
 			
 			//결과값이 마이너스일 경우 현재 진법(위치)의 값 (결과값은 1000단위 100단위, 10단위를 다 가짐
-			if(nextResultNum < 0){
+			if(temp < 0){
 				//현재 진법(위치)의 값 (결과값은 1000단위 100단위, 10단위를 다 가짐)
-				nextResultNum = 1000 - val/1000;
+				nextResultNum = (temp + 1000000)/1000;
 				goldList[index] = nextResultNum;
 			}
 			else{
 				//현재 진법위치의 리스트에 저장
 				goldList[index] = nextResultNum%1000;
+				goldList[index+1] = goldList[index+1]-1;
 				
 				//현재 리스트가 마지막일 경우 (-처리해줄 1개가 위치가 낮아지면서 리스트에서 삭제)
 				if(goldList.Count-1 == (index+1)){
-					goldList[index+1] = goldList[index+1]-1;
-					
 					//이용에 남은 값이 없을 경우 리스트에서 정리해준다
 					if(goldList[index+1] <= 0)
 						goldList.RemoveAt(index+1);
@@ -311,11 +310,17 @@ public class goldManager : MonoBehaviour {
 		// Tenths times 100 gives the same thousandths scale as in goldPlus.
 		int arr = int.Parse(dotStr) * 100;
 
+		// Two or more units above the top group are more than the balance holds; the group of the
+		// next unit up is not there yet and reads as 0.
+		if (goldList.Count < listIndex)
+			return string.Empty;
+		int topNum = goldList.Count > listIndex ? goldList [listIndex] : 0;
+
 		//1000단위 리스트 remainder value 계산
 		if (listIndex == 0) {
-			minusNum = goldList [listIndex] * 1000;
+			minusNum = topNum * 1000;
 		} else {
-			minusNum = goldList [listIndex] * 1000 + goldList [listIndex - 1];
+			minusNum = topNum * 1000 + goldList [listIndex - 1];
 		}
 
         int resultNum = minusNum - arr;
@@ -324,10 +329,11 @@ public class goldManager : MonoBehaviour {
 			return string.Empty;
 
 		int val = (resultNum / 1000) % 1000;
-		int val2 = resultNum % 1000;
+		// A borrow adds a multiple of 1000000, so the lower group is resultNum modulo 1000, kept positive.
+		int val2 = (resultNum % 1000 + 1000) % 1000;
 		
 		//현재 진법(위치)에 남은 값 삽입
-		if(resultNum >= 0)
+		if(resultNum >= 0 && goldList.Count > listIndex)
 			goldList[listIndex] = val;
 
 		//첫번째 리스트에 백의 자리 값 삽입

@@ -65,4 +65,26 @@ public class GameRuleTests : GameMgrAsleep
 		Assert.True(pay.Find("0").gameObject.activeSelf);
 		Assert.False(pay.Find("1").gameObject.activeSelf);
 	}
+
+	// A gold spend borrows from the group above (the top one or not); one more than the balance is refused.
+	[Theory]
+	[InlineData("2000500", "1.0B", "1.9C", "001999500")]
+	[InlineData("688161019", "131.0A", "688.1C", "688160888")]
+	[InlineData("942", "1.0C", "", "942")]
+	[InlineData("", "1.0A", "", "0")]
+	public void GoldSpendBorrowsFromTheGroupAboveAndRefusesMoreThanTheBalance(string balance, string price, string shown, string saved) {
+		goldManager gold = new GameObject("goldManager").AddComponent<goldManager>();
+		gold.setDBLoadGold(balance);
+
+		Assert.Equal(shown, gold.goldMinus(price));
+		Assert.Equal(saved, gold.getDBSaveGold());
+	}
+
+	[Fact]
+	public void GoldPastUnitZIsShownWithTwoLetters() {
+		goldManager gold = new GameObject("goldManager").AddComponent<goldManager>();
+		gold.setDBLoadGold("1" + new string('0', 78));
+
+		Assert.Equal("1.0AA", gold.getUserGoldStr());
+	}
 }
