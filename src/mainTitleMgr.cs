@@ -145,12 +145,12 @@ public class mainTitleMgr : MonoBehaviour {
 		wwwDownloadText = new WWW(globalGameData.jsonCheckURL);
 		
 		yield return wwwDownloadText;
-		//Add check upate Version
-		gameStart = true;
 		DMSimpleJSON.JSONNode downloadText = DMSimpleJSON.JSONNode.Parse(wwwDownloadText.text);
 		DMSimpleJSON.JSONNode versionJson = downloadText["version"][globalGameData.storeType];
 		DMSimpleJSON.JSONArray versionArray = versionJson["version"].AsArray;
 		DMSimpleJSON.JSONNode urlJson = versionJson["url"].Value;
+		//Add check upate Version
+		gameStart = true;
 		
 		///다음 버전으로 업데이트 되었을 경우
 		if (globalGameData.cheVer == false)

@@ -60,6 +60,18 @@ public class SceneTests : FreshData
 		Assert.Equal("", User["id"].Value);
 	}
 
+	[Fact]
+	public void TitleGateKeepsThePlayerOutWhenTheNoticeFailsToLoad()
+	{
+		globalGameData.jsonCheckURL = "https://notice.example/serviceNotice/" + Path.GetFileName(notice);
+		Load(Scenes.Boot, 1);
+		Commands.Run("tap /root/UI Root");
+		Engine.Run(1);
+
+		Assert.Equal(new[] { Scenes.Boot, "mainTitle" }, loads);
+		Assert.Equal("", User["id"].Value);
+	}
+
 	[Theory]
 	[InlineData("Korean", "title_02_kr")]
 	[InlineData("Italian", "title_02_en")]
