@@ -114,8 +114,8 @@ public class storyManager : MonoBehaviour {
         GameObject sceneSkip = GameObject.Find("/root/UI Root/uiCamera/sceneEffect/skipBtn");
         sceneSkip.SetActive(false);
 
-        // The string overload matches the StartCoroutine("scene1") call; the handle covers speech
-        // coroutines.
+        // The string overload matches the StartCoroutine("scene1") call; the handle covers the
+        // scene change and speech coroutines.
         StopCoroutine("scene1");
         if (sceneCoroutine != null)
         {
@@ -133,7 +133,7 @@ public class storyManager : MonoBehaviour {
             // Parks every listed popup far off screen during the scene; endStroy moves them back.
             GameObject.Find(popupMgr.instance.popoupNameList[a]).transform.position = new Vector3(100000, 10000, 0);
         }
-        StartCoroutine(sceneChange(step));
+        sceneCoroutine = StartCoroutine(sceneChange(step));
     }
 
     IEnumerator sceneChange(int step, bool auto = false, bool review = false)
@@ -575,7 +575,7 @@ public class storyManager : MonoBehaviour {
         yield return new WaitForSeconds(3f);
 
         // Runs step 1 in auto mode so its speech plays without redirecting back into this battle.
-        StartCoroutine(sceneChange(1, true));
+        sceneCoroutine = StartCoroutine(sceneChange(1, true));
     }
 
 }

@@ -49,4 +49,22 @@ public class JobsCoreTests : InTheGame
 		Assert.Equal("title_02_kr", GameObject.Find("/root/UI Root/titleImg").GetComponent<UITexture>().mainTexture.name);
 		Assert.Equal("자동", stringMgr.instance.getJsonToStringData("auto"));
 	}
+
+	[Fact]
+	public void ASkipDuringTheStoryBattlesFadeEndsTheStoryOnce()
+	{
+		// Clearing stage 3 plays story 1: its scripted battle (11 s), then a fade into its speech.
+		gameMgr game = gameMgr.instance;
+		game.currentStage = 2;
+		User["history"]["storyStep"].AsInt = 1;
+		game.nextStageClear();
+		Engine.Run(11.9f);
+		Commands.Run("tap /root/UI Root/uiCamera/sceneEffect/skipBtn");
+		Engine.Run(1);
+
+		Assert.False(Shown("/root/UI Root/uiCamera/sceneEffect"));
+		Assert.True(Shown("/root/UI Root/uiCamera/main/topUi"));
+		Assert.Equal(3, game.currentStage);
+		Assert.Equal(2, User["history"]["storyStep"].AsInt);
+	}
 }
