@@ -272,7 +272,7 @@ public class characterStateDataMgr : MonoBehaviour {
 			currentState= byParray[stateAgi-1]["value"].Value;
 		}
 
-		float state = float.Parse( currentState );
+		float state = float.Parse( currentState, System.Globalization.CultureInfo.InvariantCulture );
 		float totalEvasionState=state;
 		
 		return totalEvasionState;

@@ -22,10 +22,12 @@ public class playerCtrl : MonoBehaviour {
 		_characterCtrl = null;
 		_aniMgr = null;
 		_fever_efc = null;
-		// Clears the skill lock and background so a skill cut short by destroy does not stay
-		// shown.
+		// Clears the skill lock, background and silence locks so a skill cut short by destroy does
+		// not stay shown.
 		gameMgr.instance.isSkillStart = false;
 		gameMgr.instance.specialSkillBg.SetActive(false);
+		gameMgr.instance.skillSilinceLock.SetActive(false);
+		gameMgr.instance.skillSilinceLock_width.SetActive(false);
 	}
 
 	void Start () 

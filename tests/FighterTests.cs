@@ -41,4 +41,33 @@ public class FighterTests : GameMgrAsleep
 		Assert.True(left > 0 && left < 1, "the hero was hit and stands: " + left);
 		Assert.True(hero.transform.localPosition.x > -200);
 	}
+
+	[Fact]
+	public void AHeroGoneDuringItsSkillLeavesNoSilenceLockShown() {
+		((GameObject)Resources.Load("prefab/sound/SoundList")).AddComponent<soundMgr>();
+		new GameObject("Main Camera").AddComponent<followCam>();
+		gm.specialSkillBg = new GameObject("specialSkillBg");
+		gm.skillSilinceLock = new GameObject("skillSilinceLock");
+		gm.skillSilinceLock_width = new GameObject("skillSilinceLock_width");
+		GameObject hero = Spawn(Prefab("player", characterCtrl.ECHARACTERTYPE.player), -200);
+		Engine.Run(0.1f);
+
+		hero.GetComponent<playerCtrl>().fireBtn("skillFire");
+		Engine.Run(0.3f);
+		Assert.True(gm.skillSilinceLock.activeSelf);
+		UnityEngine.Object.Destroy(hero);
+		Engine.Run(5f);
+
+		Assert.False(gm.skillSilinceLock.activeSelf);
+		Assert.False(gm.skillSilinceLock_width.activeSelf);
+	}
+
+	[Fact]
+	public void TheHerosEvasionIsItsTableValueOnACommaDecimalDevice() {
+		CDTables.instance.SetData("tables/user/stateInfo/stateAgi", "1");
+		System.Globalization.CultureInfo old = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { Assert.Equal(0.2f, characterStateDataMgr.instance.getPlayerTotalEvasionState()); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = old; }
+	}
 }
