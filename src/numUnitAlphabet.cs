@@ -348,13 +348,16 @@ public class numUnitAlphabet {
 		}
 
 		long num1000 = long.Parse(pre1000Num);
-		long multiplyValue = num1000 * multiplyNum;
+		decimal multiplyValue = (decimal)num1000 * multiplyNum;
 		string multiplyStr =  multiplyValue.ToString() + behind1000Num;
 		numStrLen = multiplyStr.Length;
 
 		stringToNum(multiplyStr, multiplyResult);
 
-
+		if (multiplyNum == 0)
+		{
+			multiplyResult.Clear();
+		}
 		return multiplyResult;
 	}
 	

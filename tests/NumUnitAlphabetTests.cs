@@ -32,6 +32,7 @@ public class NumUnitAlphabetTests
 		Assert.Equal("184456", Num(new numUnitAlphabet("123456") * 1.5f));
 		Assert.Equal("0", Num(new numUnitAlphabet("123456") * 0f));
 		Assert.Equal("246456", Num(new numUnitAlphabet("123456") * new numUnitAlphabet("2")));
+		Assert.Equal("0", Num(new numUnitAlphabet("123456") * new numUnitAlphabet("0")));
 	}
 
 	[Theory]
