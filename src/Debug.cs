@@ -37,14 +37,13 @@ public static class Debug
     [Conditional("ENABLE_LOG")]
     public static void LogWarning(object message)
     {
-        // ToString throws if message is null, unlike the Log overloads.
-        UnityEngine.Debug.LogWarning(message.ToString());
+        UnityEngine.Debug.LogWarning(message);
     }
 
     [Conditional("ENABLE_LOG")]
     public static void LogWarning(object message, UnityEngine.Object context)
     {
-        UnityEngine.Debug.LogWarning(message.ToString(), context);
+        UnityEngine.Debug.LogWarning(message, context);
     }
 
     [Conditional("ENABLE_LOG")]
@@ -77,7 +76,7 @@ public static class Debug
     {
         if (!condition)
         {
-            throw new Exception();
+            throw new Exception(message);
         }
     }
 

@@ -18,6 +18,8 @@ public class TestLogPrint : MonoBehaviour {
 
 		set {
 		    _debug = value;
+		    if (_instance != null && _instance._printedText != null)
+			    _instance.TextObject.SetActive(value);
 		}
 	}
 

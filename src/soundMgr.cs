@@ -122,10 +122,12 @@ public class soundMgr : MonoBehaviour {
     {
         yield return new WaitForSeconds(delay);
 
-        // No key check here, so only names already present in loopSoundDic should reach this
-        // coroutine.
-        loopSoundDic[name].Stop();
-        loopSoundDic[name].GetComponent<AudioSource>().enabled = false;
+        // One-shot names pass StopSound's check but have no loop source to stop.
+        if (loopSoundDic.ContainsKey(name))
+        {
+            loopSoundDic[name].Stop();
+            loopSoundDic[name].GetComponent<AudioSource>().enabled = false;
+        }
     }
 
     /// <summary>
