@@ -209,8 +209,8 @@ public class followCam : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Steps 15 units toward the target per wait (at least one frame). It ends once within 70 units
-	/// of the target, which matches the follow offset. While targetTr is null it keeps waiting.
+	/// Steps 15 units toward the target's follow point per wait (at least one frame), the point
+	/// LateUpdate then keeps, and ends on reaching it. While targetTr is null it keeps waiting.
 	/// </summary>
 	private	IEnumerator startCameraMoving()
 	{
@@ -223,12 +223,15 @@ public class followCam : MonoBehaviour
 			if (targetTr)
 			{
 				float targetPositionX = targetTr.transform.localPosition.x;
+				// The follow offset of LateUpdate: 70 right of a player-side target, 70 left of any other.
+				characterCtrl.ECHARACTERTYPE type = _characterType ? _characterType._cType : characterCtrl.ECHARACTERTYPE.enemy;
+				targetPositionX += (type == characterCtrl.ECHARACTERTYPE.player || type == characterCtrl.ECHARACTERTYPE.fellow || type == characterCtrl.ECHARACTERTYPE.playerPotal) ? 70f : -70f;
 
 				if (targetPositionX > xPosition)
 				{
 					xPosition += movingSpeed;
 
-					if ((targetPositionX - 70) <= xPosition)
+					if (targetPositionX <= xPosition)
 					{
 						_moveCamera = false;
 
@@ -239,7 +242,7 @@ public class followCam : MonoBehaviour
 				{
 					xPosition -= movingSpeed;
 
-					if ((targetPositionX + 70) >= xPosition)
+					if (targetPositionX >= xPosition)
 					{
 						_moveCamera = false;
 
