@@ -199,7 +199,10 @@ public class goldManager : MonoBehaviour {
 		int unitNum = 0;
 		
 		if(upgradeValue==0){
-			// Index 0 is the lowest group, so there is no group below it to combine with.
+			// Index 0 is the lowest group, so there is no group below it to combine with; an empty
+			// balance gets its first group here.
+			if(goldList.Count == 0)
+				goldList.Add(0);
 			goldPlusResultNum = goldList[upgradeValue]*1000;		// *1000 = 남아 있는 천단위 값을 백, 십 단위 자리로 옮김
 			
 			//addInt.ToString()을 더해주면 123 컨버팅 하는 문제가 있다(104가 됨)

@@ -87,4 +87,13 @@ public class GameRuleTests : GameMgrAsleep
 
 		Assert.Equal("1.0AA", gold.getUserGoldStr());
 	}
+
+	[Fact]
+	public void GoldAddedToAnEmptyBalanceStartsItsFirstGroup() {
+		goldManager gold = new GameObject("goldManager").AddComponent<goldManager>();
+		gold.setDBLoadGold("");
+
+		Assert.Equal("5.0A", gold.goldPlus("5.0A"));
+		Assert.Equal("005", gold.getDBSaveGold());
+	}
 }
