@@ -150,7 +150,7 @@ public class mainTitleMgr : MonoBehaviour {
 		DMSimpleJSON.JSONArray versionArray = versionJson["version"].AsArray;
 		DMSimpleJSON.JSONNode urlJson = versionJson["url"].Value;
 		//Add check upate Version
-		gameStart = true;
+		gameStart = versionArray != null;
 		
 		///다음 버전으로 업데이트 되었을 경우
 		if (globalGameData.cheVer == false)

@@ -60,9 +60,13 @@ public class SceneTests : FreshData
 		Assert.Equal("", User["id"].Value);
 	}
 
-	[Fact]
-	public void TitleGateKeepsThePlayerOutWhenTheNoticeFailsToLoad()
+	// No notice file, or one without this store's version list.
+	[Theory]
+	[InlineData(null)]
+	[InlineData("{\"version\":{\"one\":{\"version\":[220],\"url\":\"market://x\"}},\"server\":{\"available\":false,\"text\":\"\"}}")]
+	public void TitleGateKeepsThePlayerOutWhenTheNoticeFailsToLoad(string noticeJson)
 	{
+		if (noticeJson != null) File.WriteAllText(notice, noticeJson);
 		globalGameData.jsonCheckURL = "https://notice.example/serviceNotice/" + Path.GetFileName(notice);
 		Load(Scenes.Boot, 1);
 		Commands.Run("tap /root/UI Root");
