@@ -60,6 +60,22 @@ public class SceneTests : FreshData
 		Assert.Equal("", User["id"].Value);
 	}
 
+	// No notice file, or one without this store's version list.
+	[Theory]
+	[InlineData(null)]
+	[InlineData("{\"version\":{\"one\":{\"version\":[220],\"url\":\"market://x\"}},\"server\":{\"available\":false,\"text\":\"\"}}")]
+	public void TitleGateKeepsThePlayerOutWhenTheNoticeFailsToLoad(string noticeJson)
+	{
+		if (noticeJson != null) File.WriteAllText(notice, noticeJson);
+		globalGameData.jsonCheckURL = "https://notice.example/serviceNotice/" + Path.GetFileName(notice);
+		Load(Scenes.Boot, 1);
+		Commands.Run("tap /root/UI Root");
+		Engine.Run(1);
+
+		Assert.Equal(new[] { Scenes.Boot, "mainTitle" }, loads);
+		Assert.Equal("", User["id"].Value);
+	}
+
 	[Theory]
 	[InlineData("Korean", "title_02_kr")]
 	[InlineData("Italian", "title_02_en")]
