@@ -83,8 +83,9 @@ public class characterCtrl : MonoBehaviour {
 	float _speechShowTime;
 
 	public gameMgr.ESAINTBUFF _buff = gameMgr.ESAINTBUFF.none;
-	float _buffPer = 1f;
+	public float _buffPer = 1f;
 	GameObject _buffEffect;
+	public numUnitAlphabet _totalHpBeforeBuff;	// the maximum HP the drifting buff raised, given back when it ends
 
 	void Awake()
 	{
@@ -531,7 +532,8 @@ public class characterCtrl : MonoBehaviour {
 
 	/// <summary>
 	/// The saint's buff: per multiplies damage (animal, hsiYuChi), attack speed (religiousBody)
-	/// or skill damage (indie); drifting's HP gameMgr applies itself. Its aura loops at position.
+	/// or skill damage (indie); drifting's HP gameMgr raises and takes back itself. Its aura loops
+	/// at position.
 	/// </summary>
 	public void startBuff(gameMgr.ESAINTBUFF buff, Vector3 position, float per)
 	{

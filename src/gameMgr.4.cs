@@ -944,6 +944,14 @@ public partial class gameMgr : MonoBehaviour {
 
             ctrl = playerPool[i].GetComponent<characterCtrl>();
 
+            // A fighter losing the drifting buff gets back its maximum HP from before the raise,
+            // its current HP keeping its ratio, so the next drifting saint raises it from there.
+            if ( ctrl._buff == ESAINTBUFF.drifting && _saintBuff != ESAINTBUFF.drifting ) {
+                float hpRatio = ctrl._hp / ctrl._totalHp;
+                ctrl._totalHp = ctrl._totalHpBeforeBuff;
+                ctrl._hp = ctrl._totalHp * hpRatio;
+            }
+
             if ( _saintBuff == ESAINTBUFF.none ) {
                 ctrl.endBuff();
             }
@@ -959,6 +967,7 @@ public partial class gameMgr : MonoBehaviour {
                     // The drifting buff multiplies HP by 1 + per, as the label shows, once for a
                     // fighter that did not have it yet.
                     ctrl._hp = ctrl._hp * (1.0f + per);
+                    ctrl._totalHpBeforeBuff = ctrl._totalHp;
                     ctrl._totalHp = ctrl._totalHp * (1.0f + per);
                 }
             }

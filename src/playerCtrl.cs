@@ -92,6 +92,13 @@ public class playerCtrl : MonoBehaviour {
 		}
 		
 		numUnitAlphabet totalArmor = characterStateDataMgr.instance.getPlayerTotalHpState();
+		// A hero under the drifting buff keeps its raise over the new maximum; the buff's end gives
+		// that maximum back.
+		if(_characterCtrl._buff == gameMgr.ESAINTBUFF.drifting)
+		{
+			_characterCtrl._totalHpBeforeBuff = totalArmor;
+			totalArmor = totalArmor * _characterCtrl._buffPer;
+		}
 		_characterCtrl._hp = totalArmor * currentHp;
 		_characterCtrl._totalHp = totalArmor;
 		

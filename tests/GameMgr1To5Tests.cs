@@ -329,4 +329,22 @@ public class GameMgr1To5Tests : InTheGame
 		Assert.Contains(gm.playerPool, p => p != null && p.name == "player");
 		Assert.Equal(1, User["history"]["cfViewCount"].AsInt);
 	}
+
+	// The drifting buff: a hero back during it keeps the HP raise over its armour's HP, and the buff's end gives that HP back
+	[Fact]
+	public void AHeroBackUnderTheDriftingBuffHasItsRaisedHpUntilTheBuffEnds()
+	{
+		gameMgr gm = Game(u => u["player"]["armorLv"] = "6");
+		numUnitAlphabet armorHp = characterStateDataMgr.instance.getPlayerTotalHpState();
+		gm.setSaintBuff(gameMgr.ESAINTBUFF.drifting);
+		gm.playerCharacterObj.GetComponent<characterCtrl>()._hp = new numUnitAlphabet("0");
+		Engine.Run(1);
+		Commands.Run("click gameMgr cfView");
+		Engine.Run(0.5f);
+
+		characterCtrl hero = gm.playerCharacterObj.GetComponent<characterCtrl>();
+		Assert.Equal((armorHp * 1.2f).getNumToString(), hero._totalHp.getNumToString());
+		gm.setSaintBuff(gameMgr.ESAINTBUFF.none);
+		Assert.Equal(armorHp.getNumToString(), hero._totalHp.getNumToString());
+	}
 }

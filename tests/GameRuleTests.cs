@@ -47,6 +47,15 @@ public class GameRuleTests : GameMgrAsleep
 		// Applied again for a fighter that joins, it leaves a buffed one as it is.
 		gm.setSaintBuff(gameMgr.ESAINTBUFF.drifting);
 		Assert.Equal("1200", ctrl._totalHp.getNumToString());
+
+		// When the buff ends, a wounded fighter keeps its ratio of the maximum from before, and
+		// the next drifting saint raises that maximum again, not the raised one.
+		ctrl._hp = new numUnitAlphabet("600");
+		gm.setSaintBuff(gameMgr.ESAINTBUFF.none);
+		Assert.Equal("500", ctrl._hp.getNumToString());
+		Assert.Equal("1000", ctrl._totalHp.getNumToString());
+		gm.setSaintBuff(gameMgr.ESAINTBUFF.drifting);
+		Assert.Equal("1200", ctrl._totalHp.getNumToString());
 	}
 
 	[Fact]
