@@ -176,9 +176,7 @@ public class CDnetworkMgr : MonoBehaviour
     public void networkLoading(bool view)
     {
         GameObject parentObject = GameObject.Find("/root");
-        // An explicit cast is used because Unity's bool conversion also treats a destroyed object
-        // as false.
-        if ((bool)parentObject)
+        if (parentObject)
         {
             // A missing "loading" child is ignored, so scenes without the overlay still work.
             Transform loadingTr = parentObject.transform.FindChild("loading");
@@ -307,9 +305,8 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode rNode = JSON.Parse(resJson);
             if (rNode == null) return;
 
-            bool nObj = rNode["success"].AsBool;
             //success == true 성공 응답시
-            if (nObj)
+            if (rNode["success"].AsBool)
             {
                 string resId = rNode["guestID"].Value;
                 // The guest id has to be written into the user table before fileSave so that it
@@ -378,11 +375,10 @@ public class CDnetworkMgr : MonoBehaviour
 
             // "info" is a result code, not a user id. 0 means the same account, 1 means a new
             // mapping, 2 to 5 are shown as error codes.
-            int userID = rNode["info"].AsInt;
+            int linkResult = rNode["info"].AsInt;
 
-            bool nObj = rNode["success"].AsBool;
             //success == true 성공 응답시
-            if (nObj)
+            if (rNode["success"].AsBool)
             {
                 string resId = rNode["id"].Value;
                 saveCurrentTime(rNode["currentTime"].Value);
@@ -390,7 +386,7 @@ public class CDnetworkMgr : MonoBehaviour
 
                 // Any code outside 0 to 5 is ignored without a message, but the local file is
                 // still saved.
-                switch (userID)
+                switch (linkResult)
                 {
                     case 0:
                         //호출자의 id와 계정연결할 id가 동일할 때
@@ -408,7 +404,6 @@ public class CDnetworkMgr : MonoBehaviour
                         
                             // The Google Play flag is set only when the link was not Facebook.
                             // This block sits outside the fb check on purpose.
-                            fbCheck = 0;
                             fbCheck = PlayerPrefs.GetInt(globalGameData.gpgLogin);
                             if (fbCheck == 0 && fb == false)
                             {
@@ -433,7 +428,6 @@ public class CDnetworkMgr : MonoBehaviour
                             }
                         }
                         
-                            fbCheck = 0;
                             fbCheck = PlayerPrefs.GetInt(globalGameData.gpgLogin);
                             if (fb==false)
                             {
@@ -446,17 +440,17 @@ public class CDnetworkMgr : MonoBehaviour
                         
                         break;
                     case 2:
-                        gameMgr.instance.systemMessage(string.Format("Error Code : {0}", userID), 1f);
+                        gameMgr.instance.systemMessage(string.Format("Error Code : {0}", linkResult), 1f);
                         break;
                     case 3:
-                        gameMgr.instance.systemMessage(string.Format("Error Code : {0}", userID), 1f);
+                        gameMgr.instance.systemMessage(string.Format("Error Code : {0}", linkResult), 1f);
                         break;
                     case 4:
-                        gameMgr.instance.systemMessage(string.Format("Error Code : {0}", userID), 1f);
+                        gameMgr.instance.systemMessage(string.Format("Error Code : {0}", linkResult), 1f);
                         break;
                     case 5:
                         //다른 계정으로 게임이 종료되어서 로그인을 시도할 때
-                        gameMgr.instance.systemMessage(string.Format("Error Code : {0}", userID), 1f);
+                        gameMgr.instance.systemMessage(string.Format("Error Code : {0}", linkResult), 1f);
                         break;
 
                 }
@@ -567,7 +561,6 @@ public class CDnetworkMgr : MonoBehaviour
             //success == true 성공 응답시
             if (rNode["success"].AsBool)
             {
-                int userID = rNode["info"].AsInt;
                 // A relic array in the server copy is swapped for the local relic data before the
                 // copy replaces the local table. Per the comment below, relic cubes are not taken
                 // from the server.
@@ -606,9 +599,6 @@ public class CDnetworkMgr : MonoBehaviour
 
                     fileMgr.instance.fileSave();
 
-                    int fbCheck = 0;
-                    fbCheck = 0;
-                    fbCheck = PlayerPrefs.GetInt(globalGameData.gpgLogin);
                     if (globalGameData.mainTitleScene)
                     {
                         achievementMgr.instance.completeCheck();
@@ -787,9 +777,8 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode rNode = JSON.Parse(resJson);
             if (rNode == null) return;
 
-            bool nObj = rNode["success"].AsBool;
             //success == true 성공 응답시
-            if (nObj)
+            if (rNode["success"].AsBool)
             {
                 // mailItem is not cleared. A later call with no new mail fetched would grant the
                 // same item again.
