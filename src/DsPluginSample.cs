@@ -53,15 +53,11 @@ public class DsPluginSample : MonoBehaviour {
 	private void initVideoAds(){
 		initVideoAdsUi ();
 		
-		string unityAdsAppId = string.Empty;
+		//Android
+		string unityAdsAppId = "UNITY_ADS_APP_ID_PLACEHOLDER";
 
 		//Android
-		unityAdsAppId = "UNITY_ADS_APP_ID_PLACEHOLDER";
-
-		string unityAdsZoneId = string.Empty;;
-
-		//Android
-		unityAdsZoneId = "UNITY_ADS_ZONE_ID_PLACEHOLDER";
+		string unityAdsZoneId = "UNITY_ADS_ZONE_ID_PLACEHOLDER";
 		
 		// With a null id Unity Ads is dropped, so only MVS serves video ads.
 		unityAdsAppId = null;

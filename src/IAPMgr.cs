@@ -51,7 +51,7 @@ public class IAPMgr : MonoBehaviour
         // Must be set before initProducts so that OneStore runs in the matching test mode.
         MadOneStoreIAP.TestPurchase = globalGameData.oneStoreTestVer;
         GameObject parentObject = GameObject.Find("/root");
-        if ((bool)parentObject)
+        if (parentObject)
         {
             // Unlike networkLoading, this throws if the "loading" child is missing. Nothing here
             // hides it again, so InitDelegate is expected to hide it.

@@ -176,12 +176,12 @@ public class MadIAPSample : MonoBehaviour {
     }
 
 	void showPurchaseNotiPopup (bool success) {
-		GameObject popup = NotiPopup.create("결재결과", success ? "성공" : "실패" , delegate () {
+		NotiPopup.create("결재결과", success ? "성공" : "실패" , delegate () {
 		});
 	}
 
 	void showInitializeNotiPopup (bool success) {
-		GameObject popup = NotiPopup.create("초기화결과", success ? "성공" : "실패" , delegate () {
+		NotiPopup.create("초기화결과", success ? "성공" : "실패" , delegate () {
 		});
 	}
 }

@@ -23,10 +23,10 @@ public class MadMVS : MadVideoAdsInterface {
 	
 	public static MadVideoAdsInterface create(){
 		GameObject gameObject = new GameObject ("rewardwallBridge");
-		MadMVS MVSbride = gameObject.AddComponent (typeof(MadMVS)) as MadMVS;
-		MVSbride.init ();
+		MadMVS bridge = gameObject.AddComponent (typeof(MadMVS)) as MadMVS;
+		bridge.init ();
 		DontDestroyOnLoad(gameObject);
-		return MVSbride;
+		return bridge;
 	}
 
 	void init(){
@@ -153,9 +153,7 @@ public class MadMVS : MadVideoAdsInterface {
 	
 	private void onAdClose(string message)
 	{
-		MVRewardAdInfo unitInfo = new MVRewardAdInfo();
-		
-		unitInfo = JsonUtility.FromJson<MVRewardAdInfo>(message);
+		MVRewardAdInfo unitInfo = JsonUtility.FromJson<MVRewardAdInfo>(message);
 	}
 	
 	private void onVideoAdClicked(string unitId)

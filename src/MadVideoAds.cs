@@ -72,10 +72,10 @@ public class MadVideoAds : MonoBehaviour {
 	}
 
 	private void initVideoAds(){
-		List<VideoAds> empty = new List<VideoAds>();
+		List<VideoAds> unusedAds = new List<VideoAds>();
 		foreach (KeyValuePair<VideoAds, MadVideoAdsInterface> vap in _videoAds) {
 			if(!checkUseVideoAds(vap.Key)){
-				empty.Add(vap.Key);
+				unusedAds.Add(vap.Key);
 				continue;
 			}
 			switch (vap.Key) {
@@ -90,7 +90,7 @@ public class MadVideoAds : MonoBehaviour {
 
 		// Entries are removed after the loop, because the dictionary cannot change while it is
 		// being enumerated.
-		foreach (VideoAds key in empty) {
+		foreach (VideoAds key in unusedAds) {
 			MadVideoAdsInterface value = _videoAds[key];
 			Destroy (value);
 			_videoAds.Remove(key);
