@@ -25,7 +25,7 @@ namespace HutongGames.PlayMaker.Actions
 		[Tooltip("Repeat every frame while the state is active. Useful to change the text over time")]
 		public bool everyFrame;
 		
-		private UIButton uiSprite;
+		private UIButton uiButton;
 
 		public override void Reset()
 		{
@@ -45,16 +45,16 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			// The component actually read is UIButton, not the UISprite named by the
 			// CheckForComponent attribute, so a target with only a UISprite ends here.
-			uiSprite = go.GetComponent<UIButton>();
+			uiButton = go.GetComponent<UIButton>();
 			
-			if(uiSprite == null)
+			if(uiButton == null)
 			{
 				LogWarning("no UILabel");
 				Finish();
 				return;
 			}
 			
-			SetColor();
+			SetSpriteNames();
 			if (!everyFrame)
 			{
 				Finish();
@@ -63,19 +63,19 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnUpdate()
 		{
-			SetColor();
+			SetSpriteNames();
         }  
 
         /// <summary>
-        /// Despite its name this assigns sprite names, not colours. Hover, pressed and disabled are
-        /// copied even when unset, so they are always overwritten too.
+        /// Assigns all four sprite names. Hover, pressed and disabled are copied even when unset,
+        /// so they are always overwritten too.
         /// </summary>
-        private void SetColor()
+        private void SetSpriteNames()
 		{
-			uiSprite.normalSprite = normalSpriteName.Value;
-			uiSprite.hoverSprite = hoverSpriteName.Value;
-			uiSprite.pressedSprite = pressedSpriteName.Value;
-			uiSprite.disabledSprite = disabledSpriteeName.Value;
+			uiButton.normalSprite = normalSpriteName.Value;
+			uiButton.hoverSprite = hoverSpriteName.Value;
+			uiButton.pressedSprite = pressedSpriteName.Value;
+			uiButton.disabledSprite = disabledSpriteeName.Value;
 		}
     }
 }

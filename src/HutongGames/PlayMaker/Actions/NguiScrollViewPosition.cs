@@ -17,7 +17,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public bool everyFrame;
 		
-		private UIScrollView uiProgress;
+		private UIScrollView uiScrollView;
 
 		public override void Reset()
 		{
@@ -35,9 +35,9 @@ namespace HutongGames.PlayMaker.Actions
 				Finish();
 				return;
 			}
-			uiProgress = go.GetComponent<UIScrollView>();
+			uiScrollView = go.GetComponent<UIScrollView>();
 			
-			if(uiProgress == null)
+			if(uiScrollView == null)
 			{
 				LogWarning("no UILabel");
 				Finish();
@@ -56,15 +56,15 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				// Assumes the scroll view has a vertical bar assigned whenever this field is set;
 				// the same holds for the horizontal bar below.
-				uiProgress.verticalScrollBar.value = verticalValue.Value;
+				uiScrollView.verticalScrollBar.value = verticalValue.Value;
 			}
 			if (!horizontalValue.IsNone)
 			{
-				uiProgress.horizontalScrollBar.value = horizontalValue.Value;	
+				uiScrollView.horizontalScrollBar.value = horizontalValue.Value;	
 			}
 			// Repositions the content from the bar values just written, so the view moves this
 			// frame.
-			uiProgress.UpdatePosition();
+			uiScrollView.UpdatePosition();
 			
 		}
 	}

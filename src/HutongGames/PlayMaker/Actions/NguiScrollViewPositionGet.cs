@@ -20,7 +20,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public bool everyFrame;
 		
-		private UIScrollView uiProgress;
+		private UIScrollView uiScrollView;
 
 		public override void Reset()
 		{
@@ -39,9 +39,9 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			uiProgress = go.GetComponent<UIScrollView>();
+			uiScrollView = go.GetComponent<UIScrollView>();
 			
-			if(uiProgress == null)
+			if(uiScrollView == null)
 			{
 				LogWarning("no UILabel");
 				Finish();
@@ -58,15 +58,15 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			if (!verticalValue.IsNone)
 			{
-				verticalValue.Value = uiProgress.verticalScrollBar.value;
+				verticalValue.Value = uiScrollView.verticalScrollBar.value;
 			}
 			if (!horizontalValue.IsNone)
 			{
-				horizontalValue.Value = uiProgress.horizontalScrollBar.value;
+				horizontalValue.Value = uiScrollView.horizontalScrollBar.value;
 			}
 			// Not needed for reading the values; it re-applies the view position from the bars on
 			// every call.
-			uiProgress.UpdatePosition();
+			uiScrollView.UpdatePosition();
 			
 		}
 	}

@@ -49,7 +49,7 @@ namespace HutongGames.PlayMaker.Actions
                 Finish();
                 return;
             }
-            SetColor();
+            StoreFillAmount();
 
             // With everyFrame the value is copied again every update until the state exits.
             if (!everyFrame)
@@ -58,10 +58,10 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnUpdate()
         {
-            SetColor();
+            StoreFillAmount();
         }
 
-        void SetColor()
+        void StoreFillAmount()
         {
             // The JSON write is optional; the float store is written every time.
             if (!storeJs.IsNone)

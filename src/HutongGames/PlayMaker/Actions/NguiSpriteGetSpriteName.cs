@@ -48,7 +48,7 @@ namespace HutongGames.PlayMaker.Actions
                 Finish();
                 return;
             }
-            SetColor();
+            StoreSpriteName();
 
             // Without everyFrame the name is read once; with it, changes made later are still
             // copied each frame.
@@ -58,10 +58,10 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnUpdate()
         {
-            SetColor();
+            StoreSpriteName();
         }
 
-        void SetColor()
+        void StoreSpriteName()
         {
             store.Value = uiSprite.spriteName;
         }

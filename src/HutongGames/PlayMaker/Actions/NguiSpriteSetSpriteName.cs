@@ -47,7 +47,7 @@ namespace HutongGames.PlayMaker.Actions
                 Finish();
                 return;
             }
-            SetColor();
+            SetSpriteName();
 
             // Repeating every frame lets a name variable that changes during the state take
             // effect.
@@ -57,10 +57,10 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnUpdate()
         {
-            SetColor();
+            SetSpriteName();
         }
 
-        void SetColor()
+        void SetSpriteName()
         {
             uiSprite.spriteName = spriteName.Value;
         }

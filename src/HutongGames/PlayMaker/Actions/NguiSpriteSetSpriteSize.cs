@@ -53,7 +53,7 @@ namespace HutongGames.PlayMaker.Actions
                 Finish();
                 return;
             }
-            SetColor();
+            SetSpriteSize();
 
             if (!everyFrame)
                 Finish();
@@ -61,10 +61,10 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnUpdate()
         {
-            SetColor();
+            SetSpriteSize();
         }
 
-        void SetColor()
+        void SetSpriteSize()
         {
             // A value of 0 or less leaves that dimension unchanged, so width or height can be set
             // on its own.

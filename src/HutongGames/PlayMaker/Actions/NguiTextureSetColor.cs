@@ -49,17 +49,17 @@ namespace HutongGames.PlayMaker.Actions
                 Finish();
                 return;
             }
-            SetTexture();
+            SetColor();
 
             if (!everyFrame)
                 Finish();
         }
         public override void OnUpdate()
         {
-            SetTexture();
+            SetColor();
         }
 
-        void SetTexture()
+        void SetColor()
         {
             _tex.color = color.Value;
         }
