@@ -14,11 +14,10 @@ namespace HutongGames.PlayMaker.Actions
         /// </summary>
         public override void OnEnter()
         {
-            GameObject obj = GameObject.Find("optionPopup");
-            Transform findObj = obj.transform.FindChild("info/coupon/textInput/Input/Label");
+            GameObject optionPopup = GameObject.Find("optionPopup");
+            Transform findObj = optionPopup.transform.FindChild("info/coupon/textInput/Input/Label");
             UILabel label = findObj.GetComponent<UILabel>();
-            string string_ = label.text;
-            CDnetworkMgr.instance.requsetConfirmCoupon(string_);
+            CDnetworkMgr.instance.requsetConfirmCoupon(label.text);
 
         	Finish();
 		}

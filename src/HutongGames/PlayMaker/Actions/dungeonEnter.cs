@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 namespace HutongGames.PlayMaker.Actions
 {
@@ -14,8 +13,6 @@ namespace HutongGames.PlayMaker.Actions
 
         [RequiredField]
         public FsmBool freeEnter;
-
-        private static Dictionary<string, int> cbt;
 
         public override void Reset()
         {
@@ -33,7 +30,7 @@ namespace HutongGames.PlayMaker.Actions
             dungeonManager.EDUNGEONTYPE type = (dungeonManager.EDUNGEONTYPE)dungeonType.Value;
             if(selectObj.Value != null && dungeonType.Value >= 0)
             {
-                switch (System.Convert.ToString(selectObj.Value.name))
+                switch (selectObj.Value.name)
                 {
                     case "stoneDestroy":
                         type = dungeonManager.EDUNGEONTYPE.stoneDestroy;

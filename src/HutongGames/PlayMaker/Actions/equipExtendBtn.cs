@@ -64,7 +64,7 @@ namespace HutongGames.PlayMaker.Actions
 
                 if(findObj.Value == tempObj)
                 {
-                    quickLevelUp(i, array, tempObj, ((i == maxEquip - 1) ? true : false));
+                    quickLevelUp(i, array, tempObj, i == maxEquip - 1);
                 }
             }
 

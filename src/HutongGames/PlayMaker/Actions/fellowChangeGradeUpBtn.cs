@@ -257,7 +257,7 @@ namespace HutongGames.PlayMaker.Actions
                     // The refund scales with the selected fellow's upgradeValue minus one, so a
                     // value of 1 or 0 refunds nothing here.
                     diffGradePayRise = jsonSelectObj["upgradeValue"].AsInt - 1;
-                    if (((int)eventMgr.instance.currentEventStep) == 0)
+                    if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
                     {
                         eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.fellowUpgrade, 0, 0, true);
                     }

@@ -56,11 +56,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			JSONArray dungeonStageArray = dungeonTable["stageDataArray"].AsArray;
 			
-			string dungeonNameTemp = string.Empty;
-			
-			dungeonNameTemp = string.Format("packageDungeonRewardInfoPopup/panel/scroll");
-			
-			GameObject parentObj = GameObject.Find(dungeonNameTemp);
+			GameObject parentObj = GameObject.Find("packageDungeonRewardInfoPopup/panel/scroll");
 			
 			// Stage rows are children named by index; the array length must not exceed the number
 			// of rows.
