@@ -40,7 +40,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			// The enum name is split at "_" into the two stat keys, e.g. power_velocity gives
 			// "power" and "velocity".
-			string [] est = stat.ToString().Split('_');
+			string [] statKeys = stat.ToString().Split('_');
 			Play play = null;
 			switch( target)
 			{
@@ -52,7 +52,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			// The value is written both as a string to the JSON store and, when a float variable
 			// is bound, to that variable.
-			float val = play.GetStatValue( est[0], est[1]);
+			float val = play.GetStatValue( statKeys[0], statKeys[1]);
 
 			JsonPlaymaker.SetStringFromKey(Fsm, storeJs.Value, val.ToString());
 			if( store.IsNone == false)

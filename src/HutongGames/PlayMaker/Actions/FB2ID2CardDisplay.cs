@@ -102,12 +102,12 @@ namespace HutongGames.PlayMaker.Actions
 		/// Resolves a key into display data: "athlete", "catcher", "bat", or a
 		/// "&lt;collection&gt;/&lt;id&gt;" path into the player store.
 		/// </summary>
-		public static JSONNode Key2Card( string playerJs, string valueKeyJs, bool IsLvUp, Fsm instID ) 
+		public static JSONNode Key2Card( string playerJs, string valueKeyJs, bool IsLvUp, Fsm fsm ) 
 		{
-			JSONClass playStore = JsonPlaymaker.GetJsonFromKey(playerJs, instID) as JSONClass;
+			JSONClass playStore = JsonPlaymaker.GetJsonFromKey(playerJs, fsm) as JSONClass;
 
 			JSONClass srcTable = null;
-			string valueKey = JsonPlaymaker.GetStringFromKey( valueKeyJs, instID);
+			string valueKey = JsonPlaymaker.GetStringFromKey( valueKeyJs, fsm);
 			string table = null;
 
 			JSONClass pitcherS = new JSONClass();

@@ -54,7 +54,7 @@ namespace HutongGames.PlayMaker.Actions
             value = progress.GetComponent<TweenProgress>();
 
             var fromRatio = Tables.GetRemainderRatio(table, from);
-            var toValue = Tables.GetRemainderRatio(table, to);
+            var toRatio = Tables.GetRemainderRatio(table, to);
 
             progress.value = fromRatio;
 
@@ -72,7 +72,7 @@ namespace HutongGames.PlayMaker.Actions
             if (fromLv == toLv)
             {
                 value.from = fromRatio;
-                value.to = toValue;
+                value.to = toRatio;
                 value.tweenFactor = 0;
             
                 if(finishEvent!= null)
@@ -92,7 +92,7 @@ namespace HutongGames.PlayMaker.Actions
                     Fsm.Event(lvUpEvent);
 
                     value.from = 0;
-                    value.to = toValue;
+                    value.to = toRatio;
                     value.delay = 0;
                     value.ResetToBeginning();
                     value.tweenFactor = 0;

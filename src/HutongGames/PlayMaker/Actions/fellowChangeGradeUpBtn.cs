@@ -86,18 +86,18 @@ namespace HutongGames.PlayMaker.Actions
                 JsonPlaymaker.GetJsonFromKey(jsBaseStateFellowListObj.Value, this.Fsm);
             DMSimpleJSON.JSONClass jsonBaseStateFellowListClass = jsonBaseStateFellowList as DMSimpleJSON.JSONClass;
 
-            int gradeCount = 0;
+            int baseGrade = 0;
             // Builds candidate lists from base fellows marked isChangeGrade, one grade above each
             // base grade: grade 2 goes to grade3 and so on. grade6 is never filled.
             for (int i = 0; i < jsonBaseStateFellowListClass.Count; i++)
             {
-                gradeCount = jsonBaseStateFellowListClass[i]["grade"].AsInt;
+                baseGrade = jsonBaseStateFellowListClass[i]["grade"].AsInt;
 
                 
 
                 if (jsonBaseStateFellowListClass[i]["isChangeGrade"].AsInt > 0)
                 {
-                    switch (gradeCount)
+                    switch (baseGrade)
                     {
                         case 2:
                             grade3.Add(jsonBaseStateFellowListClass.GetKey(i));
@@ -287,9 +287,9 @@ namespace HutongGames.PlayMaker.Actions
                 // The refund is the sell price for the stored grade, times the upgrade count. For
                 // example, a price of 200 with upgradeValue 3 gives 600 in the new-fellow branch,
                 // or 400 in the owned branch.
-                int tempMileage = jsonPlayData["fellowSellPrice"][fellowGrade - 1].AsInt;
+                int sellPrice = jsonPlayData["fellowSellPrice"][fellowGrade - 1].AsInt;
 
-                payMileage = tempMileage * diffGradePayRise;
+                payMileage = sellPrice * diffGradePayRise;
 
                 gameMgr.instance.payRise(globalGameData.payType.mileage, payMileage, string.Empty, false, 3);
             }
@@ -315,9 +315,9 @@ namespace HutongGames.PlayMaker.Actions
                     json["combat"] = 0.ToString();
 
                     int fellowGrade = jsonSelectObj["grade"].AsInt;
-                    int tempMileage = jsonPlayData["fellowSellPrice"][fellowGrade - 1].AsInt;
+                    int sellPrice = jsonPlayData["fellowSellPrice"][fellowGrade - 1].AsInt;
 
-                    payMileage = tempMileage * jsonSelectObj["upgradeValue"].AsInt;
+                    payMileage = sellPrice * jsonSelectObj["upgradeValue"].AsInt;
 
                     gameMgr.instance.payRise(globalGameData.payType.mileage, payMileage, string.Empty, false, 3);
 
@@ -325,7 +325,7 @@ namespace HutongGames.PlayMaker.Actions
                 }
             }
 
-            string hangle =
+            string characterName =
                 CDTables.rootJson["language"]["arrayTranslation"][jsonSelectObj["charName"].Value][globalGameData.getLanguage()].Value;
 
             // Type 3 marks the swap result; this matches the value used by fellowFormerResult.
@@ -333,7 +333,7 @@ namespace HutongGames.PlayMaker.Actions
                 type,
                 nextUpgradeValue,
                 numGrade,
-                hangle,
+                characterName,
                 payMileage);
 
             GameObject deleteObj = GameObject.Find("fellowInfoPopup");

@@ -102,14 +102,14 @@ namespace HutongGames.PlayMaker.Actions
                 }
             }
 
-            string hangle =
+            string characterName =
                 CDTables.rootJson["language"]["arrayTranslation"][jsonSelectObj["charName"].Value][globalGameData.getLanguage()].Value;
 
             gameMgr.instance.loadFellowPrefab(prefab,
                 type,
                 upgradeValue,
                 numGrade,
-                hangle,
+                characterName,
                 0);
 
             GameObject deleteObj = GameObject.Find("fellowInfoPopup");
