@@ -201,22 +201,22 @@ namespace HutongGames.PlayMaker.Actions
 //-----------------------------------------------------------------
 		void onOffSprite(Transform onTr, Transform offTr, bool on)
 		{
-			UILabel Btn_on = onTr.FindChild("text").GetComponent<UILabel>();
-			UILabel offBtn_on = offTr.FindChild("text").GetComponent<UILabel>();
+			UILabel onLabel = onTr.FindChild("text").GetComponent<UILabel>();
+			UILabel offLabel = offTr.FindChild("text").GetComponent<UILabel>();
 			
 			UIButton onBtn = onTr.GetComponent<UIButton>();
 			UIButton offBtn = offTr.GetComponent<UIButton>();
 			if(on)
 			{
-				Btn_on.text = "[DBD283FF]ON";
-				offBtn_on.text = "[888888FF]OFF";
+				onLabel.text = "[DBD283FF]ON";
+				offLabel.text = "[888888FF]OFF";
 				onBtn.normalSprite = "01_nomal";
 				offBtn.normalSprite = "01_disable";
 			}
 			else
 			{
-				Btn_on.text = "[888888FF]ON";
-				offBtn_on.text = "[DBD283FF]OFF";
+				onLabel.text = "[888888FF]ON";
+				offLabel.text = "[DBD283FF]OFF";
 				onBtn.normalSprite = "01_disable";
 				offBtn.normalSprite = "01_nomal";
 			}
@@ -420,18 +420,18 @@ namespace HutongGames.PlayMaker.Actions
 			gcloadBtn.gameObject.SetActive(num == 1);
 			gcsaveBtn.gameObject.SetActive(num == 1);
 			
-			string temp1 = stringMgr.instance.getJsonToStringData("gameVersion");
+			string gameVersion = stringMgr.instance.getJsonToStringData("gameVersion");
 
 			GameObject version = GameObject.Find("optionPopup/info/gameVerText");
 			UILabel versionLabel = version.transform.GetComponent<UILabel>();
-			versionLabel.text = temp1+" : "+globalGameData.clientType+globalGameData.clientVer+"("+globalGameData.clientVerNum+")";
+			versionLabel.text = gameVersion+" : "+globalGameData.clientType+globalGameData.clientVer+"("+globalGameData.clientVerNum+")";
 
 			string inquire = stringMgr.instance.getJsonToStringData("inquire");
 
-			GameObject helo = GameObject.Find("optionPopup/info/helpText");
-			UILabel heloLabel = helo.transform.GetComponent<UILabel>();
+			GameObject helpText = GameObject.Find("optionPopup/info/helpText");
+			UILabel helpLabel = helpText.transform.GetComponent<UILabel>();
 
-			heloLabel.text = inquire+" : "+globalGameData.email;
+			helpLabel.text = inquire+" : "+globalGameData.email;
 
 			num = PlayerPrefs.GetInt(globalGameData.fbLogin);
 			

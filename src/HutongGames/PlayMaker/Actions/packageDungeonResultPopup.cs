@@ -23,13 +23,13 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			JSONNode fellowListTable = JsonPlaymaker.GetJsonFromKey("/DB/baseStateFellowList/arrayFellow", Fsm);
 
-			GameObject resurtPopup = GameObject.Find("packageDungeonResultPopup");
+			GameObject resultPopup = GameObject.Find("packageDungeonResultPopup");
 
 
 			// If the popup is missing, Finish is never called and the state does not advance.
-			if(resurtPopup)
+			if(resultPopup)
 			{
-				Transform calcTr = resurtPopup.transform.FindChild("panel/topBg/fellowIcon");
+				Transform fellowIconTr = resultPopup.transform.FindChild("panel/topBg/fellowIcon");
 				
 				Transform fellowTr = null;
 				
@@ -37,7 +37,7 @@ namespace HutongGames.PlayMaker.Actions
 				// last slot are skipped.
 				for(int i = 0; i < dungeonManager.instance.takeFellowList.Count; i++)
 				{
-					fellowTr = calcTr.FindChild(i.ToString());
+					fellowTr = fellowIconTr.FindChild(i.ToString());
 					
 					string fellowName = dungeonManager.instance.takeFellowList[i];
 					
@@ -63,7 +63,7 @@ namespace HutongGames.PlayMaker.Actions
 					}
 				}
 
-				Transform calcTr1 = resurtPopup.transform.FindChild("panel/middleBg/pay");
+				Transform middlePayTr = resultPopup.transform.FindChild("panel/middleBg/pay");
 
 				string s = "/DB/relicInfo/relicArray";
 
@@ -113,7 +113,7 @@ namespace HutongGames.PlayMaker.Actions
 
 				}
 
-				Transform relicTr1 = calcTr1.FindChild("0");
+				Transform relicTr1 = middlePayTr.FindChild("0");
 
 				relicTr1.gameObject.SetActive(false);
 
@@ -139,9 +139,9 @@ namespace HutongGames.PlayMaker.Actions
 					}
 					else
 					{
-						string temp1 = string.Format(stringMgr.instance.getJsonToStringData("relicMaxLevelComment"), relicCount);
+						string countText = string.Format(stringMgr.instance.getJsonToStringData("relicMaxLevelComment"), relicCount);
 					
-						maxLevelCheck = string.Format("{0} {1}", buffName, temp1);
+						maxLevelCheck = string.Format("{0} {1}", buffName, countText);
 					}
 				
 					relicTr1.gameObject.SetActive(true);
@@ -155,7 +155,7 @@ namespace HutongGames.PlayMaker.Actions
 					labelSp1.text = maxLevelCheck;
 				}
 
-				Transform relicTr2 = calcTr1.FindChild("1");
+				Transform relicTr2 = middlePayTr.FindChild("1");
 				
 				relicTr2.gameObject.SetActive(false);
 
@@ -177,9 +177,9 @@ namespace HutongGames.PlayMaker.Actions
 					}
 					else
 					{
-						string temp1 = string.Format(stringMgr.instance.getJsonToStringData("relicMaxLevelComment"), relicCount2);
+						string countText = string.Format(stringMgr.instance.getJsonToStringData("relicMaxLevelComment"), relicCount2);
 						
-						maxLevelCheck = string.Format("{0} {1}", buffName, temp1);
+						maxLevelCheck = string.Format("{0} {1}", buffName, countText);
 					}
 
 					relicTr2.gameObject.SetActive(true);
@@ -196,7 +196,7 @@ namespace HutongGames.PlayMaker.Actions
 				
 
 
-				Transform helpTextTr = calcTr1.FindChild("helpText");
+				Transform helpTextTr = middlePayTr.FindChild("helpText");
 				
 				helpTextTr.gameObject.SetActive(false);
 				
@@ -205,9 +205,9 @@ namespace HutongGames.PlayMaker.Actions
 					helpTextTr.gameObject.SetActive(true);
 				}
 
-				Transform calcTr2 = resurtPopup.transform.FindChild("panel/bottomBg/pay");
+				Transform bottomPayTr = resultPopup.transform.FindChild("panel/bottomBg/pay");
 				
-				if(calcTr2)
+				if(bottomPayTr)
 				{
 					
 					Transform payTr = null;
@@ -258,7 +258,7 @@ namespace HutongGames.PlayMaker.Actions
 						
 						// payIndex advances only for shown amounts, so nonzero currencies fill
 						// slots "0", "1", and so on with no gaps.
-						payTr = calcTr2.FindChild(payIndex.ToString());
+						payTr = bottomPayTr.FindChild(payIndex.ToString());
 						payTr.gameObject.SetActive(true);
 						
 						payIndex++;

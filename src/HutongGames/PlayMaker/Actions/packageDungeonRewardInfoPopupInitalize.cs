@@ -133,7 +133,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				fellowTr.gameObject.SetActive(true);
 				
-				string temp1 = node["takeFellowName"].Value;
+				string takeFellowName = node["takeFellowName"].Value;
 
 				Transform label = fellowTr.FindChild("text");
 				
@@ -141,7 +141,7 @@ namespace HutongGames.PlayMaker.Actions
 				
 				UISprite iconSp = iconTr.GetComponent<UISprite>();
 				
-				iconSp.spriteName = temp1;
+				iconSp.spriteName = takeFellowName;
 				
 				Transform bgforTr = iconTr.transform.FindChild("bg");
 				
@@ -151,9 +151,9 @@ namespace HutongGames.PlayMaker.Actions
 				
 				UISprite edgeSp = edgeTr.GetComponent<UISprite>();
 				
-				int fellowGrade = jsonFellowTable[temp1]["grade"].AsInt;
+				int fellowGrade = jsonFellowTable[takeFellowName]["grade"].AsInt;
 				
-				string fellowName = jsonFellowTable[temp1]["charName"].Value;
+				string fellowName = jsonFellowTable[takeFellowName]["charName"].Value;
 				
 				fellowName = CDTables.rootJson["language"]["arrayTranslation"][fellowName][globalGameData.getLanguage()].Value;
 				
