@@ -124,8 +124,8 @@ namespace HutongGames.PlayMaker.Actions
 
 			if (includeChild.Value)
 			{
-				// Children count even when they are inactive? No: GetComponentsInChildren without
-				// arguments skips inactive children, so those keep their routing.
+				// GetComponentsInChildren without arguments skips inactive children, so those keep
+				// their routing.
 				var nextEvents = eventObject.Value.GetComponentsInChildren<NGuiPlaymakerEvent>();
 				foreach (var ev in nextEvents)
 				{

@@ -82,14 +82,14 @@ namespace HutongGames.PlayMaker.Actions
             // The one-shot finish callback is only added when something is waiting for the end.
             if (setEndToFrom.Value || waitFinishEvent != null || waitFinish.Value)
             {
-                var event1 = new EventDelegate(() =>
+                var onFinish = new EventDelegate(() =>
                     {
                         if (setEndToFrom.Value)
                             tw.SetStartToCurrentValue();
                         IsFinish = true;
                     });
 
-                EventDelegate.Add(tw.onFinished, event1, true);
+                EventDelegate.Add(tw.onFinished, onFinish, true);
             }
 
             if (!setFactor.IsNone)

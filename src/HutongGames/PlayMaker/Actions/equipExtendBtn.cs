@@ -60,11 +60,11 @@ namespace HutongGames.PlayMaker.Actions
                 findObjPath = string.Format(@"{0}/{1}/extendBtn", 
                     gameObjectRootPath.Value, i);
 
-                GameObject tempObj = GameObject.Find(findObjPath);
+                GameObject extendBtn = GameObject.Find(findObjPath);
 
-                if(findObj.Value == tempObj)
+                if(findObj.Value == extendBtn)
                 {
-                    quickLevelUp(i, array, tempObj, i == maxEquip - 1);
+                    quickLevelUp(i, array, extendBtn, i == maxEquip - 1);
                 }
             }
 
