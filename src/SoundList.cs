@@ -42,7 +42,7 @@ public class SoundList : MonoBehaviour
 			if(source) {		
 				// Loop sources are cloned under this object so they persist with it; names are
 				// keyed by the prefab source name.
-				AudioSource newSource = (Instantiate(source)) as AudioSource;
+				AudioSource newSource = Instantiate(source);
 				loopSoundDic[source.name] = newSource;
 				newSource.transform.parent = transform;
 			}

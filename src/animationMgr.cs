@@ -117,7 +117,7 @@ public class animationMgr : MonoBehaviour {
 	/// </summary>
 	public GameObject levelUpEffect(Vector3 position, int sortOrder)
 	{
-		GameObject effect = (GameObject)Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
+		GameObject effect = Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
 		effect.transform.parent = transform.parent;
 		effect.transform.localScale = transform.localScale;
 		effect.transform.position = position;

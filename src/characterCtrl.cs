@@ -540,7 +540,7 @@ public class characterCtrl : MonoBehaviour {
 		endBuff();
 		_buff = buff;
 		_buffPer = per;
-		_buffEffect = (GameObject)Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
+		_buffEffect = Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
 		_buffEffect.transform.parent = transform;
 		_buffEffect.transform.position = position;
 		_buffEffect.GetComponent<SkeletonAnimation>().state.SetAnimation(0, buff.ToString(), true);

@@ -16,7 +16,7 @@ public class inputMgr : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		for (int i = 0; i < 6; ++i) {
-			GameObject tempObj = (GameObject)Instantiate(effectAniObj, Vector3.zero, Quaternion.identity);
+			GameObject tempObj = Instantiate(effectAniObj, Vector3.zero, Quaternion.identity);
 			tempObj.SetActive(false);
 			touchEffectList.Add(tempObj);
 		}

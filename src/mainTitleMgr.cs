@@ -222,7 +222,7 @@ public class mainTitleMgr : MonoBehaviour {
 		{
 			return null;
 		}
-		GameObject noticePopup = (GameObject)GameObject.Instantiate(go,popupPoision.transform.position,Quaternion.identity);
+		GameObject noticePopup = GameObject.Instantiate(go,popupPoision.transform.position,Quaternion.identity);
 		noticePopup.transform.name = name;
 		
 		Transform  commentLabel = noticePopup.transform.FindChild("comment");
@@ -246,7 +246,7 @@ public class mainTitleMgr : MonoBehaviour {
 		{
 			return null;
 		}
-		GameObject noticePopupPrefab = (GameObject)GameObject.Instantiate(go,popupPoision.transform.position,Quaternion.identity);
+		GameObject noticePopupPrefab = GameObject.Instantiate(go,popupPoision.transform.position,Quaternion.identity);
 		
 		Transform commentLabel = noticePopupPrefab.transform.FindChild("comment");
 		UILabel commentTxt = commentLabel.GetComponent<UILabel>();
@@ -267,7 +267,7 @@ public class mainTitleMgr : MonoBehaviour {
 		{
 			return;
 		}
-		GameObject noticePopupPrefab = (GameObject)GameObject.Instantiate(go,popupPoision.transform.position,Quaternion.identity);
+		GameObject noticePopupPrefab = GameObject.Instantiate(go,popupPoision.transform.position,Quaternion.identity);
 		noticePopupPrefab.transform.name = go.name;
 	}
 

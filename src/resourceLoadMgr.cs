@@ -131,7 +131,7 @@ public class resourceLoadMgr : MonoBehaviour {
 	{
 		if (prefab == null)
 			return null;
-		GameObject go = (GameObject)Instantiate(prefab);
+		GameObject go = Instantiate(prefab);
 		go.name = prefab.name;
 		GameObject parent = parentPath == null ? null : GameObject.Find(parentPath);
 		if (parent != null)

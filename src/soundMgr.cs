@@ -70,7 +70,7 @@ public class soundMgr : MonoBehaviour {
             {
                 // Loop sources are cloned under this manager, so the dictionary holds the clones
                 // and the prefab sources stay untouched.
-                loopSoundDic[audioSource.name] = (AudioSource)AudioSource.Instantiate(audioSource);
+                loopSoundDic[audioSource.name] = AudioSource.Instantiate(audioSource);
                 loopSoundDic[audioSource.name].transform.parent = this.transform;
             }
         }

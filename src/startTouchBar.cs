@@ -336,7 +336,7 @@ public class startTouchBar : MonoBehaviour
 			return null;
 		}
 
-		GameObject		pGameObject = (GameObject)Instantiate(_prefabs, pos, Quaternion.identity);
+		GameObject		pGameObject = Instantiate(_prefabs, pos, Quaternion.identity);
 		pGameObject.transform.parent = GameObject.Find("/root/UI Root").transform;
 		pGameObject.transform.localScale = new Vector3(100.0f, 100.0f, 100.0f);
 		// Reassigned after parenting because pos is meant as a local UI position, while
@@ -368,7 +368,7 @@ public class startTouchBar : MonoBehaviour
 			return;
 		}
 		
-		GameObject		pGameObject = (GameObject)Instantiate(_prefabs, popupPoint.transform.position, Quaternion.identity);
+		GameObject		pGameObject = Instantiate(_prefabs, popupPoint.transform.position, Quaternion.identity);
 		
 		// Drops the "(Clone)" suffix Unity adds to instantiated names.
 		pGameObject.name = _prefabs.name;

@@ -228,7 +228,7 @@ public class storyManager : MonoBehaviour {
 
         string personLeft = speechScene["left"].Value;
         GameObject characterPrefab = resourceLoadMgr.instance.getPrefab(personLeft);
-        GameObject player = (GameObject)GameObject.Instantiate(characterPrefab, playerPoints[pos].position, Quaternion.identity);
+        GameObject player = GameObject.Instantiate(characterPrefab, playerPoints[pos].position, Quaternion.identity);
         player.transform.parent = GameObject.Find("game Root").transform;
         player.transform.localScale = gameMgr.instance.getCharacterSize(resourceLoadMgr.instance.player.name);
         player.name = resourceLoadMgr.instance.player.name;
@@ -268,7 +268,7 @@ public class storyManager : MonoBehaviour {
 
         string personRight = speechScene["right"].Value;
         characterPrefab = resourceLoadMgr.instance.getPrefab(personRight);
-        GameObject fellow = (GameObject)GameObject.Instantiate(characterPrefab, scenePoints[pos].position, Quaternion.identity);
+        GameObject fellow = GameObject.Instantiate(characterPrefab, scenePoints[pos].position, Quaternion.identity);
         fellow.transform.parent = GameObject.Find("game Root").transform;
         fellow.transform.localScale = gameMgr.instance.getCharacterSize(characterPrefab.name);
         fellow.name = characterPrefab.name;
@@ -472,7 +472,7 @@ public class storyManager : MonoBehaviour {
 
         int pos = 5;
 
-        GameObject player = (GameObject)GameObject.Instantiate(resourceLoadMgr.instance.player, playerPoints[pos].position, Quaternion.identity);
+        GameObject player = GameObject.Instantiate(resourceLoadMgr.instance.player, playerPoints[pos].position, Quaternion.identity);
         player.transform.parent = GameObject.Find("game Root").transform;
         player.transform.localScale = new Vector3(25,25,25);
         
@@ -516,7 +516,7 @@ public class storyManager : MonoBehaviour {
             pos = Random.Range(1, playerPoints.Length);
             GameObject fellowPrefab = resourceLoadMgr.instance.getPrefab(fellowCountList[a]);
             Vector3 poi = playerPoints[pos].position;
-            GameObject fellow = (GameObject)GameObject.Instantiate(fellowPrefab, poi, Quaternion.identity);
+            GameObject fellow = GameObject.Instantiate(fellowPrefab, poi, Quaternion.identity);
             fellow.transform.parent = GameObject.Find("game Root").transform;
             fellow.transform.localScale = new Vector3(25, 25, 25);
 
@@ -543,7 +543,7 @@ public class storyManager : MonoBehaviour {
         // If the boss prefab is missing the battle still runs without a monster.
         if (fellowPrefab_ != null)
         {
-            GameObject monster = (GameObject)GameObject.Instantiate(fellowPrefab_, scenePoints[pos].position, Quaternion.identity);
+            GameObject monster = GameObject.Instantiate(fellowPrefab_, scenePoints[pos].position, Quaternion.identity);
             monster.transform.parent = GameObject.Find("game Root").transform;
             monster.transform.localScale = gameMgr.instance.getCharacterSize_Saint(fellowPrefab_.name);
             monster.name = fellowPrefab_.name;
