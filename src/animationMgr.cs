@@ -42,8 +42,7 @@ public class animationMgr : MonoBehaviour {
 	// Track 0 carries the body; track 1 carries a skill effect drawn over it.
 	float setAni(int track, string aniName, bool loop)
 	{
-		Spine.TrackEntry track_ = skeletonAni().state.SetAnimation(track, aniName, loop);
-		return track_.endTime;
+		return skeletonAni().state.SetAnimation(track, aniName, loop).endTime;
 	}
 
 	// A one-shot body clip that falls back to the idle loop when it ends.

@@ -16,9 +16,9 @@ public class inputMgr : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		for (int i = 0; i < 6; ++i) {
-			GameObject tempObj = Instantiate(effectAniObj, Vector3.zero, Quaternion.identity);
-			tempObj.SetActive(false);
-			touchEffectList.Add(tempObj);
+			GameObject effect = Instantiate(effectAniObj, Vector3.zero, Quaternion.identity);
+			effect.SetActive(false);
+			touchEffectList.Add(effect);
 		}
 	}
 	
@@ -133,17 +133,17 @@ public class inputMgr : MonoBehaviour {
 			return;
 
 		float xValue = Random.Range(-0.3f, 0.3f);
-		float temp = Random.Range(0.25f, 0.5f);
-		position = followCam.instance.transform.position + new Vector3(xValue, temp, 0f);
-		GameObject tempObj = touchEffectList[0];
-		touchEffectList.Remove(tempObj);
+		float yValue = Random.Range(0.25f, 0.5f);
+		position = followCam.instance.transform.position + new Vector3(xValue, yValue, 0f);
+		GameObject effect = touchEffectList[0];
+		touchEffectList.Remove(effect);
 
-		tempObj.transform.position = position;
-		tempObj.SetActive(true);
-		tempObj.transform.parent = GameObject.Find( "/root/UI Root" ).transform;
-		tempObj.transform.localScale = new Vector3(40f, 40f, 40f);
-		tempObj.transform.localRotation = new Quaternion(0f, 0f, Random.Range(-1.0f, 1.0f), 1f);
-		SkeletonAnimation animClass = tempObj.GetComponent<SkeletonAnimation>();
+		effect.transform.position = position;
+		effect.SetActive(true);
+		effect.transform.parent = GameObject.Find( "/root/UI Root" ).transform;
+		effect.transform.localScale = new Vector3(40f, 40f, 40f);
+		effect.transform.localRotation = new Quaternion(0f, 0f, Random.Range(-1.0f, 1.0f), 1f);
+		SkeletonAnimation animClass = effect.GetComponent<SkeletonAnimation>();
 		// Random.Range(1, 3) gives 1 or 2. Animation names use 1 and 2, sound names 0 and 1.
 		int touchPoint = Random.Range(1, 3);					// 2개 중 하나 Random
 		// 터치시 효과 끝날떄의 시간과 해당 시간 끝날때 다시 넣어줌
@@ -155,7 +155,7 @@ public class inputMgr : MonoBehaviour {
 		Spine.TrackEntry currentTr = animClass.state.GetCurrent(0);
 
 		// The effect goes back to the pool when its animation ends; it is never deactivated here.
-		StartCoroutine(touchEffectStart(tempObj, currentTr.EndTime));
+		StartCoroutine(touchEffectStart(effect, currentTr.EndTime));
 	}
 
 

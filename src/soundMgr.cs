@@ -39,8 +39,7 @@ public class soundMgr : MonoBehaviour {
         if (!_instance)
         {
             GameObject soundList = Resources.Load("prefab/sound/SoundList") as GameObject;
-            GameObject soundListProto = (GameObject)GameObject.Instantiate(soundList, Vector3.zero, Quaternion.identity);
-            soundList = null;
+            GameObject.Instantiate(soundList, Vector3.zero, Quaternion.identity);
         }
     }
     public static soundMgr instance {
