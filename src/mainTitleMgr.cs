@@ -18,7 +18,7 @@ public class mainTitleMgr : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		string path = "/DB/tables/user";
-		// Substring(4) drops the leading "/DB" so the lookup key is "/tables/user".
+		// Substring(4) drops the leading "/DB/" so the lookup key is "tables/user".
 		DMSimpleJSON.JSONNode table = CDTables.instance.GetData(path.Substring(4));
 		currentMission = table["currentMission"].AsInt;
 		currentStage = table["currentStage"].AsInt;
@@ -69,30 +69,30 @@ public class mainTitleMgr : MonoBehaviour {
 		setTitleImg();
 
 		///음악 플레이 할지 체크 
-		bool volume = false;
+		bool mute = false;
 		// Only a stored value of 1 passes true to setMusicMute; a missing key reads as 0 and
 		// passes false.
 		int checkNum = PlayerPrefs.GetInt(globalGameData.musicOption);
 		if(checkNum == 1)
 		{
-			volume = true;
+			mute = true;
 		}else
 		{
-			volume = false;
+			mute = false;
 		}
-		soundMgr.instance.setMusicMute(volume);
+		soundMgr.instance.setMusicMute(mute);
 
 		///이펙트사운드 플레이 할지 체크
-		volume = false;
+		mute = false;
 		checkNum = PlayerPrefs.GetInt(globalGameData.soundOption);
 		if(checkNum == 1)
 		{
-			volume = true;
+			mute = true;
 		}else
 		{
-			volume = false;
+			mute = false;
 		}
-		soundMgr.instance.setSoundMute(volume);
+		soundMgr.instance.setSoundMute(mute);
 
 		CDnetworkMgr.instance.requsetGetServerTime(false);
 		// IAP 상품 정보 불러 오기
@@ -140,9 +140,7 @@ public class mainTitleMgr : MonoBehaviour {
 	/// gameStart false and so blocks startGame.
 	/// </summary>
 	IEnumerator jsonDownLoad() {
-		WWW wwwDownloadText;
-		
-		wwwDownloadText = new WWW(globalGameData.jsonCheckURL);
+		WWW wwwDownloadText = new WWW(globalGameData.jsonCheckURL);
 		
 		yield return wwwDownloadText;
 		DMSimpleJSON.JSONNode downloadText = DMSimpleJSON.JSONNode.Parse(wwwDownloadText.text);
@@ -239,8 +237,7 @@ public class mainTitleMgr : MonoBehaviour {
 	/// </summary>
 	public GameObject loadNoticePopupPrefab(string comment, noticePopup.noticePopupClosed delegateClosed)
 	{
-		string cntNum = string.Format("/root/UI Root/popupPoision");
-		GameObject popupPoision = GameObject.Find(cntNum);
+		GameObject popupPoision = GameObject.Find(string.Format("/root/UI Root/popupPoision"));
 		GameObject go = Resources.Load("prefab/popup/linkPopup") as GameObject;
 		if(go == null)
 		{
@@ -303,7 +300,6 @@ public class mainTitleMgr : MonoBehaviour {
 			{
 				if(Input.GetTouch(0).phase == TouchPhase.Began)
 				{
-					Touch _touch = Input.touches[0];
 					// Only a touch on the bare UI Root, not on a button or popup, starts the game.
 					if(UICamera.hoveredObject.name.Equals("UI Root"))
 					{	
