@@ -60,8 +60,6 @@ public class startTouchBar : MonoBehaviour
 	//------------------------------------------------------------
 	void Start()
 	{
-		bool	ver_che = true;
-
 		Screen.orientation = ScreenOrientation.Portrait;
 
 		bool bSkip = false;
@@ -85,7 +83,7 @@ public class startTouchBar : MonoBehaviour
 		btnObj.SetActive(!bSkip);
 		openingPanelObj.SetActive(bSkip);
 
-		cheBtn.SetActive((globalGameData.cheVer == ver_che));
+		cheBtn.SetActive(globalGameData.cheVer);
 
 		if (userExpJs.AsLong == 0)
 		{
@@ -118,7 +116,6 @@ public class startTouchBar : MonoBehaviour
 			{
 				if( Input.GetTouch(0).phase == TouchPhase.Began )
 				{
-					Touch touch = Input.touches[ 0 ];
 					
 					// Only taps that land on the root itself, not on a widget, count.
 					if (UICamera.hoveredObject.name.Equals("UI Root"))
@@ -133,10 +130,10 @@ public class startTouchBar : MonoBehaviour
 	private	void	touchGame()
 	{
 		gauge += gaugeTick;
-		Vector3 v1 = thumbAni.gameObject.transform.localPosition;
-		thumbAni.gameObject.transform.localPosition = new Vector3(v1.x, v1.y + 4.5f, v1.z);
-		Vector4 v2 = touchBar.baseClipRegion;
-		touchBar.baseClipRegion = new Vector4(v2.x, v2.y + offsetY, v2.z, v2.w);
+		Vector3 thumbPos = thumbAni.gameObject.transform.localPosition;
+		thumbAni.gameObject.transform.localPosition = new Vector3(thumbPos.x, thumbPos.y + 4.5f, thumbPos.z);
+		Vector4 clip = touchBar.baseClipRegion;
+		touchBar.baseClipRegion = new Vector4(clip.x, clip.y + offsetY, clip.z, clip.w);
 		totalExp  +=	touchForExp;
 		touchLabel.text = totalExp.ToString();
 		totalMapae +=	touchForMapae;
@@ -169,7 +166,7 @@ public class startTouchBar : MonoBehaviour
 			// Stops the timer so it cannot call startAni a second time after completeAni does.
 			// This works only because startTouch was started by name.
 			StopCoroutine("startTouch");
-			thumbAni.gameObject.transform.localPosition = new Vector3(v1.x, -467, v1.z);
+			thumbAni.gameObject.transform.localPosition = new Vector3(thumbPos.x, -467, thumbPos.z);
 			StartCoroutine(completeAni());
 		}
 
@@ -178,8 +175,7 @@ public class startTouchBar : MonoBehaviour
 
 	private	void	setBackgroundAni()
 	{
-		string animation;
-		animation = string.Format("destroy_0{0}", step);
+		string animation = string.Format("destroy_0{0}", step);
 
 		backgroundAni.state.SetAnimation(0, animation, false);
 	}
@@ -219,9 +215,9 @@ public class startTouchBar : MonoBehaviour
 
 	IEnumerator		completeAni()
 	{
-		TrackEntry	endTime = thumbAni.state.SetAnimation(0, "efc_02", false);
+		TrackEntry	track = thumbAni.state.SetAnimation(0, "efc_02", false);
 
-		yield return new WaitForSeconds(endTime.endTime);
+		yield return new WaitForSeconds(track.endTime);
 
 		StartCoroutine(startAni());
 	}
@@ -297,13 +293,13 @@ public class startTouchBar : MonoBehaviour
 
 		StartCoroutine(soundStart());
 		
-		TrackEntry	endTime = backgroundAni.state.SetAnimation(0, "destroy_finish", false);
+		TrackEntry	track = backgroundAni.state.SetAnimation(0, "destroy_finish", false);
 		// The shake lasts exactly as long as destroy_finish.
-		shakeCam.instance.setCameraShake(endTime.endTime);
+		shakeCam.instance.setCameraShake(track.endTime);
 
 		fileMgr.instance.fileSave();
 
-		yield return new WaitForSeconds(endTime.endTime);
+		yield return new WaitForSeconds(track.endTime);
 
 		effect.SetActive(true);
 
@@ -329,14 +325,14 @@ public class startTouchBar : MonoBehaviour
 	
 	private GameObject loadPrefab(Vector3 pos)
 	{
-		UnityEngine.GameObject _prefabs = Resources.Load ("prefab/start_quest") as UnityEngine.GameObject;
+		GameObject prefab = Resources.Load ("prefab/start_quest") as GameObject;
 		
-		if( _prefabs == null ) 
+		if( prefab == null ) 
 		{
 			return null;
 		}
 
-		GameObject		pGameObject = Instantiate(_prefabs, pos, Quaternion.identity);
+		GameObject		pGameObject = Instantiate(prefab, pos, Quaternion.identity);
 		pGameObject.transform.parent = GameObject.Find("/root/UI Root").transform;
 		pGameObject.transform.localScale = new Vector3(100.0f, 100.0f, 100.0f);
 		// Reassigned after parenting because pos is meant as a local UI position, while
@@ -345,15 +341,12 @@ public class startTouchBar : MonoBehaviour
 
 		SkeletonAnimation		skeletonAni = pGameObject.GetComponent<SkeletonAnimation>();
 		int				ranNum = UnityEngine.Random.Range(1, 4);	//1부터 3까지
-		string 			animation;
-		animation = string.Format("efc-{0}", ranNum);
+		string 			animation = string.Format("efc-{0}", ranNum);
 
-		TrackEntry		endTime = skeletonAni.state.SetAnimation(0, animation, false);
+		TrackEntry		track = skeletonAni.state.SetAnimation(0, animation, false);
 
 		// Removed when its animation ends.
-		Destroy(pGameObject, endTime.endTime);
-		
-		_prefabs = null;
+		Destroy(pGameObject, track.endTime);
 		
 		return pGameObject;
 	}
@@ -361,16 +354,16 @@ public class startTouchBar : MonoBehaviour
 	{
 		GameObject popupPoint = GameObject.Find("/root/UI Root/popupPoision");
 		
-		UnityEngine.GameObject _prefabs = Resources.Load("prefab/popup/applicationQuitPopup") as UnityEngine.GameObject;
+		GameObject prefab = Resources.Load("prefab/popup/applicationQuitPopup") as GameObject;
 		
-		if(_prefabs == null )
+		if(prefab == null )
 		{
 			return;
 		}
 		
-		GameObject		pGameObject = Instantiate(_prefabs, popupPoint.transform.position, Quaternion.identity);
+		GameObject		pGameObject = Instantiate(prefab, popupPoint.transform.position, Quaternion.identity);
 		
 		// Drops the "(Clone)" suffix Unity adds to instantiated names.
-		pGameObject.name = _prefabs.name;
+		pGameObject.name = prefab.name;
 	}
 }
