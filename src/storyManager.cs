@@ -259,8 +259,8 @@ public class storyManager : MonoBehaviour {
 
         }
 
-        Transform thispTransform = player.transform.FindChild("hp");
-        thispTransform.gameObject.SetActive(false);
+        Transform hpTransform = player.transform.FindChild("hp");
+        hpTransform.gameObject.SetActive(false);
 
         gameMgr.instance.playerPool.Add(player);
 
@@ -273,19 +273,19 @@ public class storyManager : MonoBehaviour {
         fellow.transform.localScale = gameMgr.instance.getCharacterSize(characterPrefab.name);
         fellow.name = characterPrefab.name;
 
-        thispTransform = fellow.transform.FindChild("hp");
-        thispTransform.gameObject.SetActive(false);
+        hpTransform = fellow.transform.FindChild("hp");
+        hpTransform.gameObject.SetActive(false);
 
-        characterCtrl characterCtrl2 = fellow.GetComponent<characterCtrl>();
-        characterCtrl2._playerStartAni = true;        
+        characterCtrl fellowCtrl = fellow.GetComponent<characterCtrl>();
+        fellowCtrl._playerStartAni = true;        
 
-        characterCtrl2.oderSort(pos);
-        characterCtrl2.characterType(characterCtrl.ECHARACTERTYPE.fellow, pos);
-        characterCtrl2._aniMgr.filpX(false);
-        characterCtrl2._moveSpeed = 0;
-        characterCtrl2.stopSpeech();
-        characterCtrl2.stopHpUpdate();
-        characterCtrl2._aniMgr.setIdleAni();
+        fellowCtrl.oderSort(pos);
+        fellowCtrl.characterType(characterCtrl.ECHARACTERTYPE.fellow, pos);
+        fellowCtrl._aniMgr.filpX(false);
+        fellowCtrl._moveSpeed = 0;
+        fellowCtrl.stopSpeech();
+        fellowCtrl.stopHpUpdate();
+        fellowCtrl._aniMgr.setIdleAni();
 
         gameMgr.instance.playerPool.Add(fellow);
 
@@ -298,7 +298,7 @@ public class storyManager : MonoBehaviour {
         followCam.instance.cameraTargetChange(null);
 
         // The handle is kept so the skip button can stop this coroutine.
-        sceneCoroutine = StartCoroutine(sceneSpeechAni(speechScene, characterCtrl, characterCtrl2, time));
+        sceneCoroutine = StartCoroutine(sceneSpeechAni(speechScene, characterCtrl, fellowCtrl, time));
         
         // Reaching step 2 for the first time opens the animalDungeon package, creating its entry
         // if absent.
@@ -340,7 +340,7 @@ public class storyManager : MonoBehaviour {
         }
     }
 
-    IEnumerator sceneSpeechAni(DMSimpleJSON.JSONNode speechScene, characterCtrl liftCtrl, characterCtrl rightctrl, float endTime)
+    IEnumerator sceneSpeechAni(DMSimpleJSON.JSONNode speechScene, characterCtrl leftCtrl, characterCtrl rightctrl, float endTime)
     {
         yield return new WaitForSeconds(endTime);
 
@@ -370,7 +370,7 @@ public class storyManager : MonoBehaviour {
                     time = 1.3f;
                 }
 
-                liftCtrl.setSpeechText(speechText, time);
+                leftCtrl.setSpeechText(speechText, time);
                 yield return new WaitForSeconds(time);
             }
             else if(right != null)
@@ -515,8 +515,7 @@ public class storyManager : MonoBehaviour {
             // GetComponentsInChildren.
             pos = Random.Range(1, playerPoints.Length);
             GameObject fellowPrefab = resourceLoadMgr.instance.getPrefab(fellowCountList[a]);
-            Vector3 poi = playerPoints[pos].position;
-            GameObject fellow = GameObject.Instantiate(fellowPrefab, poi, Quaternion.identity);
+            GameObject fellow = GameObject.Instantiate(fellowPrefab, playerPoints[pos].position, Quaternion.identity);
             fellow.transform.parent = GameObject.Find("game Root").transform;
             fellow.transform.localScale = new Vector3(25, 25, 25);
 
@@ -539,14 +538,14 @@ public class storyManager : MonoBehaviour {
         }
         pos = 5;
         string name = "boss1000";
-        GameObject fellowPrefab_ = resourceLoadMgr.instance.getPrefab(name);
+        GameObject bossPrefab = resourceLoadMgr.instance.getPrefab(name);
         // If the boss prefab is missing the battle still runs without a monster.
-        if (fellowPrefab_ != null)
+        if (bossPrefab != null)
         {
-            GameObject monster = GameObject.Instantiate(fellowPrefab_, scenePoints[pos].position, Quaternion.identity);
+            GameObject monster = GameObject.Instantiate(bossPrefab, scenePoints[pos].position, Quaternion.identity);
             monster.transform.parent = GameObject.Find("game Root").transform;
-            monster.transform.localScale = gameMgr.instance.getCharacterSize_Saint(fellowPrefab_.name);
-            monster.name = fellowPrefab_.name;
+            monster.transform.localScale = gameMgr.instance.getCharacterSize_Saint(bossPrefab.name);
+            monster.name = bossPrefab.name;
             characterCtrl ctrl = monster.GetComponent<characterCtrl>();
             ctrl.oderSort(pos);
             ctrl._damage = new numUnitAlphabet("5600");
