@@ -55,14 +55,14 @@ public class characterStateDataMgr : MonoBehaviour {
 
 	void Start()
 	{
-		ininVal();
+		initVal();
 	}
 
 	void Update () {
 	
 	}
 
-	void ininVal()
+	void initVal()
 	{
 		stageClearGoldUpAdd=1.0f;
 		characterCriticalRatePlusPer=0.0f;
@@ -321,8 +321,6 @@ public class characterStateDataMgr : MonoBehaviour {
 
 		numUnitAlphabet damage=getPlayerTotalDamageState();
 		numUnitAlphabet totalDamageState=damage*crystal_value;
-
-		int currentDungeonCostum=CDTables.rootJson["tables"]["user"]["player"]["currentDungeonCos"].AsInt;
 
 		float dungeonAddNumber=1;
 		switch(name){
@@ -654,15 +652,15 @@ public class characterStateDataMgr : MonoBehaviour {
 	/// <param name="name">Name.</param>
 	/// <param name="level">Level.</param>
 	/// <param name="upgradeLevel">Upgrade level.</param>
-	/// <param name="grade">Grade.</param>
 	/// <param name="realGrade">Real grade.</param>
-	public numUnitAlphabet getFellowHp(string name,int level,int upgradeLevel,int grade,int realGrade)
+	/// <param name="baseGrade">Base grade.</param>
+	public numUnitAlphabet getFellowHp(string name,int level,int upgradeLevel,int realGrade,int baseGrade)
 	{
 
 		string effectName=string.Empty;
 		float effectPer=0.0f;
 
-		if(grade>=5)
+		if(realGrade>=5)
 		{
 			effectName=jsFellowState[name]["propertyEffect"].Value;
 			
@@ -715,12 +713,11 @@ public class characterStateDataMgr : MonoBehaviour {
 
 
 
-		// Each grade step from realGrade below grade adds a full maxLevel of growth at a rising
+		// Each grade step from baseGrade below realGrade adds a full maxLevel of growth at a rising
 		// multiplier g, and the current level then uses the final g. Example: hpValue 10, maxLevel
-		// 20, realGrade 1, grade 3, level 4 gives 10*1*20 + 10*2*20 + 10*3*5 = 750. The caller
-		// passes grade and base grade in that order, so "realGrade" here holds the table grade.
-		int j=realGrade;
-		while(j < grade)
+		// 20, baseGrade 1, realGrade 3, level 4 gives 10*1*20 + 10*2*20 + 10*3*5 = 750.
+		int j=baseGrade;
+		while(j < realGrade)
 		{
 			totalMulti+= (multiNumber*g*maxLevel);
 			j++;
@@ -774,7 +771,7 @@ public class characterStateDataMgr : MonoBehaviour {
 
 		// Grades 3 and 4 double or triple the grade percent; any other grade, including 5 and
 		// above, leaves it unchanged.
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -801,14 +798,14 @@ public class characterStateDataMgr : MonoBehaviour {
 	/// <param name="name">Name.</param>
 	/// <param name="level">Level.</param>
 	/// <param name="upgradeLevel">Upgrade level.</param>
-	/// <param name="grade">Grade.</param>
 	/// <param name="realGrade">Real grade.</param>
-	public numUnitAlphabet getFellowDamage(string name,int level,int upgradeLevel,int grade,int realGrade)
+	/// <param name="baseGrade">Base grade.</param>
+	public numUnitAlphabet getFellowDamage(string name,int level,int upgradeLevel,int realGrade,int baseGrade)
 	{
 		string effectName=string.Empty;
 		float effectPer=0.0f;
 		
-		if(grade>=5)
+		if(realGrade>=5)
 		{
 			effectName=jsFellowState[name]["propertyEffect"].Value;
 			
@@ -859,8 +856,8 @@ public class characterStateDataMgr : MonoBehaviour {
 		int totalMulti=0;
 		int g=1;
 		
-		int j=realGrade;
-		while(j < grade)
+		int j=baseGrade;
+		while(j < realGrade)
 		{
 			totalMulti+= (damageMulti*g*maxLevel);
 			j++;
@@ -930,7 +927,7 @@ public class characterStateDataMgr : MonoBehaviour {
 
 		float totalGradePercent=effectPer+fellowDamagePlusPer;
 		
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -1062,9 +1059,9 @@ public class characterStateDataMgr : MonoBehaviour {
 	
 	}
 
-	void setSGradeEffect(string name,float per,int realGrade)
+	void setSGradeEffect(string name,float per,int baseGrade)
 	{
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -1104,12 +1101,12 @@ public class characterStateDataMgr : MonoBehaviour {
 		}
 	}
 
-	void setRGradeEffect(string name,DMSimpleJSON.JSONNode data,float per,int realGrade)
+	void setRGradeEffect(string name,DMSimpleJSON.JSONNode data,float per,int baseGrade)
 	{
 		numUnitAlphabet temp=new numUnitAlphabet();
 		float baseSpeed=0;
 
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -1144,9 +1141,9 @@ public class characterStateDataMgr : MonoBehaviour {
 		}
 	}
 
-	void setUGradeEffect(string name,float per,int realGrade)
+	void setUGradeEffect(string name,float per,int baseGrade)
 	{
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -1176,7 +1173,7 @@ public class characterStateDataMgr : MonoBehaviour {
 			fellowHpPlusPer += per / 100.0f;
 			break;
 		case "attackSpeed":
-			fellowAttackSpeedPlusPer += per / 100.0f;;
+			fellowAttackSpeedPlusPer += per / 100.0f;
 			break;
 		default:
 			break;
