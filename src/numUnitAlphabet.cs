@@ -54,7 +54,7 @@ public class numUnitAlphabet {
 	/// </summary>
 	public string getAlphabetStr()
 	{
-		string temp = string.Empty;
+		string suffix = string.Empty;
 		
 		string numStr = getNumToString();
 		int numStrLen = numStr.Length;
@@ -77,19 +77,19 @@ public class numUnitAlphabet {
 		if (alphabetType - 1 >= 26)
 		{
 			char alphabet =  (char)((alphabetType-1)/26 + 65);
-			temp += alphabet.ToString();
+			suffix += alphabet.ToString();
 		}
 		if(alphabetType >= 1)
 		{
 			char alphabet =  (char)((alphabetType-1)%26  + 65);
-			temp += alphabet.ToString();
+			suffix += alphabet.ToString();
 		}
 		
 		StringBuilder view = new StringBuilder();
 		view.Append(preFirstNum);
 		view.Append(".");
 		view.Append(behindFirstNum);
-		view.Append(temp.ToString());
+		view.Append(suffix);
 		return view.ToString();
 	}
 	public void setNumUnit(List<long> num)
@@ -174,7 +174,7 @@ public class numUnitAlphabet {
 	{
 		List<long> numResult = new List<long>();	
 		long current = 0;
-		long temp = 0;
+		long carry = 0;
 		int count = 0;
 
 		for (;;)
@@ -190,10 +190,10 @@ public class numUnitAlphabet {
 				num.Add(0);
 			}
 			
-			current = numUnitList[count] + num [count] + temp;
-			temp = plusCheck (count, numResult, current);
+			current = numUnitList[count] + num [count] + carry;
+			carry = plusCheck (count, numResult, current);
 			count++;
-			if(temp == 0 && count >= num.Count && count >= numUnitList.Count)
+			if(carry == 0 && count >= num.Count && count >= numUnitList.Count)
 			{
 				break;
 			}
@@ -202,25 +202,25 @@ public class numUnitAlphabet {
 	}
 
 	// count 는 numUnitList의 인덱스
-	private long plusCheck (int index, List<long> temp, long plusNum)
+	private long plusCheck (int index, List<long> result, long plusNum)
 	{
-		long temp1 = 0;
-		long temp2 = plusNum;
+		long carry = 0;
+		long limb = plusNum;
 		
-		if (temp2 >= 1000000000000000000)
+		if (limb >= 1000000000000000000)
 		{
-			temp2 = temp2 % 1000000000000000000;
-			if (temp.Count <= index)
+			limb = limb % 1000000000000000000;
+			if (result.Count <= index)
 			{
-				temp.Add(0);
+				result.Add(0);
 			}
-			temp[index] = temp2;
-			temp1 = 1;
-			return temp1;
+			result[index] = limb;
+			carry = 1;
+			return carry;
 		}else
 		{
-			temp[index] = temp2;
-			return temp1;
+			result[index] = limb;
+			return carry;
 		}
 	}
 
@@ -232,7 +232,7 @@ public class numUnitAlphabet {
 	{
 		List<long> minuusResult = new List<long>();
 		long current = 0;
-		long temp = 0;
+		long borrow = 0;
 
 		if (numUnitList.Count < num.Count && num.FindLastIndex(x => x > 0) >= numUnitList.Count)
 		{
@@ -254,35 +254,35 @@ public class numUnitAlphabet {
 			{
 				num.Add(0);
 			}
-			current = numUnitList[i] - num [i] - temp;
+			current = numUnitList[i] - num [i] - borrow;
 			if((i == numUnitList.Count - 1) && (current < 0))
 			{
 				minuusResult.Clear();
 				return minuusResult;
 			}
-			// The condition is always true, so lastNum is true only for the top limb of this
+			// lastNum is true only for the top limb of this
 			// number; borrows happen on every lower limb.
-			temp = minusCheck(i, minuusResult, current, true ? numUnitList.Count - 1 == i :  num.Count - 1 == i);
+			borrow = minusCheck(i, minuusResult, current, numUnitList.Count - 1 == i);
 		}
 		return minuusResult;
 	}
 	
-	private long minusCheck(int index, List<long> temp, long minusNum, bool lastNum)
+	private long minusCheck(int index, List<long> result, long minusNum, bool lastNum)
 	{
-		long temp1 = 0;
-		long temp2 = minusNum;
+		long borrow = 0;
+		long limb = minusNum;
 		
-		if (temp2 < 0 && lastNum == false)
+		if (limb < 0 && lastNum == false)
 		{
-			temp2 = 1000000000000000000 + temp2;
-			temp1 = 1;
-			temp[index] = temp2;
-			return temp1;
+			limb = 1000000000000000000 + limb;
+			borrow = 1;
+			result[index] = limb;
+			return borrow;
 		}
 		else
 		{
-			temp[index] = temp2;
-			return temp1;
+			result[index] = limb;
+			return borrow;
 		}
 	}
 
@@ -365,7 +365,7 @@ public class numUnitAlphabet {
 	/// Gives a rough ratio from at most 4 leading digits; returns 1 when this number has more
 	/// digits than the source and 0 when the source has more than 6 extra digits.
 	/// </summary>
-	float dvi(numUnitAlphabet source)
+	float divide(numUnitAlphabet source)
 	{
 		string myNumStr = getNumToString();
 		string sourceNumStr = source.getNumToString();
@@ -382,8 +382,7 @@ public class numUnitAlphabet {
 			return 0f;
 		}
 		
-		int inum = 0;
-		inum = myStrLen;
+		int inum = myStrLen;
 		if (myStrLen >= 4)
 		{
 			inum = 4;
@@ -436,7 +435,7 @@ public class numUnitAlphabet {
 	}
 	static public float operator / (numUnitAlphabet b, numUnitAlphabet c)
 	{
-		return b.dvi(c);
+		return b.divide(c);
 	}
 	
 	private List<long> numUnitList = new List<long>();
