@@ -168,9 +168,9 @@ public class eventMgr : MonoBehaviour {
 				// An entry is reached when its table value is at most value. Table values 10, 20,
 				// 30 with value 25 mark the first two.
 				if(itemNum <= value 
-					&& eventStep0UserInfoJson[i].AsInt < 2) 
+					&& eventStep0UserInfoJson[i].AsInt < (int)EEVENTSTATE.complete) 
 				{
-					eventStep0UserInfoJson[i].AsInt = 1;
+					eventStep0UserInfoJson[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
 
@@ -183,9 +183,9 @@ public class eventMgr : MonoBehaviour {
 			for(int i = 0; i < levelCount; i++){
 				itemNum = levelJsonArray[i]["value"].AsInt;
 				if(itemNum <= value 
-					&& eventStep0UserInfoJson[i].AsInt < 2) 
+					&& eventStep0UserInfoJson[i].AsInt < (int)EEVENTSTATE.complete) 
 				{
-					eventStep0UserInfoJson[i].AsInt = 1;
+					eventStep0UserInfoJson[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
 
@@ -199,9 +199,9 @@ public class eventMgr : MonoBehaviour {
 			for(int i = 0; i < stoneDungeonCount; i++){
 				itemNum = stoneDungeonJsonArray[i]["value"].AsInt;
 				if(itemNum <= value 
-					&& eventStep0UserInfoJson[i].AsInt < 2) 
+					&& eventStep0UserInfoJson[i].AsInt < (int)EEVENTSTATE.complete) 
 				{
-					eventStep0UserInfoJson[i].AsInt = 1;
+					eventStep0UserInfoJson[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
 
@@ -214,9 +214,9 @@ public class eventMgr : MonoBehaviour {
 			for(int i = 0; i < formerCount; i++){
 				itemNum = formerJsonArray[i]["value"].AsInt;
 				if(itemNum <= value 
-					&& eventStep0UserInfoJson[i].AsInt < 2) 
+					&& eventStep0UserInfoJson[i].AsInt < (int)EEVENTSTATE.complete) 
 				{
-					eventStep0UserInfoJson[i].AsInt = 1;
+					eventStep0UserInfoJson[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
 			break;
@@ -226,8 +226,8 @@ public class eventMgr : MonoBehaviour {
 			eventStep0UserInfoJson = eventStepUser0InfoJson["fellowUpgrade"]["state"].AsArray; 
 
 			// Marks only index step, and only when bComplete is set; no table value is compared.
-			if(bComplete && eventStep0UserInfoJson[step].AsInt < 2) {
-				eventStep0UserInfoJson[step].AsInt = 1;
+			if(bComplete && eventStep0UserInfoJson[step].AsInt < (int)EEVENTSTATE.complete) {
+				eventStep0UserInfoJson[step].AsInt = (int)EEVENTSTATE.gift;
 			}
 			break;
 
@@ -240,9 +240,9 @@ public class eventMgr : MonoBehaviour {
 				// Equivalent to itemNum <= value + 2. With value 3, entries with table value up to
 				// 5 are marked.
 				if((itemNum-1) <= value+1 
-					&& eventStep0UserInfoJson[i].AsInt < 2) 
+					&& eventStep0UserInfoJson[i].AsInt < (int)EEVENTSTATE.complete) 
 				{
-					eventStep0UserInfoJson[i].AsInt = 1;
+					eventStep0UserInfoJson[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
 
@@ -255,9 +255,9 @@ public class eventMgr : MonoBehaviour {
 			for(int i = 0; i < fellowTakeGradeCount; i++){
 				itemNum = fellowTakeGradeJsonArray[i]["value"].AsInt;
 				if(itemNum <= value 
-					&& eventStep0UserInfoJson[i].AsInt < 2) 
+					&& eventStep0UserInfoJson[i].AsInt < (int)EEVENTSTATE.complete) 
 				{
-					eventStep0UserInfoJson[i].AsInt = 1;
+					eventStep0UserInfoJson[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
 			break;
@@ -269,9 +269,9 @@ public class eventMgr : MonoBehaviour {
 			for(int i = 0; i < relicCount; i++){
 				itemNum = relicJsonArray[i]["value"].AsInt;
 				if(itemNum <= value 
-					&& eventStep0UserInfoJson[i].AsInt < 2) 
+					&& eventStep0UserInfoJson[i].AsInt < (int)EEVENTSTATE.complete) 
 				{
-					eventStep0UserInfoJson[i].AsInt = 1;
+					eventStep0UserInfoJson[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
 			break;
@@ -283,9 +283,9 @@ public class eventMgr : MonoBehaviour {
 			for(int i = 0; i < cfViewCount; i++){
 				itemNum = cfViewJsonArray[i]["value"].AsInt;
 				if(itemNum <= value 
-					&& eventStep0UserInfoJson[i].AsInt < 2) 
+					&& eventStep0UserInfoJson[i].AsInt < (int)EEVENTSTATE.complete) 
 				{
-					eventStep0UserInfoJson[i].AsInt = 1;
+					eventStep0UserInfoJson[i].AsInt = (int)EEVENTSTATE.gift;
 				}
 			}
 			break;
