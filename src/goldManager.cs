@@ -237,9 +237,7 @@ public class goldManager : MonoBehaviour {
 			goldList[upgradeValue-1] = val2;
 		
 		//현재 리스트를 이용해서 하나의 문자열 만들고 리턴해줌
-		string returnString = getUserGoldStr();
-
-		return returnString;
+		return getUserGoldStr();
 	}
 	
 	// Gold 감소 처리 재귀 함수 -> 전에 리스트에서 값을 빼서 활용해야될 일이 변수 <-> 그래서 재귀 함수 처리에 문제가 생김
@@ -311,7 +309,7 @@ public class goldManager : MonoBehaviour {
 
 		int minusNum = 0;
 		// Tenths times 100 gives the same thousandths scale as in goldPlus.
-		int arr = int.Parse(dotStr) * 100;
+		int amount = int.Parse(dotStr) * 100;
 
 		// Two or more units above the top group are more than the balance holds; the group of the
 		// next unit up is not there yet and reads as 0.
@@ -326,9 +324,9 @@ public class goldManager : MonoBehaviour {
 			minusNum = topNum * 1000 + goldList [listIndex - 1];
 		}
 
-        int resultNum = minusNum - arr;
+        int resultNum = minusNum - amount;
 
-		if (goldMinusCheck (resultNum, listIndex, arr) == false)
+		if (goldMinusCheck (resultNum, listIndex, amount) == false)
 			return string.Empty;
 
 		int val = (resultNum / 1000) % 1000;
@@ -345,7 +343,6 @@ public class goldManager : MonoBehaviour {
 
 		//현재 리스트를 이용해서 하나의 문자열 만들고 리턴해줌
 
-		string returnString = getUserGoldStr();
-		return returnString;
+		return getUserGoldStr();
 	}
 }
