@@ -19,11 +19,11 @@ public class followCam : MonoBehaviour
 
 	private Vector3					startPos;
 
-	private GameObject				targetTr			= null;
+	private GameObject				targetObj			= null;
 
 	private GameObject				_dieTargetObj		= null;
 
-	private	characterCtrl			_characterType;
+	private	characterCtrl			_targetCtrl;
 
 	private	bool					_moveCamera			= false;
 	private	float					xPosition			= 0;
@@ -48,9 +48,9 @@ public class followCam : MonoBehaviour
 	{
 		camTransform.localPosition = pos;
 
-		if (targetTr != null)
+		if (targetObj != null)
 		{
-			targetTr.transform.localPosition = pos;
+			targetObj.transform.localPosition = pos;
 		}
 
 		StopCoroutine("startCameraMoving");
@@ -81,8 +81,8 @@ public class followCam : MonoBehaviour
 		// during this time so the jitter is not overwritten.
 		if (shake > 0f) 
 		{
-			Vector3 x = (originalPos + Random.insideUnitSphere * shakeAmount);
-			camTransform.localPosition = new Vector3(originalPos.x, x.y, x.z);
+			Vector3 jittered = (originalPos + Random.insideUnitSphere * shakeAmount);
+			camTransform.localPosition = new Vector3(originalPos.x, jittered.y, jittered.z);
 			shake -= Time.deltaTime * decreaseFactor;
 		} 
 		else 
@@ -129,9 +129,9 @@ public class followCam : MonoBehaviour
 
 		GameObject obj = gameMgr.instance.playerPool.Find(camFllowTarget);
 
-		if (targetTr == null)
+		if (targetObj == null)
 		{
-			targetTr = obj;
+			targetObj = obj;
 		}
 
 		if (obj == null)
@@ -141,15 +141,15 @@ public class followCam : MonoBehaviour
 
 		if (obj != null)
 		{
-			_characterType = obj.GetComponent<characterCtrl>();
+			_targetCtrl = obj.GetComponent<characterCtrl>();
 		}
 
-		if (targetTr == obj)
+		if (targetObj == obj)
 		{
 			return;
 		}
 
-		targetTr = obj;
+		targetObj = obj;
 
 		// The glide starts from the camera's current x.
 		xPosition = this.transform.localPosition.x;
@@ -161,7 +161,7 @@ public class followCam : MonoBehaviour
 
 	void LateUpdate()
 	{
-		if (targetTr != null && _moveCamera == false && _targetChange == true)
+		if (targetObj != null && _moveCamera == false && _targetChange == true)
 		{
 			_targetChange = false;
 			_moveCamera = true;
@@ -171,16 +171,16 @@ public class followCam : MonoBehaviour
 			StartCoroutine("startCameraMoving");
 		}
 
-		if (camTransform != null && targetTr != null && shake <= 0)
+		if (camTransform != null && targetObj != null && shake <= 0)
 		{
 			float offsetX;
 
 			// The camera sits 70 units right of player-side targets and 70 left of all others.
 			float	offset = -70f;
 
-			if (_characterType)
+			if (_targetCtrl)
 			{
-				switch (_characterType._cType)
+				switch (_targetCtrl._cType)
 				{
 				case characterCtrl.ECHARACTERTYPE.player:
 				case characterCtrl.ECHARACTERTYPE.fellow:
@@ -199,7 +199,7 @@ public class followCam : MonoBehaviour
 			}
 			else
 			{
-				offsetX = (targetTr.transform.localPosition.x + offset);
+				offsetX = (targetObj.transform.localPosition.x + offset);
 			}
 
 			Vector3 pos = new Vector3(offsetX, 0 + gameMgr.instance.offsetY, originalPos.z);
@@ -210,7 +210,7 @@ public class followCam : MonoBehaviour
 
 	/// <summary>
 	/// Steps 15 units toward the target's follow point per wait (at least one frame), the point
-	/// LateUpdate then keeps, and ends on reaching it. While targetTr is null it keeps waiting.
+	/// LateUpdate then keeps, and ends on reaching it. While targetObj is null it keeps waiting.
 	/// </summary>
 	private	IEnumerator startCameraMoving()
 	{
@@ -220,11 +220,11 @@ public class followCam : MonoBehaviour
 		{
 			yield return new WaitForSeconds(0.01f);
 
-			if (targetTr)
+			if (targetObj)
 			{
-				float targetPositionX = targetTr.transform.localPosition.x;
+				float targetPositionX = targetObj.transform.localPosition.x;
 				// The follow offset of LateUpdate: 70 right of a player-side target, 70 left of any other.
-				characterCtrl.ECHARACTERTYPE type = _characterType ? _characterType._cType : characterCtrl.ECHARACTERTYPE.enemy;
+				characterCtrl.ECHARACTERTYPE type = _targetCtrl ? _targetCtrl._cType : characterCtrl.ECHARACTERTYPE.enemy;
 				targetPositionX += (type == characterCtrl.ECHARACTERTYPE.player || type == characterCtrl.ECHARACTERTYPE.fellow || type == characterCtrl.ECHARACTERTYPE.playerPotal) ? 70f : -70f;
 
 				if (targetPositionX > xPosition)
@@ -277,7 +277,7 @@ public class followCam : MonoBehaviour
 		{
 			yield return new WaitForSeconds(0.01f / gameMgr.instance.gameSpeed);
 			
-			if (targetTr)
+			if (targetObj)
 			{
 				// Moves right only, 4 units per step. The 70-unit gap takes 18 steps.
 				if (targetPositionX > xPosition)
