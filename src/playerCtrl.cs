@@ -80,7 +80,7 @@ public class playerCtrl : MonoBehaviour {
 	
 	public void armorUpdate()
 	{
-		float currentHp = 1.0f;
+		float hpRatio = 1.0f;
 		if ( _characterCtrl._totalHp == null )
 			return;
 
@@ -88,7 +88,7 @@ public class playerCtrl : MonoBehaviour {
 		{
 			// Keeps the HP ratio when the maximum changes; for example 50 of 100 with a new total
 			// of 300 gives 150.
-			currentHp = _characterCtrl._hp / _characterCtrl._totalHp;
+			hpRatio = _characterCtrl._hp / _characterCtrl._totalHp;
 		}
 		
 		numUnitAlphabet totalArmor = characterStateDataMgr.instance.getPlayerTotalHpState();
@@ -99,7 +99,7 @@ public class playerCtrl : MonoBehaviour {
 			_characterCtrl._totalHpBeforeBuff = totalArmor;
 			totalArmor = totalArmor * _characterCtrl._buffPer;
 		}
-		_characterCtrl._hp = totalArmor * currentHp;
+		_characterCtrl._hp = totalArmor * hpRatio;
 		_characterCtrl._totalHp = totalArmor;
 		
 		gameMgr.instance.updatePlayerStat();
