@@ -565,17 +565,17 @@ public class characterStateDataMgr : MonoBehaviour {
 		}
 		else
 		{
-			var js2=CDTables.instance.GetData("tables/user/player/saintEquip");
-			var js3=CDTables.instance.GetData("tables/user/cartoonSaintDungeon/"+js2.Value);
+			var jsSaintEquip=CDTables.instance.GetData("tables/user/player/saintEquip");
+			var jsSaintDungeon=CDTables.instance.GetData("tables/user/cartoonSaintDungeon/"+jsSaintEquip.Value);
 
 
 			// If the equipped entry is missing, the copied base stats are used unchanged.
-			if(js3 !=null)
+			if(jsSaintDungeon !=null)
 			{
-				int statHp=js3["statHp"].AsInt;
-				int statDamage=js3["statDamage"].AsInt;
-				int statCritical=js3["statCritical"].AsInt;
-				int statSkillChance=js3["statSkillChance"].AsInt;
+				int statHp=jsSaintDungeon["statHp"].AsInt;
+				int statDamage=jsSaintDungeon["statDamage"].AsInt;
+				int statCritical=jsSaintDungeon["statCritical"].AsInt;
+				int statSkillChance=jsSaintDungeon["statSkillChance"].AsInt;
 
 				numUnitAlphabet jsfHp=new numUnitAlphabet(jsFellowJson["hp"].Value);
 				numUnitAlphabet jsfHpValue=new numUnitAlphabet(jsFellowJson["hpValue"].Value);
@@ -586,12 +586,12 @@ public class characterStateDataMgr : MonoBehaviour {
 
 				hp=jsfHp+jsfHpValue*statHp;
 
-				var jsWeapon=CDTables.instance.GetData("equip/armorInfo");
+				var jsArmor=CDTables.instance.GetData("equip/armorInfo");
 				jsFellowLv=CDTables.instance.GetData("tables/user/player/armorLv");
 				int armorLv= jsFellowLv.AsInt-1;
 
 
-				byFellowArray = jsWeapon.AsArray;
+				byFellowArray = jsArmor.AsArray;
 				if(byFellowArray.Count <= armorLv)
 				{
 					armorLv=byFellowArray.Count-1 ;
@@ -612,12 +612,12 @@ public class characterStateDataMgr : MonoBehaviour {
 					damage*=1.3f;
 
 
-				var js_wep=CDTables.instance.GetData("equip/weaponInfo");
+				var jsWeapon=CDTables.instance.GetData("equip/weaponInfo");
 				jsFellowLv=CDTables.instance.GetData("tables/user/player/weaponLv");
 				int wepLv= jsFellowLv.AsInt-1;
 				
 				
-				byFellowArray = js_wep.AsArray;
+				byFellowArray = jsWeapon.AsArray;
 				if(byFellowArray.Count <= wepLv)
 				{
 					wepLv=byFellowArray.Count-1 ;
@@ -687,14 +687,14 @@ public class characterStateDataMgr : MonoBehaviour {
 		if(gameMgr.instance.isDungeon)
 			levelArmor=0;
 		
-		DMSimpleJSON.JSONNode js2=CDTables.instance.GetData("tables/user/stateInfo/stateCha");
+		DMSimpleJSON.JSONNode jsChaLv=CDTables.instance.GetData("tables/user/stateInfo/stateCha");
 		DMSimpleJSON.JSONNode jsStatInfo=CDTables.instance.GetData("stateInfo/stateCha");
 		DMSimpleJSON.JSONArray byParray=jsStatInfo.AsArray;
 		float ratePer=1.0f;
 		// A charisma stat of 0 leaves the rate at 1.0; otherwise the table percent is turned into
 		// a multiplier, for example 20 becomes 1.2. It scales only the equipment share.
-		if(js2.AsInt>0)
-		ratePer= byParray[js2.AsInt-1]["value"].AsFloat/100.0f+1.0f; 
+		if(jsChaLv.AsInt>0)
+		ratePer= byParray[jsChaLv.AsInt-1]["value"].AsFloat/100.0f+1.0f; 
 		
 		float ArmorPer = byArray[levelArmor]["fellowPer"].AsFloat/100.0f;
 		ArmorPer*=ratePer;
@@ -833,12 +833,12 @@ public class characterStateDataMgr : MonoBehaviour {
 		if(gameMgr.instance.isDungeon)
 			levelWeapon=0;
 
-		DMSimpleJSON.JSONNode js2=CDTables.instance.GetData("tables/user/stateInfo/stateCha");
+		DMSimpleJSON.JSONNode jsChaLv=CDTables.instance.GetData("tables/user/stateInfo/stateCha");
 		DMSimpleJSON.JSONNode jsStatInfo=CDTables.instance.GetData("stateInfo/stateCha");
 		DMSimpleJSON.JSONArray byParray=jsStatInfo.AsArray;
 		float ratePer=1.0f;
-		if(js2.AsInt>0)
-		ratePer= byParray[js2.AsInt-1]["value"].AsFloat/100.0f+1.0f; 
+		if(jsChaLv.AsInt>0)
+		ratePer= byParray[jsChaLv.AsInt-1]["value"].AsFloat/100.0f+1.0f; 
 		
 		float weapnPer = byArray[levelWeapon]["fellowPer"].AsFloat/100.0f;
 		weapnPer*=ratePer;
