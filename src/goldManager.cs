@@ -226,15 +226,15 @@ public class goldManager : MonoBehaviour {
 		goldplusCheck(resultNum, upgradeValue);
 		
 		//resultNum의 1000단위를 100 단위 리스트에, 100단위 값을 10 단위 리스트에 넣음
-		int val = (resultNum/1000)%1000;
-		int val2 = resultNum%1000;
+		int upperGroup = (resultNum/1000)%1000;
+		int lowerGroup = resultNum%1000;
 		
 		//현재 진법(위치)의 값은 1000미만의 값 -> Ex : 75
-		goldList[upgradeValue] = val;
+		goldList[upgradeValue] = upperGroup;
 		
 		//이전 리스트에 resultNum%1000 (100단위 값) 삽입  -> Ex : 75->323 : 323
 		if(upgradeValue > 0)
-			goldList[upgradeValue-1] = val2;
+			goldList[upgradeValue-1] = lowerGroup;
 		
 		//현재 리스트를 이용해서 하나의 문자열 만들고 리턴해줌
 		return getUserGoldStr();
@@ -329,17 +329,17 @@ public class goldManager : MonoBehaviour {
 		if (goldMinusCheck (resultNum, listIndex, amount) == false)
 			return string.Empty;
 
-		int val = (resultNum / 1000) % 1000;
+		int upperGroup = (resultNum / 1000) % 1000;
 		// A borrow adds a multiple of 1000000, so the lower group is resultNum modulo 1000, kept positive.
-		int val2 = (resultNum % 1000 + 1000) % 1000;
+		int lowerGroup = (resultNum % 1000 + 1000) % 1000;
 		
 		//현재 진법(위치)에 남은 값 삽입
 		if(resultNum >= 0 && goldList.Count > listIndex)
-			goldList[listIndex] = val;
+			goldList[listIndex] = upperGroup;
 
 		//첫번째 리스트에 백의 자리 값 삽입
 		if(listIndex > 0)
-			goldList[listIndex-1] = val2;
+			goldList[listIndex-1] = lowerGroup;
 
 		//현재 리스트를 이용해서 하나의 문자열 만들고 리턴해줌
 
