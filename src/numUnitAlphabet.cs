@@ -107,7 +107,7 @@ public class numUnitAlphabet {
 	/// </summary>
 	private void stringToNum(string str, List<long> numList)
 	{
-		string temp = string.Empty;
+		string piece = string.Empty;
 		int preNum = str.Length;
 		int nowNum = 0;
 		long num = 0;
@@ -122,13 +122,13 @@ public class numUnitAlphabet {
 				{
 					break;
 				}
-				temp = str.Substring(0,nowNum);
-				long.TryParse(temp, out num);
+				piece = str.Substring(0,nowNum);
+				long.TryParse(piece, out num);
 				numList.Add(num);
 				break;
 			}
-			temp = str.Substring(nowNum,18);
-			long.TryParse(temp, out num);
+			piece = str.Substring(nowNum,18);
+			long.TryParse(piece, out num);
 			numList.Add(num);
 			preNum = nowNum;
 		}
