@@ -42,8 +42,7 @@ public class animationMgr : MonoBehaviour {
 	// Track 0 carries the body; track 1 carries a skill effect drawn over it.
 	float setAni(int track, string aniName, bool loop)
 	{
-		Spine.TrackEntry track_ = skeletonAni().state.SetAnimation(track, aniName, loop);
-		return track_.endTime;
+		return skeletonAni().state.SetAnimation(track, aniName, loop).endTime;
 	}
 
 	// A one-shot body clip that falls back to the idle loop when it ends.
@@ -117,7 +116,7 @@ public class animationMgr : MonoBehaviour {
 	/// </summary>
 	public GameObject levelUpEffect(Vector3 position, int sortOrder)
 	{
-		GameObject effect = (GameObject)Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
+		GameObject effect = Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
 		effect.transform.parent = transform.parent;
 		effect.transform.localScale = transform.localScale;
 		effect.transform.position = position;

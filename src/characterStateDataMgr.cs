@@ -55,14 +55,14 @@ public class characterStateDataMgr : MonoBehaviour {
 
 	void Start()
 	{
-		ininVal();
+		initVal();
 	}
 
 	void Update () {
 	
 	}
 
-	void ininVal()
+	void initVal()
 	{
 		stageClearGoldUpAdd=1.0f;
 		characterCriticalRatePlusPer=0.0f;
@@ -322,8 +322,6 @@ public class characterStateDataMgr : MonoBehaviour {
 		numUnitAlphabet damage=getPlayerTotalDamageState();
 		numUnitAlphabet totalDamageState=damage*crystal_value;
 
-		int currentDungeonCostum=CDTables.rootJson["tables"]["user"]["player"]["currentDungeonCos"].AsInt;
-
 		float dungeonAddNumber=1;
 		switch(name){
 		case "skillFire":
@@ -567,17 +565,17 @@ public class characterStateDataMgr : MonoBehaviour {
 		}
 		else
 		{
-			var js2=CDTables.instance.GetData("tables/user/player/saintEquip");
-			var js3=CDTables.instance.GetData("tables/user/cartoonSaintDungeon/"+js2.Value);
+			var jsSaintEquip=CDTables.instance.GetData("tables/user/player/saintEquip");
+			var jsSaintDungeon=CDTables.instance.GetData("tables/user/cartoonSaintDungeon/"+jsSaintEquip.Value);
 
 
 			// If the equipped entry is missing, the copied base stats are used unchanged.
-			if(js3 !=null)
+			if(jsSaintDungeon !=null)
 			{
-				int statHp=js3["statHp"].AsInt;
-				int statDamage=js3["statDamage"].AsInt;
-				int statCritical=js3["statCritical"].AsInt;
-				int statSkillChance=js3["statSkillChance"].AsInt;
+				int statHp=jsSaintDungeon["statHp"].AsInt;
+				int statDamage=jsSaintDungeon["statDamage"].AsInt;
+				int statCritical=jsSaintDungeon["statCritical"].AsInt;
+				int statSkillChance=jsSaintDungeon["statSkillChance"].AsInt;
 
 				numUnitAlphabet jsfHp=new numUnitAlphabet(jsFellowJson["hp"].Value);
 				numUnitAlphabet jsfHpValue=new numUnitAlphabet(jsFellowJson["hpValue"].Value);
@@ -588,12 +586,12 @@ public class characterStateDataMgr : MonoBehaviour {
 
 				hp=jsfHp+jsfHpValue*statHp;
 
-				var jsWeapon=CDTables.instance.GetData("equip/armorInfo");
+				var jsArmor=CDTables.instance.GetData("equip/armorInfo");
 				jsFellowLv=CDTables.instance.GetData("tables/user/player/armorLv");
 				int armorLv= jsFellowLv.AsInt-1;
 
 
-				byFellowArray = jsWeapon.AsArray;
+				byFellowArray = jsArmor.AsArray;
 				if(byFellowArray.Count <= armorLv)
 				{
 					armorLv=byFellowArray.Count-1 ;
@@ -614,12 +612,12 @@ public class characterStateDataMgr : MonoBehaviour {
 					damage*=1.3f;
 
 
-				var js_wep=CDTables.instance.GetData("equip/weaponInfo");
+				var jsWeapon=CDTables.instance.GetData("equip/weaponInfo");
 				jsFellowLv=CDTables.instance.GetData("tables/user/player/weaponLv");
 				int wepLv= jsFellowLv.AsInt-1;
 				
 				
-				byFellowArray = js_wep.AsArray;
+				byFellowArray = jsWeapon.AsArray;
 				if(byFellowArray.Count <= wepLv)
 				{
 					wepLv=byFellowArray.Count-1 ;
@@ -654,15 +652,15 @@ public class characterStateDataMgr : MonoBehaviour {
 	/// <param name="name">Name.</param>
 	/// <param name="level">Level.</param>
 	/// <param name="upgradeLevel">Upgrade level.</param>
-	/// <param name="grade">Grade.</param>
 	/// <param name="realGrade">Real grade.</param>
-	public numUnitAlphabet getFellowHp(string name,int level,int upgradeLevel,int grade,int realGrade)
+	/// <param name="baseGrade">Base grade.</param>
+	public numUnitAlphabet getFellowHp(string name,int level,int upgradeLevel,int realGrade,int baseGrade)
 	{
 
 		string effectName=string.Empty;
 		float effectPer=0.0f;
 
-		if(grade>=5)
+		if(realGrade>=5)
 		{
 			effectName=jsFellowState[name]["propertyEffect"].Value;
 			
@@ -689,14 +687,14 @@ public class characterStateDataMgr : MonoBehaviour {
 		if(gameMgr.instance.isDungeon)
 			levelArmor=0;
 		
-		DMSimpleJSON.JSONNode js2=CDTables.instance.GetData("tables/user/stateInfo/stateCha");
+		DMSimpleJSON.JSONNode jsChaLv=CDTables.instance.GetData("tables/user/stateInfo/stateCha");
 		DMSimpleJSON.JSONNode jsStatInfo=CDTables.instance.GetData("stateInfo/stateCha");
 		DMSimpleJSON.JSONArray byParray=jsStatInfo.AsArray;
 		float ratePer=1.0f;
 		// A charisma stat of 0 leaves the rate at 1.0; otherwise the table percent is turned into
 		// a multiplier, for example 20 becomes 1.2. It scales only the equipment share.
-		if(js2.AsInt>0)
-		ratePer= byParray[js2.AsInt-1]["value"].AsFloat/100.0f+1.0f; 
+		if(jsChaLv.AsInt>0)
+		ratePer= byParray[jsChaLv.AsInt-1]["value"].AsFloat/100.0f+1.0f; 
 		
 		float ArmorPer = byArray[levelArmor]["fellowPer"].AsFloat/100.0f;
 		ArmorPer*=ratePer;
@@ -715,12 +713,11 @@ public class characterStateDataMgr : MonoBehaviour {
 
 
 
-		// Each grade step from realGrade below grade adds a full maxLevel of growth at a rising
+		// Each grade step from baseGrade below realGrade adds a full maxLevel of growth at a rising
 		// multiplier g, and the current level then uses the final g. Example: hpValue 10, maxLevel
-		// 20, realGrade 1, grade 3, level 4 gives 10*1*20 + 10*2*20 + 10*3*5 = 750. The caller
-		// passes grade and base grade in that order, so "realGrade" here holds the table grade.
-		int j=realGrade;
-		while(j < grade)
+		// 20, baseGrade 1, realGrade 3, level 4 gives 10*1*20 + 10*2*20 + 10*3*5 = 750.
+		int j=baseGrade;
+		while(j < realGrade)
 		{
 			totalMulti+= (multiNumber*g*maxLevel);
 			j++;
@@ -774,7 +771,7 @@ public class characterStateDataMgr : MonoBehaviour {
 
 		// Grades 3 and 4 double or triple the grade percent; any other grade, including 5 and
 		// above, leaves it unchanged.
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -801,14 +798,14 @@ public class characterStateDataMgr : MonoBehaviour {
 	/// <param name="name">Name.</param>
 	/// <param name="level">Level.</param>
 	/// <param name="upgradeLevel">Upgrade level.</param>
-	/// <param name="grade">Grade.</param>
 	/// <param name="realGrade">Real grade.</param>
-	public numUnitAlphabet getFellowDamage(string name,int level,int upgradeLevel,int grade,int realGrade)
+	/// <param name="baseGrade">Base grade.</param>
+	public numUnitAlphabet getFellowDamage(string name,int level,int upgradeLevel,int realGrade,int baseGrade)
 	{
 		string effectName=string.Empty;
 		float effectPer=0.0f;
 		
-		if(grade>=5)
+		if(realGrade>=5)
 		{
 			effectName=jsFellowState[name]["propertyEffect"].Value;
 			
@@ -836,12 +833,12 @@ public class characterStateDataMgr : MonoBehaviour {
 		if(gameMgr.instance.isDungeon)
 			levelWeapon=0;
 
-		DMSimpleJSON.JSONNode js2=CDTables.instance.GetData("tables/user/stateInfo/stateCha");
+		DMSimpleJSON.JSONNode jsChaLv=CDTables.instance.GetData("tables/user/stateInfo/stateCha");
 		DMSimpleJSON.JSONNode jsStatInfo=CDTables.instance.GetData("stateInfo/stateCha");
 		DMSimpleJSON.JSONArray byParray=jsStatInfo.AsArray;
 		float ratePer=1.0f;
-		if(js2.AsInt>0)
-		ratePer= byParray[js2.AsInt-1]["value"].AsFloat/100.0f+1.0f; 
+		if(jsChaLv.AsInt>0)
+		ratePer= byParray[jsChaLv.AsInt-1]["value"].AsFloat/100.0f+1.0f; 
 		
 		float weapnPer = byArray[levelWeapon]["fellowPer"].AsFloat/100.0f;
 		weapnPer*=ratePer;
@@ -859,8 +856,8 @@ public class characterStateDataMgr : MonoBehaviour {
 		int totalMulti=0;
 		int g=1;
 		
-		int j=realGrade;
-		while(j < grade)
+		int j=baseGrade;
+		while(j < realGrade)
 		{
 			totalMulti+= (damageMulti*g*maxLevel);
 			j++;
@@ -930,7 +927,7 @@ public class characterStateDataMgr : MonoBehaviour {
 
 		float totalGradePercent=effectPer+fellowDamagePlusPer;
 		
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -1062,9 +1059,9 @@ public class characterStateDataMgr : MonoBehaviour {
 	
 	}
 
-	void setSGradeEffect(string name,float per,int realGrade)
+	void setSGradeEffect(string name,float per,int baseGrade)
 	{
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -1104,12 +1101,12 @@ public class characterStateDataMgr : MonoBehaviour {
 		}
 	}
 
-	void setRGradeEffect(string name,DMSimpleJSON.JSONNode data,float per,int realGrade)
+	void setRGradeEffect(string name,DMSimpleJSON.JSONNode data,float per,int baseGrade)
 	{
 		numUnitAlphabet temp=new numUnitAlphabet();
 		float baseSpeed=0;
 
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -1144,9 +1141,9 @@ public class characterStateDataMgr : MonoBehaviour {
 		}
 	}
 
-	void setUGradeEffect(string name,float per,int realGrade)
+	void setUGradeEffect(string name,float per,int baseGrade)
 	{
-		switch (realGrade) {
+		switch (baseGrade) {
 		case 1:
 		case 2:
 			break;
@@ -1176,7 +1173,7 @@ public class characterStateDataMgr : MonoBehaviour {
 			fellowHpPlusPer += per / 100.0f;
 			break;
 		case "attackSpeed":
-			fellowAttackSpeedPlusPer += per / 100.0f;;
+			fellowAttackSpeedPlusPer += per / 100.0f;
 			break;
 		default:
 			break;

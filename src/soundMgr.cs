@@ -39,8 +39,7 @@ public class soundMgr : MonoBehaviour {
         if (!_instance)
         {
             GameObject soundList = Resources.Load("prefab/sound/SoundList") as GameObject;
-            GameObject soundListProto = (GameObject)GameObject.Instantiate(soundList, Vector3.zero, Quaternion.identity);
-            soundList = null;
+            GameObject.Instantiate(soundList, Vector3.zero, Quaternion.identity);
         }
     }
     public static soundMgr instance {
@@ -70,7 +69,7 @@ public class soundMgr : MonoBehaviour {
             {
                 // Loop sources are cloned under this manager, so the dictionary holds the clones
                 // and the prefab sources stay untouched.
-                loopSoundDic[audioSource.name] = (AudioSource)AudioSource.Instantiate(audioSource);
+                loopSoundDic[audioSource.name] = AudioSource.Instantiate(audioSource);
                 loopSoundDic[audioSource.name].transform.parent = this.transform;
             }
         }
