@@ -3,14 +3,14 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-// The jobs of gameMgr.11-14 in the game scene: fellow shop slots, the package dungeon panel, the
-// daily reset, costumes, achievements, skills, quests, the clock, the event popups, purchases,
-// the auto-play upgrade, the fixed charge and the hidden button.
-public class GameMgr11To14Tests : InTheGame
+// The jobs of gameMgr.Dungeons, Helpers, EventPopups and Purchases in the game scene: fellow shop
+// slots, the package dungeon panel, the daily reset, costumes, achievements, skills, quests, the
+// clock, the event popups, purchases, the auto-play upgrade, the fixed charge and the hidden button.
+public class GameMgrDungeonsEventsPurchasesTests : InTheGame
 {
 	gameMgr gm;
 
-	public GameMgr11To14Tests() : base(false) { }
+	public GameMgrDungeonsEventsPurchasesTests() : base(false) { }
 
 	/// <summary>The game scene with the saved data.</summary>
 	void Game() { gm = Enter(); }

@@ -2,9 +2,10 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-// The jobs of gameMgr.6-10 in the game scene the player builds: rebirth, revive, fellows, the stone
-// board, skills, relics, reward views, shops, tap combat and the Facebook reward.
-public class GameMgr6To10Tests : InTheGame
+// The jobs of gameMgr.FormerLifeAndFellows, Stones, Relics, PopupsAndPayment and FeverAndShops in
+// the game scene the player builds: rebirth, revive, fellows, the stone board, skills, relics,
+// reward views, shops, tap combat and the Facebook reward.
+public class GameMgrFellowsRelicsShopsTests : InTheGame
 {
 	static gameMgr gm { get { return gameMgr.instance; } }
 

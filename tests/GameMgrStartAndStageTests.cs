@@ -3,12 +3,13 @@ using DMSimpleJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>gameMgr's jobs (gameMgr.cs … gameMgr.5.cs) in the game scene the player builds, past the intro story.</summary>
-public class GameMgr1To5Tests : InTheGame
+/// <summary>gameMgr's jobs (gameMgr.cs, gameMgr.Lifecycle.cs, gameMgr.Timers.cs, gameMgr.Stages.cs and
+/// gameMgr.SpawnsAndHud.cs) in the game scene the player builds, past the intro story.</summary>
+public class GameMgrStartAndStageTests : InTheGame
 {
 	const string Ui = "/root/UI Root/uiCamera/main/";
 
-	public GameMgr1To5Tests() : base(false) { }
+	public GameMgrStartAndStageTests() : base(false) { }
 
 	static string Text(string path) { return Label(path.StartsWith("/") ? path : Ui + path); }
 
