@@ -286,13 +286,13 @@ public partial class gameMgr : MonoBehaviour {
 				int ran = UnityEngine.Random.Range(0,100);
 				if(ran <= 30){
 					rMa = 2;
-					rMab = 3;
+					rMab = (int)globalGameData.payType.mileage;
 					rMab2 = smugglerShopJsonObj["mileageCount"].AsInt;
 					rb = 0;
 					aVa = smugglerShopJsonObj["payBuyValue"].AsInt;
 				}else if(ran <= 60 ){
 					rMa = 2;
-					rMab = 5;
+					rMab = (int)globalGameData.payType.jungsu;
 					rMab2 = smugglerShopJsonObj["jungsuCount"].AsInt;
 					rb = 0;
 					aVa = smugglerShopJsonObj["payBuyValue"].AsInt;
@@ -521,9 +521,9 @@ public partial class gameMgr : MonoBehaviour {
 			
 			// The pay icon label shows the currency name for jungsu (5) or mileage (3). Other pay
 			// types keep the bought text.
-			if(payType == 5){
+			if(payType == (int)globalGameData.payType.jungsu){
 				buyComleteStr = stringMgr.instance.getJsonToStringData("jungsu");
-			}else if(payType == 3){
+			}else if(payType == (int)globalGameData.payType.mileage){
 				buyComleteStr = stringMgr.instance.getJsonToStringData("mileage");
 				
 			}

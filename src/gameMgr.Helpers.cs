@@ -175,9 +175,9 @@ public partial class gameMgr : MonoBehaviour {
 		if(getUpTextItem) {
 			// 2배의 보상 조건 체크 & 처리
 			int intValue = 0;
-			// Doubling needs all four checks: pay type 4, event step 2, eventStep1Day equal to 2,
+			// Doubling needs all four checks: the soul stone pay type, event step 2, eventStep1Day at 2,
 			// and a value that parses as an int. A non-numeric value is shown unchanged.
-			if(payType == 4 && eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 &&
+			if(payType == (int)globalGameData.payType.soulStone && eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 &&
 				eventMgr.instance.eventStep1Day == 2 && int.TryParse(value, out intValue)) {
 				intValue *= 2;
 				value = intValue.ToString();
@@ -236,7 +236,7 @@ public partial class gameMgr : MonoBehaviour {
 						// 
 						numUnitAlphabet clearGold = new numUnitAlphabet(questDataArray[i]["rewardGold"].Value);
 						payRise(globalGameData.payType.gold, 0, clearGold.getNumToString(), false, 3);
-						getUpAni(0, clearGold.getAlphabetStr(), questGetupPoision.transform.position);
+						getUpAni((int)globalGameData.payType.gold, clearGold.getAlphabetStr(), questGetupPoision.transform.position);
 						// 완료 시각을 잔여 시각으로 변경한다.
 						remainTime = completeTime;
 					}					

@@ -596,7 +596,7 @@ public partial class gameMgr : MonoBehaviour{
 				CDTables.rootJson["tables"]["user"]["history"]["eventPay"].AsInt = up;
 				userEventPayUpdate();
 				if(enemyPotalObj){
-					getUpAni(8,"1",enemyPotalObj._damageEffectTransform.position);
+					getUpAni((int)globalGameData.payType.eventType,"1",enemyPotalObj._damageEffectTransform.position);
 				}
 			}
 			break;

@@ -370,25 +370,25 @@ public partial class gameMgr : MonoBehaviour
 
         string payValue = node["payValue"].Value;
 
-        if (typeVale == 0)
+        if (typeVale == (int)globalGameData.payType.gold)
         {
             // Gold cost is the flat table value and does not scale with level.
             iconBtnSlot.spriteName = "19_gold_icon_00";
             valueslot.text = payValue;
         }
-        else if (typeVale == 1)
+        else if (typeVale == (int)globalGameData.payType.cash)
         {
             iconBtnSlot.spriteName = "21_jewelry_icon_00";
             // Jewel cost grows linearly with the current level: payValue 3 at level 4 shows 12.
             // int.Parse throws if payValue is not an integer string.
             valueslot.text = (int.Parse(payValue) * level).ToString();
         }
-        else if (typeVale == 8)
+        else if (typeVale == (int)globalGameData.payType.eventType)
         {
             iconBtnSlot.spriteName = "eventPay";
             valueslot.text = (int.Parse(payValue) * level).ToString();
         }
-        else if (typeVale == 9)
+        else if (typeVale == (int)globalGameData.payType.highMapae)
         {
             iconBtnSlot.spriteName = "highMapae";
 
@@ -404,7 +404,7 @@ public partial class gameMgr : MonoBehaviour
                 valueslot.text = (int.Parse(payValue) * level).ToString();
             }
         }
-        else if (typeVale == 2)
+        else if (typeVale == (int)globalGameData.payType.mapae)
         {
             iconBtnSlot.spriteName = "20_Mapae_icon_00";
             if (node["maxLevel"].AsInt <= level)
@@ -534,7 +534,7 @@ public partial class gameMgr : MonoBehaviour
         int value = node["mapaeReward"].AsInt;
         // Type 2 icon for the mapae reward and type 1 for cash, matching the sprite choices in the
         // relic cost code.
-        int type = 2;
+        int type = (int)globalGameData.payType.mapae;
         Transform icon = pay.FindChild("rewardIcon");
         Transform lab = pay.FindChild("reward");
 
@@ -543,7 +543,7 @@ public partial class gameMgr : MonoBehaviour
 
 
         value = node["cashReward"].AsInt;
-        type = 1;
+        type = (int)globalGameData.payType.cash;
         icon = pay1.FindChild("rewardIcon");
         lab = pay1.FindChild("reward");
 

@@ -238,15 +238,15 @@ public partial class gameMgr : MonoBehaviour {
                 payRise(globalGameData.payType.cash, cashReward);
                 if (enemyPotalObj) {
                     soundMgr.instance.PlaySound("", globalGameData.soundVolume);
-                    getUpAni(1, cashReward.ToString(), enemyPotalObj._poisonEffectTransform.position);
+                    getUpAni((int)globalGameData.payType.cash, cashReward.ToString(), enemyPotalObj._poisonEffectTransform.position);
                 }
             }
             // 스테이지 클리어 보상
             int soulStone = expArray[realValue]["soulStone"].AsInt;
             payRise(globalGameData.payType.soulStone, soulStone);
             if (enemyPotalObj) {
-                getUpAni(4, soulStone.ToString(), enemyPotalObj._fireEffectTransform.position);
-                getUpAni(0, temSgoldObj.getAlphabetStr(), enemyPotalObj._iceEffectTransform.position);
+                getUpAni((int)globalGameData.payType.soulStone, soulStone.ToString(), enemyPotalObj._fireEffectTransform.position);
+                getUpAni((int)globalGameData.payType.gold, temSgoldObj.getAlphabetStr(), enemyPotalObj._iceEffectTransform.position);
             }
         }
 

@@ -963,7 +963,7 @@ public partial class gameMgr : MonoBehaviour {
             jsonClassList[key]["lv"] = "1";
         }
 
-        if ((int)eventMgr.instance.currentEventStep == 0) {
+        if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1) {
             // The tutorial step check receives the count of relics owned, this one included.
             eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.relic, jsonClassList.Count, 0, false);
         }
