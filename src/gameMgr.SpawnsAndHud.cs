@@ -391,8 +391,8 @@ public partial class gameMgr : MonoBehaviour
             if( isGamePause == true )
                 continue;
 
-            // Once fellowZenCount reaches fellowMaxCombat, no more respawns happen. The shown code
-            // never decrements it.
+            // Once fellowZenCount reaches fellowMaxCombat, no more respawns happen until
+            // fellowDieCount lowers it.
             if (fellowZenCount >= globalGameData.fellowMaxCombat)
             {
                 continue;

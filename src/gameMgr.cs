@@ -224,7 +224,7 @@ public partial class gameMgr : MonoBehaviour {
 		JSONNode data2 = CDTables.instance.GetData (filePath.Substring (4));
 
 		// A stored end time of 0 is filled from the interval plus LOCAL_SECOND. LOCAL_SECOND is
-		// still at its field default when Awake runs, since nothing shown sets it earlier.
+		// still at its field default when Awake runs, since Start sets it later.
 		if (data2 ["shopUpdateEndTime"].AsInt == 0) {
 			int endTime = data2 ["shopUpdateTime"].AsInt;
 			data2 ["shopUpdateEndTime"] = (endTime + LOCAL_SECOND).ToString ();
