@@ -10,8 +10,7 @@ public partial class gameMgr : MonoBehaviour
 
         GameObject eventPop = GameObject.Find("eventPopup1");
 
-        string codeStr = string.Empty;
-        codeStr = "/DB/tables/user/eventInfo/eventStep1";
+        string codeStr = "/DB/tables/user/eventInfo/eventStep1";
         // Substring(4) drops the leading "/DB/" so GetData receives a path rooted at "tables/..."
         // or "eventInfo/...". Keep the prefix exactly four characters or every lookup shifts.
         JSONNode tableRoot = CDTables.instance.GetData(codeStr.Substring(4));
@@ -21,13 +20,11 @@ public partial class gameMgr : MonoBehaviour
 
         if ( eventPop )
         {
-            bool isDayEnd = false;
-            isDayEnd = tableRoot["end"].AsBool;
+            bool isDayEnd = tableRoot["end"].AsBool;
         
             //4일차 보상
             {
-                bool isDay4Reward = false;
-                isDay4Reward = tableRoot["day4reward"].AsBool;   	
+                bool isDay4Reward = tableRoot["day4reward"].AsBool;
                 // The day 4 reward is paid once. The flag is written before the payout so that a
                 // later refresh on the same day sees it and skips.
                 if ( eventMgr.instance.eventStep1Day == 4 && !isDay4Reward )
@@ -42,8 +39,7 @@ public partial class gameMgr : MonoBehaviour
            
             //6일차 보상
             {
-                bool isDay6Reward = false;
-                isDay6Reward = tableRoot["day6reward"].AsBool;
+                bool isDay6Reward = tableRoot["day6reward"].AsBool;
                 // The day 6 cash reward follows the same guard: the flag is set first, then
                 // payRise runs.
                 if ( eventMgr.instance.eventStep1Day == 6 && !isDay6Reward )
@@ -336,8 +332,7 @@ public partial class gameMgr : MonoBehaviour
         string strTemp = string.Empty;
         string labelTemp = string.Empty;
 
-        string codeStr = string.Empty;
-        codeStr = "/DB/tables/user/eventInfo/eventStep2";
+        string codeStr = "/DB/tables/user/eventInfo/eventStep2";
         JSONNode tableRoot = CDTables.instance.GetData(codeStr.Substring(4));
 
         codeStr = "/DB/eventInfo/eventStepInfo2/fellowLimitCount/value";
@@ -345,8 +340,7 @@ public partial class gameMgr : MonoBehaviour
 
         if ( eventPop )
         {
-            bool isDayEnd = false;
-            isDayEnd = tableRoot["end"].AsBool;
+            bool isDayEnd = tableRoot["end"].AsBool;
 
             eventRemainTimeTr = eventPop.transform.FindChild("btnPanel/timeText");
             // The timer and the end text are mutually exclusive, both driven by the stored end
@@ -370,9 +364,7 @@ public partial class gameMgr : MonoBehaviour
             Transform btnText3 = eventPop.transform.FindChild("btnPanel/btn3/completeBtn/label");
             
             int limitCount = limitRoot.AsInt;
-            int tempCount = 0;
-            
-            tempCount = tableRoot["dayCount1"].AsInt;
+            int tempCount = tableRoot["dayCount1"].AsInt;
             btnText = string.Format("{0}/{1}", tempCount, limitCount);
             gameObjectSetMgr.instance.setGameObjectLabel(btnText1, btnText);
 
@@ -417,8 +409,7 @@ public partial class gameMgr : MonoBehaviour
         int tempCash = 0;
         long tempMileage = 0;
 
-        string codeStr = string.Empty;
-        codeStr = "/DB/tables/user/eventInfo/eventStep3";
+        string codeStr = "/DB/tables/user/eventInfo/eventStep3";
         JSONNode tableRoot = CDTables.instance.GetData(codeStr.Substring(4));
 
         if ( eventPop )

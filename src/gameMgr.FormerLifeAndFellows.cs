@@ -341,17 +341,13 @@ public partial class gameMgr : MonoBehaviour {
 	/// Despite its name, this comparator returns a descending order (b compared to a).
 	/// </summary>
 	public int relicIndexAscending(relicSortInfo a, relicSortInfo b) {
-		int result = 0;
-
-		result = b.index.CompareTo(a.index);
+		int result = b.index.CompareTo(a.index);
 
 		return result;
 	}
 
 	public int relicMaxAscending(relicSortInfo a, relicSortInfo b) {
-		int result = 0;
-
-		result = b.max.CompareTo(a.max);
+		int result = b.max.CompareTo(a.max);
 
 		return result;
 	}
@@ -620,8 +616,7 @@ public partial class gameMgr : MonoBehaviour {
 
 
 		// sortList add
-		fellowSortInfo sortNode;
-		sortNode = new fellowSortInfo();
+		fellowSortInfo sortNode = new fellowSortInfo();
 		sortNode.grade = grade;
 		sortNode.tr = tr;
 

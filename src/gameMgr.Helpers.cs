@@ -12,9 +12,7 @@ public partial class gameMgr : MonoBehaviour {
     public void completeCheck() {
 		// 
 		int level = 0;
-		string path = string.Empty;
-
-		path = "/DB/tables/user/player/lv";
+		string path = "/DB/tables/user/player/lv";
 		// Substring(4) drops the leading "/DB/", so the table key is "tables/user/player/lv". The
 		// other paths below use the same pattern.
 		System.String tKeys = path.Substring(4);

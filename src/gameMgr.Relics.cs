@@ -445,8 +445,7 @@ public partial class gameMgr : MonoBehaviour
         // and at max level 12015, so maxed relics sort after all unmaxed ones and rarity outranks
         // index. Assumes fewer than 1000 relic rows and rare below 10.
         relicIndex += (rare * 1000);
-        relicSortInfo relic;
-        relic = new relicSortInfo();
+        relicSortInfo relic = new relicSortInfo();
 
         if (maxLevel == level)
         {

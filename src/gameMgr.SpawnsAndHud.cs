@@ -949,9 +949,7 @@ public partial class gameMgr : MonoBehaviour
         string rootName = "UI Root";
         string path = string.Format("/root/{0}/uiCamera/main/topUi/rewardGold", rootName );
         GameObject obj = GameObject.Find( path );
-        Transform trans;
-
-        trans = obj.transform.FindChild("label");
+        Transform trans = obj.transform.FindChild("label");
         UILabel label = trans.GetComponent<UILabel>();
         if (value > 0)
         {

@@ -382,8 +382,7 @@ public partial class gameMgr : MonoBehaviour {
                 currentStage = 0;
             }
         }
-        string path;
-        path = "/DB/tables/user/currentMission";
+        string path = "/DB/tables/user/currentMission";
         CDTables.instance.SetData(path.Substring(4), currentMission.ToString());
         path = "/DB/tables/user/currentStage";
         CDTables.instance.SetData(path.Substring(4), currentStage.ToString());

@@ -13,8 +13,7 @@ public partial class gameMgr : MonoBehaviour {
     public void stoneCompomentBtn(int index) {
         soundMgr.instance.PlaySound("buttonSound", globalGameData.soundVolume);
 
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/tables/user/history/stoneDefence";
+        string jsonPath = "/DB/tables/user/history/stoneDefence";
         // Substring(4) strips the leading "/DB/" (4 characters), so the lookup key becomes
         // "tables/user/history/stoneDefence".
         JSONNode jsonNodeList = CDTables.instance.GetData(jsonPath.Substring(4));
@@ -275,8 +274,7 @@ public partial class gameMgr : MonoBehaviour {
 
         soundMgr.instance.PlaySound("hit_beat01", globalGameData.soundVolume);
 
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/tables/user/history/stoneDefence";
+        string jsonPath = "/DB/tables/user/history/stoneDefence";
         JSONNode jsonNodeStateList = CDTables.instance.GetData(jsonPath.Substring(4));
         JSONArray jsonArrayList = jsonNodeStateList["stoneCompomentList"].AsArray;
 
@@ -577,8 +575,7 @@ public partial class gameMgr : MonoBehaviour {
     /// cooldown carries over.
     /// </summary>
     private void skillCoolTimeCheck(string stateName) {
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/tables/user/player";
+        string jsonPath = "/DB/tables/user/player";
         JSONNode jsonNode = CDTables.instance.GetData(jsonPath.Substring(4));
         string str = string.Format("{0}EndCollTime", stateName);
         int endCollTime = jsonNode[str].AsInt;
@@ -591,8 +588,7 @@ public partial class gameMgr : MonoBehaviour {
     /// Saves the new cooldown under "&lt;stateName&gt;EndCollTime" and starts the countdown.
     /// </summary>
     public void startSkillBtn(string stateName) {
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/tables/user/player";
+        string jsonPath = "/DB/tables/user/player";
         JSONNode jsonNode = CDTables.instance.GetData(jsonPath.Substring(4));
 
         string str = string.Empty;
@@ -613,8 +609,7 @@ public partial class gameMgr : MonoBehaviour {
 
             jsonPath = string.Format("/DB/skillInfo/{0}", stateName);
             JSONNode jsonNodeSkillInfo = CDTables.instance.GetData(jsonPath.Substring(4));
-            int stateLevel = 0;
-            stateLevel = jsonNodeInfo[stateName].AsInt;
+            int stateLevel = jsonNodeInfo[stateName].AsInt;
             JSONArray jsonArraySkillInfo = jsonNodeSkillInfo.AsArray;
             // Skill levels are 1-based and the table is 0-based, so level 1 reads entry 0.
             JSONNode jsonNodeList = jsonArraySkillInfo[stateLevel - 1];
@@ -656,8 +651,7 @@ public partial class gameMgr : MonoBehaviour {
     /// draws the current cooldown.
     /// </summary>
     public void skillBtnInit(string stateName) {
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/tables/user/stateInfo";
+        string jsonPath = "/DB/tables/user/stateInfo";
         JSONNode jsonNodeInfo = CDTables.instance.GetData(jsonPath.Substring(4));
 
         jsonPath = "/DB/tables/user/player";
@@ -708,8 +702,7 @@ public partial class gameMgr : MonoBehaviour {
     /// found, the call does nothing.
     /// </summary>
     public void skillBtnUpdate(string stateName, int time) {
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/tables/user/stateInfo";
+        string jsonPath = "/DB/tables/user/stateInfo";
         JSONNode jsonNodeInfo = CDTables.instance.GetData(jsonPath.Substring(4));
 
         jsonPath = "/DB/tables/user/player";
@@ -762,9 +755,7 @@ public partial class gameMgr : MonoBehaviour {
             _tmpGo = (GameObject)Instantiate(goTemp, position.transform.position, Quaternion.identity);
             _tmpGo.transform.name = goTemp.name;
         } else {
-            string jsonPath = string.Empty;
-
-            jsonPath = "/DB/selectRelicInfo";
+            string jsonPath = "/DB/selectRelicInfo";
             JSONNode jsonNodeList = CDTables.instance.GetData(jsonPath.Substring(4));
             relicInfoPopupInit(jsonNodeList["index"].AsInt);
         }
@@ -773,9 +764,7 @@ public partial class gameMgr : MonoBehaviour {
     }
 
     public void relicInfoPopupInit(int index) {
-        string jsonPath = string.Empty;
-
-        jsonPath = "/DB/relicInfo/relicArray";
+        string jsonPath = "/DB/relicInfo/relicArray";
 
         JSONNode jsonNodeList = CDTables.instance.GetData(jsonPath.Substring(4));
         JSONArray jsonArrayList = jsonNodeList.AsArray;
@@ -814,8 +803,7 @@ public partial class gameMgr : MonoBehaviour {
     /// 7000, so rolls 0 to 6999 pick a normal relic.
     /// </summary>
     public int relicDrop() {
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/relicInfo/relicArray";
+        string jsonPath = "/DB/relicInfo/relicArray";
 
         JSONNode jsonNodeList = CDTables.instance.GetData(jsonPath.Substring(4));
         JSONArray jsonArrayList = jsonNodeList.AsArray;
@@ -871,8 +859,7 @@ public partial class gameMgr : MonoBehaviour {
     /// </summary>
     public void relicAddAndLevelup(int index) {
 
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/tables/user/relic";
+        string jsonPath = "/DB/tables/user/relic";
 
         JSONNode jsonNodeList = CDTables.instance.GetData(jsonPath.Substring(4));
 
@@ -930,8 +917,7 @@ public partial class gameMgr : MonoBehaviour {
             return;
         }
 
-        string jsonPath = string.Empty;
-        jsonPath = "/DB/tables/user/relic";
+        string jsonPath = "/DB/tables/user/relic";
 
         JSONNode jsonNodeList = CDTables.instance.GetData(jsonPath.Substring(4));
 

@@ -9,8 +9,7 @@ public partial class gameMgr : MonoBehaviour
     #region dungeon_init
     public void packageDungeonEnterJson(string name)
     {
-        string url = string.Empty;
-        url = "/DB/tables/user/cartoonNormalDungeon";
+        string url = "/DB/tables/user/cartoonNormalDungeon";
         JSONNode cartoonNormalDungeon = CDTables.instance.GetData(url.Substring(4));
         JSONClass jsObject = new JSONClass();
         jsObject["name"] = name;
@@ -31,8 +30,7 @@ public partial class gameMgr : MonoBehaviour
 
     public void packageDungeonOpenComplete(string name)
     {
-        string url = string.Empty;
-        url = "/DB/tables/user/cartoonNormalDungeon";
+        string url = "/DB/tables/user/cartoonNormalDungeon";
         JSONNode cartoonNormalDungeon = CDTables.instance.GetData(url.Substring(4));
         url = "/DB/tables/user/cartoonSaintDungeon";
         JSONNode cartoonSaintDungeon = CDTables.instance.GetData(url.Substring(4));

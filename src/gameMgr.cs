@@ -501,8 +501,7 @@ public partial class gameMgr : MonoBehaviour {
 				CDTables.rootJson ["tables"] ["user"] ["history"] ["onstoreUtcTimeErrorCheck"].AsBool = true;
 				// 9 시간
 				int intervalTime = (9 * 60 * 60);
-				int tInt = 0;
-				tInt = CDTables.rootJson ["tables"] ["user"] ["history"] ["stoneDefence"] ["stoneSummonTime"].AsInt;
+				int tInt = CDTables.rootJson ["tables"] ["user"] ["history"] ["stoneDefence"] ["stoneSummonTime"].AsInt;
 				tInt -= intervalTime;
 				CDTables.rootJson ["tables"] ["user"] ["history"] ["stoneDefence"] ["stoneSummonTime"].AsInt = tInt;
 				tInt = CDTables.rootJson ["tables"] ["user"] ["history"] ["smugglerShop"] ["shopUpdateEndTime"].AsInt;
