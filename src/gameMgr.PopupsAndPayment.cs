@@ -608,7 +608,7 @@ public partial class gameMgr : MonoBehaviour{
 		case globalGameData.payType.exp:
 			long exp = userData["player"]["exp"].AsLong;
 
-			long up1 = exp + (long)value;
+			long up1 = exp + value;
 
 			userData ["player"]["exp"].AsLong = up1;
 

@@ -311,7 +311,7 @@ public partial class gameMgr : MonoBehaviour
 			else if( type == 1 )
 			{
 				cash = eventStep3Node["cash"].AsInt;
-				payRise( globalGameData.payType.cash, (int)cash, string.Empty, true );
+				payRise( globalGameData.payType.cash, cash, string.Empty, true );
 				CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep3"]["cashState"].AsInt = 2;
 			}
 			updateEventPopStep3();

@@ -22,8 +22,7 @@ public partial class gameMgr : MonoBehaviour
 
             // Saint bosses always use enemy slot 5, so enemyPoints must have at least 6 entries.
             int pos = 5;
-            string zenName = prefabName;
-            GameObject prefab = resourceLoadMgr.instance.getPrefab( zenName );
+            GameObject prefab = resourceLoadMgr.instance.getPrefab( prefabName );
             if ( prefab == null )
             {
                 return;
@@ -65,8 +64,7 @@ public partial class gameMgr : MonoBehaviour
         // Random.Range with ints excludes the upper bound, and slot 0 is never picked. The same
         // applies to every spawn below.
         int pos = UnityEngine.Random.Range(1, enemyPoints.Length);
-        string zenName = saintName;
-        GameObject prefab = resourceLoadMgr.instance.getPrefab(zenName);
+        GameObject prefab = resourceLoadMgr.instance.getPrefab(saintName);
         if (prefab == null)
         {
             return;
