@@ -112,11 +112,11 @@ public partial class gameMgr : MonoBehaviour {
 	/// record, which is where getCostumFeverAddPer reads it. Entries without the flag are skipped.
 	/// </summary>
 	private void checkBouCostumCount(){
-		string tableTest_path = "/DB/tables/user/cartoonNormalDungeon";
+		string tablePath = "/DB/tables/user/cartoonNormalDungeon";
 		
 		// Substring(4) drops the leading "/DB/" that GetData does not take.
-		DMSimpleJSON.JSONNode testJsonObj = CDTables.instance.GetData(tableTest_path.Substring(4) );
-		DMSimpleJSON.JSONClass jsonDataObj = testJsonObj as DMSimpleJSON.JSONClass;
+		DMSimpleJSON.JSONNode dungeonJsonObj = CDTables.instance.GetData(tablePath.Substring(4) );
+		DMSimpleJSON.JSONClass jsonDataObj = dungeonJsonObj as DMSimpleJSON.JSONClass;
 		
 		int buyConstumCount = 0;
 		
@@ -136,10 +136,10 @@ public partial class gameMgr : MonoBehaviour {
 	public bool checkBouCostum(int cosIndex){
 		bool isHave = false;
 		
-		string tableTest_path = "/DB/tables/user/cartoonNormalDungeon";
+		string tablePath = "/DB/tables/user/cartoonNormalDungeon";
 		
-		DMSimpleJSON.JSONNode testJsonObj = CDTables.instance.GetData(tableTest_path.Substring(4) );
-		DMSimpleJSON.JSONClass jsonDataObj = testJsonObj as DMSimpleJSON.JSONClass;
+		DMSimpleJSON.JSONNode dungeonJsonObj = CDTables.instance.GetData(tablePath.Substring(4) );
+		DMSimpleJSON.JSONClass jsonDataObj = dungeonJsonObj as DMSimpleJSON.JSONClass;
 		
 		for(int i = 0; i< jsonDataObj.Count;i++){
 			string folderName= jsonDataObj.GetKey(i);
@@ -185,8 +185,8 @@ public partial class gameMgr : MonoBehaviour {
 		List<int> rCodeList = new List<int>();
 
 		string tablePath = "/DB/baseStateFellowList/arrayFellow";
-		DMSimpleJSON.JSONNode testJsonObj = CDTables.instance.GetData(tablePath.Substring(4));
-		DMSimpleJSON.JSONClass fellowListJO = testJsonObj as DMSimpleJSON.JSONClass;
+		DMSimpleJSON.JSONNode fellowTableJsonObj = CDTables.instance.GetData(tablePath.Substring(4));
+		DMSimpleJSON.JSONClass fellowListJO = fellowTableJsonObj as DMSimpleJSON.JSONClass;
 		
 		tablePath = "/DB/relicInfo/relicArray";
 		DMSimpleJSON.JSONNode jsonRelicInfoArR = CDTables.instance.GetData(tablePath.Substring(4));
@@ -250,9 +250,9 @@ public partial class gameMgr : MonoBehaviour {
 		DMSimpleJSON.JSONNode smugglerShopArrJsonObj = CDTables.instance.GetData(tablePath.Substring(4));
 		DMSimpleJSON.JSONArray smugglerShopArr = smugglerShopArrJsonObj.AsArray;
 		
-		// m_rNum walks rCodeList in order. Every slot that shows a relic consumes the next code,
+		// relicPick walks rCodeList in order. Every slot that shows a relic consumes the next code,
 		// so the same relic never appears twice.
-		int m_rNum= 0;
+		int relicPick= 0;
 		for(int i = 0; i < smugglerShopArr.Count; i++){
 			
 			smugglerShopArr[i]["prefab"].Value = " ";
@@ -274,63 +274,63 @@ public partial class gameMgr : MonoBehaviour {
 				
 			}
 			else if(i < 3){
-				int rMa = 0;
-				int rMab = 0;
-				int rMab2 = 0;
-				int rb= 0;
-				int aVa= 0;
-				string rIconGet = string.Empty;
-				string rName = string.Empty;
+				int slotType = 0;
+				int slotPayType = 0;
+				int slotPayValue = 0;
+				int slotRelicIndex= 0;
+				int slotBuyValue= 0;
+				string slotRelicIcon = string.Empty;
+				string slotRelicName = string.Empty;
 				// ran is 0..99. "<= 30" covers 31 values, giving 31% mileage (payType 3) and 30%
 				// jungsu (payType 5). The remaining 39% gives a relic.
 				int ran = UnityEngine.Random.Range(0,100);
 				if(ran <= 30){
-					rMa = 2;
-					rMab = (int)globalGameData.payType.mileage;
-					rMab2 = smugglerShopJsonObj["mileageCount"].AsInt;
-					rb = 0;
-					aVa = smugglerShopJsonObj["payBuyValue"].AsInt;
+					slotType = 2;
+					slotPayType = (int)globalGameData.payType.mileage;
+					slotPayValue = smugglerShopJsonObj["mileageCount"].AsInt;
+					slotRelicIndex = 0;
+					slotBuyValue = smugglerShopJsonObj["payBuyValue"].AsInt;
 				}else if(ran <= 60 ){
-					rMa = 2;
-					rMab = (int)globalGameData.payType.jungsu;
-					rMab2 = smugglerShopJsonObj["jungsuCount"].AsInt;
-					rb = 0;
-					aVa = smugglerShopJsonObj["payBuyValue"].AsInt;
+					slotType = 2;
+					slotPayType = (int)globalGameData.payType.jungsu;
+					slotPayValue = smugglerShopJsonObj["jungsuCount"].AsInt;
+					slotRelicIndex = 0;
+					slotBuyValue = smugglerShopJsonObj["payBuyValue"].AsInt;
 				}else{
-					rMa = 1;
-					rMab = 0;
-					rMab2 = 0; 
+					slotType = 1;
+					slotPayType = 0;
+					slotPayValue = 0; 
 					// The relic branch uses rCodeList[0] for slot 2. Later slots then start from
 					// the next code.
-					rb = rCodeList[m_rNum];
-					rIconGet = arrRelicInfoJA[rCodeList[m_rNum]]["icon"].Value;
-					DMSimpleJSON.JSONNode ns3 = arrRelicInfoJA[rCodeList[m_rNum]]["name"].Value;
-					smugglerShopArr[i]["relicName"] = ns3;
-					rName = ns3;
-					aVa = arrRelicInfoJA[rCodeList[m_rNum]]["smugglerValue"].AsInt;
-					m_rNum ++;
+					slotRelicIndex = rCodeList[relicPick];
+					slotRelicIcon = arrRelicInfoJA[rCodeList[relicPick]]["icon"].Value;
+					DMSimpleJSON.JSONNode relicNameNode = arrRelicInfoJA[rCodeList[relicPick]]["name"].Value;
+					smugglerShopArr[i]["relicName"] = relicNameNode;
+					slotRelicName = relicNameNode;
+					slotBuyValue = arrRelicInfoJA[rCodeList[relicPick]]["smugglerValue"].AsInt;
+					relicPick ++;
 				}
 				
-				smugglerShopArr[i]["type"].AsInt = rMa;
-				smugglerShopArr[i]["payType"].AsInt = rMab;
-				smugglerShopArr[i]["payValue"].AsInt = rMab2;
-				smugglerShopArr[i]["relicIndex"].AsInt = rb;
-				smugglerShopArr[i]["relicIcon"] = rIconGet;
-				smugglerShopArr[i]["relicName"] = rName;
+				smugglerShopArr[i]["type"].AsInt = slotType;
+				smugglerShopArr[i]["payType"].AsInt = slotPayType;
+				smugglerShopArr[i]["payValue"].AsInt = slotPayValue;
+				smugglerShopArr[i]["relicIndex"].AsInt = slotRelicIndex;
+				smugglerShopArr[i]["relicIcon"] = slotRelicIcon;
+				smugglerShopArr[i]["relicName"] = slotRelicName;
 				smugglerShopArr[i]["prefab"] = " ";
-				smugglerShopArr[i]["buyValue"].AsInt = aVa;
+				smugglerShopArr[i]["buyValue"].AsInt = slotBuyValue;
 			}
 			else{
 				smugglerShopArr[i]["type"].AsInt = 1;
 				smugglerShopArr[i]["payType"].AsInt = 0;
 				smugglerShopArr[i]["payValue"].AsInt = 0;
-				smugglerShopArr[i]["relicIndex"].AsInt = rCodeList[m_rNum];
-				smugglerShopArr[i]["relicIcon"] = arrRelicInfoJA[rCodeList[m_rNum]]["icon"].Value;
-				smugglerShopArr[i]["relicName"] = arrRelicInfoJA[rCodeList[m_rNum]]["name"].Value;
+				smugglerShopArr[i]["relicIndex"].AsInt = rCodeList[relicPick];
+				smugglerShopArr[i]["relicIcon"] = arrRelicInfoJA[rCodeList[relicPick]]["icon"].Value;
+				smugglerShopArr[i]["relicName"] = arrRelicInfoJA[rCodeList[relicPick]]["name"].Value;
 				smugglerShopArr[i]["prefab"] = " ";
-				smugglerShopArr[i]["buyValue"].AsInt = arrRelicInfoJA[rCodeList[m_rNum]]["smugglerValue"].AsInt;
+				smugglerShopArr[i]["buyValue"].AsInt = arrRelicInfoJA[rCodeList[relicPick]]["smugglerValue"].AsInt;
 				
-				m_rNum ++;
+				relicPick ++;
 			}
 			
 			// Every slot is reset to unbought whenever the shop is rerolled.
@@ -464,9 +464,9 @@ public partial class gameMgr : MonoBehaviour {
 				// If the player already owns this fellow, the owned grade and upgrade replace the
 				// table grade, and the upgrade badge is shown.
 				for(int i = 0; i< jsonUserFellowInfoArr.Count;i++){
-					string fellowPature = jsonUserFellowInfoArr[i]["prefab"].Value;
+					string fellowPrefab = jsonUserFellowInfoArr[i]["prefab"].Value;
 					
-					if(fellowPature.Equals(prefab) ){
+					if(fellowPrefab.Equals(prefab) ){
 						isUpLevel = true;
 						uLevel = jsonUserFellowInfoArr[i]["level"].AsInt;
 						upgradeValue = jsonUserFellowInfoArr[i]["upgradeValue"].AsInt;
@@ -582,8 +582,8 @@ public partial class gameMgr : MonoBehaviour {
 		List<string> codeList = new List<string>();
 		
 		string tablePath = "/DB/baseStateFellowList/arrayFellow";
-		DMSimpleJSON.JSONNode testJsonObj = CDTables.instance.GetData(tablePath.Substring(4));
-		DMSimpleJSON.JSONClass jsonDataObj = testJsonObj as DMSimpleJSON.JSONClass;
+		DMSimpleJSON.JSONNode fellowTableJsonObj = CDTables.instance.GetData(tablePath.Substring(4));
+		DMSimpleJSON.JSONClass jsonDataObj = fellowTableJsonObj as DMSimpleJSON.JSONClass;
 		
 		int createPerGrade = 0;
 		for(int i = 0; i< jsonDataObj.Count;i++){
