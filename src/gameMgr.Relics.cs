@@ -147,12 +147,12 @@ public partial class gameMgr : MonoBehaviour
                 // the caller's table holds the new entry.
                 jsUserRelic[relicIndex]["lv"] = "1";
 
-                int p;
-                int.TryParse(relicIndex, out p);
+                int relicNumber;
+                int.TryParse(relicIndex, out relicNumber);
 
                 // Table index 67 also switches auto skill on: the saved preference is reset to 0
                 // and auto skill is shown and started.
-                if(p == 67)
+                if(relicNumber == 67)
                 {
                     PlayerPrefs.SetInt(globalGameData.autoSkillOnOff, 0);
                     PlayerPrefs.Save();
@@ -229,11 +229,11 @@ public partial class gameMgr : MonoBehaviour
         JSONArray jsonArray = jsonTable.AsArray;
         JSONClass userRelicInfo = userRelic as JSONClass;
 
-        Transform it = panel.transform.FindChild("count");
+        Transform countTr = panel.transform.FindChild("count");
         // Shows owned over total, e.g. 5 owned of 80 rows gives "5/80".
         string str = string.Format("{0}/{1}", userRelicInfo.Count, jsonArray.Count);
 
-        gameObjectSetMgr.instance.setGameObjectLabel(it, str);
+        gameObjectSetMgr.instance.setGameObjectLabel(countTr, str);
 
         if (userRelicInfo == null)
         {
@@ -263,7 +263,7 @@ public partial class gameMgr : MonoBehaviour
             Transform relicScroll = scroll.FindChild(index.ToString());
             // The child object is named by the table index, so every owned index needs a matching
             // scroll entry.
-            relicInitAAA(i, index, jsonArray[index], userRelicInfo[key], relicScroll.gameObject);
+            relicRowInit(i, index, jsonArray[index], userRelicInfo[key], relicScroll.gameObject);
         }
     }
 
@@ -314,11 +314,11 @@ public partial class gameMgr : MonoBehaviour
             }
             // Children under the main relic panel are looked up by table index in the same way as
             // the popup list.
-            relicInitAAA(i, index, jsonArray[index], userRelicInfo[key], scrollObj);
+            relicRowInit(i, index, jsonArray[index], userRelicInfo[key], scrollObj);
         }
     }
 
-    private void relicInitAAA(int index, int relicIndex, JSONNode node, JSONNode userRelicNode, GameObject obj)
+    private void relicRowInit(int index, int relicIndex, JSONNode node, JSONNode userRelicNode, GameObject obj)
     {
         Transform iconTr = obj.transform.FindChild("relicIcon");
         UISprite iconSlot = iconTr.GetComponent<UISprite>();
@@ -349,7 +349,7 @@ public partial class gameMgr : MonoBehaviour
         UISprite iconBtnSlot = btnIcon.GetComponent<UISprite>();
         iconBtnSlot.gameObject.SetActive(true);
 
-        int typeVale = node["type"].AsInt;
+        int payType = node["type"].AsInt;
         int rare = node["rare"].AsInt;
         int level = userRelicNode["lv"].AsInt;
 
@@ -370,25 +370,25 @@ public partial class gameMgr : MonoBehaviour
 
         string payValue = node["payValue"].Value;
 
-        if (typeVale == (int)globalGameData.payType.gold)
+        if (payType == (int)globalGameData.payType.gold)
         {
             // Gold cost is the flat table value and does not scale with level.
             iconBtnSlot.spriteName = "19_gold_icon_00";
             valueslot.text = payValue;
         }
-        else if (typeVale == (int)globalGameData.payType.cash)
+        else if (payType == (int)globalGameData.payType.cash)
         {
             iconBtnSlot.spriteName = "21_jewelry_icon_00";
             // Jewel cost grows linearly with the current level: payValue 3 at level 4 shows 12.
             // int.Parse throws if payValue is not an integer string.
             valueslot.text = (int.Parse(payValue) * level).ToString();
         }
-        else if (typeVale == (int)globalGameData.payType.eventType)
+        else if (payType == (int)globalGameData.payType.eventType)
         {
             iconBtnSlot.spriteName = "eventPay";
             valueslot.text = (int.Parse(payValue) * level).ToString();
         }
-        else if (typeVale == (int)globalGameData.payType.highMapae)
+        else if (payType == (int)globalGameData.payType.highMapae)
         {
             iconBtnSlot.spriteName = "highMapae";
 
@@ -404,7 +404,7 @@ public partial class gameMgr : MonoBehaviour
                 valueslot.text = (int.Parse(payValue) * level).ToString();
             }
         }
-        else if (typeVale == (int)globalGameData.payType.mapae)
+        else if (payType == (int)globalGameData.payType.mapae)
         {
             iconBtnSlot.spriteName = "20_Mapae_icon_00";
             if (node["maxLevel"].AsInt <= level)
