@@ -275,8 +275,8 @@ public partial class gameMgr : MonoBehaviour {
         soundMgr.instance.PlaySound("hit_beat01", globalGameData.soundVolume);
 
         string jsonPath = "/DB/tables/user/history/stoneDefence";
-        JSONNode jsonNodeStateList = CDTables.instance.GetData(jsonPath.Substring(4));
-        JSONArray jsonArrayList = jsonNodeStateList["stoneCompomentList"].AsArray;
+        JSONNode jsonStoneDefence = CDTables.instance.GetData(jsonPath.Substring(4));
+        JSONArray jsonArrayList = jsonStoneDefence["stoneCompomentList"].AsArray;
 
 
 
@@ -290,7 +290,7 @@ public partial class gameMgr : MonoBehaviour {
 
                 // The count is decremented before the check. With currentStoneSlot 0, slot becomes
                 // -1, so nothing is summoned and the saved count is left unchanged.
-                int slot = jsonNodeStateList["currentStoneSlot"].AsInt;
+                int slot = jsonStoneDefence["currentStoneSlot"].AsInt;
                 slot -= 1;
 
                 if (slot < 0) {
@@ -298,7 +298,7 @@ public partial class gameMgr : MonoBehaviour {
                     systemMessage(systemMsg, 2.0f);
                 } else {
                     jsonArrayList[i].AsInt = 1;
-                    jsonNodeStateList["currentStoneSlot"].AsInt = slot;
+                    jsonStoneDefence["currentStoneSlot"].AsInt = slot;
 
                     if (CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneList"][0]["lv"].AsInt == 0) {
                         CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneList"][0]["lv"].AsInt = 1;
@@ -383,9 +383,9 @@ public partial class gameMgr : MonoBehaviour {
         string jsonPath = "/DB/stoneState/stoneStateList";
         JSONNode jsonNodeStateList = CDTables.instance.GetData(jsonPath.Substring(4));
 
-        GameObject gem = GameObject.Find("stoneDefenceManagerPopup/panel/stonePay/stoneLabel");
-        string playerGold = CDTables.rootJson["tables"]["user"]["soulStone"].Value;
-        gameObjectSetMgr.instance.setGameObjectLabel(gem.transform, playerGold);
+        GameObject stoneLabel = GameObject.Find("stoneDefenceManagerPopup/panel/stonePay/stoneLabel");
+        string soulStone = CDTables.rootJson["tables"]["user"]["soulStone"].Value;
+        gameObjectSetMgr.instance.setGameObjectLabel(stoneLabel.transform, soulStone);
 
         JSONArray jsonArrayList = jsonNodeStateList.AsArray;
 
@@ -519,9 +519,9 @@ public partial class gameMgr : MonoBehaviour {
         int payValue = jsonArrayList[index]["payValue"].AsInt * stoneLevel;
 
         if (payment(globalGameData.payType.soulStone, payValue, string.Empty, null)) {
-            GameObject gem = GameObject.Find("stoneDefenceManagerPopup/panel/stonePay/stoneLabel");
-            string playerGold = CDTables.rootJson["tables"]["user"]["soulStone"].Value;
-            gameObjectSetMgr.instance.setGameObjectLabel(gem.transform, playerGold);
+            GameObject stoneLabel = GameObject.Find("stoneDefenceManagerPopup/panel/stonePay/stoneLabel");
+            string soulStone = CDTables.rootJson["tables"]["user"]["soulStone"].Value;
+            gameObjectSetMgr.instance.setGameObjectLabel(stoneLabel.transform, soulStone);
 
             CDTables.rootJson["tables"]["user"]["history"]["stoneDefence"]["stoneList"][index]["lv"].AsInt = (stoneLevel + 1);
 
@@ -546,21 +546,21 @@ public partial class gameMgr : MonoBehaviour {
         // Attack speed is scaled by 100 and truncated to an int so it can become a
         // numUnitAlphabet. For example, 1.25 gives 125.
         float aSpeed = fellowStats.attackSpeed * 100;
-        int aSpeed_ = (int)aSpeed;
-        numUnitAlphabet attackSpeed = new numUnitAlphabet(aSpeed_.ToString());
+        int attackSpeedInt = (int)aSpeed;
+        numUnitAlphabet attackSpeed = new numUnitAlphabet(attackSpeedInt.ToString());
 
         // The quotient is scaled back up by 100 and truncated. For example, 500 / 125 = 4, which
         // gives 400.
-        float t_a = totalValue / attackSpeed;
+        float damagePerSpeed = totalValue / attackSpeed;
 
-        t_a *= 100;
-        int t_a_ = (int)t_a;
+        damagePerSpeed *= 100;
+        int damagePerSpeedInt = (int)damagePerSpeed;
 
-        totalValue = new numUnitAlphabet(t_a_.ToString());
+        totalValue = new numUnitAlphabet(damagePerSpeedInt.ToString());
 
         float mSpeed = fellowStats.moveSpeed * 100;
-        int mSpeed_ = (int)mSpeed;
-        numUnitAlphabet moveSpeed = new numUnitAlphabet(mSpeed_.ToString());
+        int moveSpeedInt = (int)mSpeed;
+        numUnitAlphabet moveSpeed = new numUnitAlphabet(moveSpeedInt.ToString());
 
         totalValue = totalValue + fellowStats.hp
                         + fellowStats.hp * (1 + (fellowStats.evasion / 100.0f))
@@ -659,7 +659,7 @@ public partial class gameMgr : MonoBehaviour {
 
         string str = string.Empty;
         GameObject go = null;
-        int lock_ = 0;
+        int skillLevel = 0;
 
         jsonPath = string.Format("/root/UI Root/uiCamera/main/ui/skillBtn");
         str = string.Format("{0}/{1}", jsonPath, stateName);
@@ -682,10 +682,10 @@ public partial class gameMgr : MonoBehaviour {
             lockTr.gameObject.SetActive(saint.Length < 3);
             lockTr_width.gameObject.SetActive(saint.Length < 3);
         }else {
-             lock_ = jsonNodeInfo[stateName].AsInt;
+             skillLevel = jsonNodeInfo[stateName].AsInt;
             // This path only hides the lock for a skill with a level above 0. It never shows the
             // lock again.
-            if (lock_ > 0) {
+            if (skillLevel > 0) {
                 lockTr.gameObject.SetActive(false);
                 lockTr_width.gameObject.SetActive(false);
             }
@@ -746,21 +746,21 @@ public partial class gameMgr : MonoBehaviour {
 
         GameObject go = GameObject.Find("relicInfoPopup");
 
-        GameObject _tmpGo = go;
+        GameObject popup = go;
 
         if (go == null) {
-            GameObject goTemp = Resources.Load(relicPath) as GameObject;
-            if (goTemp == null) return null;
+            GameObject popupPrefab = Resources.Load(relicPath) as GameObject;
+            if (popupPrefab == null) return null;
 
-            _tmpGo = (GameObject)Instantiate(goTemp, position.transform.position, Quaternion.identity);
-            _tmpGo.transform.name = goTemp.name;
+            popup = (GameObject)Instantiate(popupPrefab, position.transform.position, Quaternion.identity);
+            popup.transform.name = popupPrefab.name;
         } else {
             string jsonPath = "/DB/selectRelicInfo";
             JSONNode jsonNodeList = CDTables.instance.GetData(jsonPath.Substring(4));
             relicInfoPopupInit(jsonNodeList["index"].AsInt);
         }
 
-        return _tmpGo;
+        return popup;
     }
 
     public void relicInfoPopupInit(int index) {
@@ -772,7 +772,7 @@ public partial class gameMgr : MonoBehaviour {
         GameObject popUpPanel = GameObject.Find("relicInfoPopup");
         Transform tr = popUpPanel.transform;
 
-        JSONNode tempJsonNode = jsonNodeList[index];
+        JSONNode relicNode = jsonNodeList[index];
 
         // The popup always shows level 1, so the value shown is initValue. The translated text
         // must use {0} for that value.
@@ -780,21 +780,21 @@ public partial class gameMgr : MonoBehaviour {
 
         Transform iconTr = tr.transform.FindChild("relicIcon");
         UISprite icon = iconTr.GetComponent<UISprite>();
-        icon.spriteName = tempJsonNode["icon"].Value;
+        icon.spriteName = relicNode["icon"].Value;
 
         Transform nameTr = tr.transform.FindChild("name");
         UILabel nameLabel = nameTr.GetComponent<UILabel>();
-        nameLabel.text = string.Format("Lv.{0} {1}", level, CDTables.rootJson["language"]["arrayTranslation"][tempJsonNode["name"].Value][globalGameData.getLanguage()].Value);
+        nameLabel.text = string.Format("Lv.{0} {1}", level, CDTables.rootJson["language"]["arrayTranslation"][relicNode["name"].Value][globalGameData.getLanguage()].Value);
 
         Transform spec1Tr = tr.transform.FindChild("spec1");
         UILabel spec1Label = spec1Tr.GetComponent<UILabel>();
 
-        float initValue = tempJsonNode["initValue"].AsFloat;
-        float upValue = tempJsonNode["upgradeValue"].AsFloat;
+        float initValue = relicNode["initValue"].AsFloat;
+        float upValue = relicNode["upgradeValue"].AsFloat;
 
         float totalValue = initValue + (upValue * (level - 1));
 
-        spec1Label.text = string.Format(CDTables.rootJson["language"]["arrayTranslation"][tempJsonNode["text"].Value][globalGameData.getLanguage()].Value, totalValue);
+        spec1Label.text = string.Format(CDTables.rootJson["language"]["arrayTranslation"][relicNode["text"].Value][globalGameData.getLanguage()].Value, totalValue);
     }
 
     /// <summary>
@@ -871,34 +871,34 @@ public partial class gameMgr : MonoBehaviour {
         JSONArray jsonArrayList = jsonNodeInfo.AsArray;
 
         bool overlap = false;
-        string temp = string.Empty;
+        string relicKey = string.Empty;
 
         for (int i = 0; i < jsonClassList.Count; i++) {
-            temp = jsonClassList.GetKey(i);
-            int tempInt = int.Parse(temp);
+            relicKey = jsonClassList.GetKey(i);
+            int keyIndex = int.Parse(relicKey);
 
-            if (tempInt == index) {
+            if (keyIndex == index) {
                 overlap = true;
                 break;
             }
         }
 
         if (overlap) {
-            int lv = jsonClassList[temp]["lv"].AsInt;
+            int lv = jsonClassList[relicKey]["lv"].AsInt;
 
             int maxLevel = jsonArrayList[index]["maxLevel"].AsInt;
             // Older saves may lack maxLevel, so it is filled from the relic table before it is
             // raised.
-            if (jsonClassList[temp]["maxLevel"] == null) {
-                jsonClassList[temp]["maxLevel"].AsInt = maxLevel;
+            if (jsonClassList[relicKey]["maxLevel"] == null) {
+                jsonClassList[relicKey]["maxLevel"].AsInt = maxLevel;
             }
-            int classLevel = jsonClassList[temp]["maxLevel"].AsInt;
+            int classLevel = jsonClassList[relicKey]["maxLevel"].AsInt;
 
             // Relic 51 stops growing at maxLevel 100. Further drops pay 5 cash instead.
             if(index == 51 && classLevel >= 100) {
                 payRise(globalGameData.payType.cash, 5L, string.Empty, true, 3);
             }else {
-                jsonClassList[temp]["maxLevel"].AsInt = (classLevel + 1);
+                jsonClassList[relicKey]["maxLevel"].AsInt = (classLevel + 1);
                 relicManager.instance.relicUpdate();
                 relicInit();
             }
