@@ -26,7 +26,7 @@ public partial class gameMgr : MonoBehaviour
 		Transform 			bg 				= character.transform.FindChild("bg");
 		UISprite 			bgImage			= bg.GetComponent<UISprite>();
 		Transform 			edge			= character.transform.FindChild("edge");
-		UISprite 			grade 			= edge.GetComponent<UISprite>();
+		UISprite 			edgeImage 			= edge.GetComponent<UISprite>();
 
 		// The fellow table must have an entry for dataName; attribute, grade, maxUpgrade,
 		// charName, buyValue and buyType are all read from it.
@@ -95,7 +95,7 @@ public partial class gameMgr : MonoBehaviour
 		UISprite frame 			= tr.GetComponent<UISprite>();
 		frame.spriteName 		= string.Format("05_{0}characterbox", frameGradeText);
 
-		setCharacterGradeFrameImg(fellowGrade, bgImage, grade);
+		setCharacterGradeFrameImg(fellowGrade, bgImage, edgeImage);
 		int 				maxUpgrade	= desJson["maxUpgrade"].AsInt;
 		Transform 			text		= complete.FindChild("complete");
 		string 				textstr 	= stringMgr.instance.getJsonToStringData("fellowBuyComplete");
@@ -213,8 +213,8 @@ public partial class gameMgr : MonoBehaviour
 	{
 		// Hides the costume help text on each dungeon-panel setup; costumeSelectFreeViewBtn turns
 		// it back on once a costume row is picked.
-		GameObject		soulStoneDefense	=	GameObject.Find("/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel");
-		Transform		cosPanelComent		= soulStoneDefense.transform.FindChild("bg/comment");
+		GameObject		cosPanel	=	GameObject.Find("/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel");
+		Transform		cosPanelComent		= cosPanel.transform.FindChild("bg/comment");
 		cosPanelComent.gameObject.SetActive(false);
 
 		GameObject 		dungeon	= GameObject.Find("/root/UI Root/uiCamera/main/ui/dungeonPanel/dungeonTab/dungeonScorll");
@@ -594,44 +594,44 @@ public partial class gameMgr : MonoBehaviour
 
 		//new stoneDefence
 		path									= "/DB/tables/user/history/stoneDefence";
-		DMSimpleJSON.JSONNode sonduTmp			=	CDTables.instance.GetData(path.Substring(4));
-		sonduTmp["currentEnterCount"]			=	0.ToString();
-		sonduTmp["currentStage"]				=	0.ToString();
+		DMSimpleJSON.JSONNode stoneDefenceJson			=	CDTables.instance.GetData(path.Substring(4));
+		stoneDefenceJson["currentEnterCount"]			=	0.ToString();
+		stoneDefenceJson["currentStage"]				=	0.ToString();
 		currentTimeDay							= System.DateTime.Now.Year*10000 + System.DateTime.Now.Month*100 + System.DateTime.Now.Day;
-		sonduTmp["lastInitTimeDay"]				=	currentTimeDay.ToString();
+		stoneDefenceJson["lastInitTimeDay"]				=	currentTimeDay.ToString();
 
 		//normal dungeon time reset
 		path							= "/DB/tables/user/cartoonNormalDungeon";
-		DMSimpleJSON.JSONNode nmdungoneTmp	=	CDTables.instance.GetData(path.Substring(4));
+		DMSimpleJSON.JSONNode normalDungeons	=	CDTables.instance.GetData(path.Substring(4));
 
 		// Missing dungeon nodes are skipped, so a dungeon the user has no data for is left unset.
-		if(nmdungoneTmp != null)
+		if(normalDungeons != null)
 		{
-			jsonDungeonInfo	=	nmdungoneTmp["animalDungeon"];
+			jsonDungeonInfo	=	normalDungeons["animalDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				normalDungeonEnterInit(jsonDungeonInfo);
 			}
 
-			jsonDungeonInfo	=	nmdungoneTmp["religiousBodyDungeon"];
+			jsonDungeonInfo	=	normalDungeons["religiousBodyDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				normalDungeonEnterInit(jsonDungeonInfo);
 			}
 
-			jsonDungeonInfo	=	nmdungoneTmp["indieDungeon"];
+			jsonDungeonInfo	=	normalDungeons["indieDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				normalDungeonEnterInit(jsonDungeonInfo);
 			}
 
-			jsonDungeonInfo	=	nmdungoneTmp["driftingDungeon"];
+			jsonDungeonInfo	=	normalDungeons["driftingDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				normalDungeonEnterInit(jsonDungeonInfo);
 			}
 
-			jsonDungeonInfo	=	nmdungoneTmp["hsiYuChiDungeon"];
+			jsonDungeonInfo	=	normalDungeons["hsiYuChiDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				normalDungeonEnterInit(jsonDungeonInfo);
@@ -640,35 +640,35 @@ public partial class gameMgr : MonoBehaviour
 
 		//saint dungeon time reset
 		path		= "/DB/tables/user/cartoonSaintDungeon";
-		DMSimpleJSON.JSONNode spdungeonTmp	=	CDTables.instance.GetData(path.Substring(4));
+		DMSimpleJSON.JSONNode saintDungeons	=	CDTables.instance.GetData(path.Substring(4));
 
-		if(spdungeonTmp != null)
+		if(saintDungeons != null)
 		{
-			jsonDungeonInfo	=	spdungeonTmp["animalDungeon"];
+			jsonDungeonInfo	=	saintDungeons["animalDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				saintDungeonEnterInit(jsonDungeonInfo,	"saintDungeon1");
 			}
 
-			jsonDungeonInfo	=	spdungeonTmp["religiousBodyDungeon"];
+			jsonDungeonInfo	=	saintDungeons["religiousBodyDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				saintDungeonEnterInit(jsonDungeonInfo,	"saintDungeon2");
 			}
 
-			jsonDungeonInfo	=	spdungeonTmp["indieDungeon"];
+			jsonDungeonInfo	=	saintDungeons["indieDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				saintDungeonEnterInit(jsonDungeonInfo,	"saintDungeon3");
 			}
 
-			jsonDungeonInfo	=	spdungeonTmp["driftingDungeon"];
+			jsonDungeonInfo	=	saintDungeons["driftingDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				saintDungeonEnterInit(jsonDungeonInfo,	"saintDungeon4");
 			}
 
-			jsonDungeonInfo	=	spdungeonTmp["hsiYuChiDungeon"];
+			jsonDungeonInfo	=	saintDungeons["hsiYuChiDungeon"];
 			if(jsonDungeonInfo != null)
 			{
 				saintDungeonEnterInit(jsonDungeonInfo,	"saintDungeon5");
@@ -785,7 +785,7 @@ public partial class gameMgr : MonoBehaviour
 		Transform		cosDisibleBar		= null;
 		Transform		viewBtn				= null;
 
-		UISprite		go					= null;
+		UISprite		rowBg					= null;
 
 		string			titleStr			= string.Empty;
 		string			temp				= string.Empty;	
@@ -852,8 +852,8 @@ public partial class gameMgr : MonoBehaviour
 
 			viewBtn						= cosDisibleBar.FindChild("ViewBtn");
 
-			go							= cosTitle.FindChild("bg").GetComponent<UISprite>();
-			go.spriteName				= "UIbar_00";
+			rowBg							= cosTitle.FindChild("bg").GetComponent<UISprite>();
+			rowBg.spriteName				= "UIbar_00";
 			
 			cosText						= cosTitle.FindChild("comment");
 			gameObjectSetMgr.instance.setGameObjectLabel(cosText, cosBuyBtnTextStr);
@@ -942,22 +942,22 @@ public partial class gameMgr : MonoBehaviour
 		DMSimpleJSON.JSONNode		cartoonNormalDungeonPlayData	= CDTables.instance.GetData(jsonPath.Substring(4));
 		DMSimpleJSON.JSONClass		cartoonNormalDungeonPlayClass	= cartoonNormalDungeonPlayData as DMSimpleJSON.JSONClass;
 
-		GameObject		soulStoneDefense	=	GameObject.Find("/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel");
-		Transform		scrollViewRoot	=	soulStoneDefense.transform.FindChild("cosScroll");
-		Transform		comment			=	soulStoneDefense.transform.FindChild("bg/comment");
+		GameObject		cosPanel	=	GameObject.Find("/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel");
+		Transform		scrollViewRoot	=	cosPanel.transform.FindChild("cosScroll");
+		Transform		comment			=	cosPanel.transform.FindChild("bg/comment");
 
 		string			cosName			= string.Empty;
 		int				currentDunCos	= 0;
 
 		Transform		cosTitle		= null;
-		UISprite		go				= null;
+		UISprite		rowBg				= null;
 
 		for(int count=0;count<cartoonNormalDungeonPlayClass.Count;count++)
 		{
 			cosName				= cartoonNormalDungeonPlayClass.GetKey(count);
 
 			cosTitle			= scrollViewRoot.transform.FindChild(cosName);			
-			go					= cosTitle.FindChild("bg").GetComponent<UISprite>();	
+			rowBg					= cosTitle.FindChild("bg").GetComponent<UISprite>();	
 
 			if(selectObj.name.Equals(cosName))
 			{
@@ -965,10 +965,10 @@ public partial class gameMgr : MonoBehaviour
 				// shows costume 0.
 				currentDunCos		= cartoonNormalDungeonPlayData[cosName]["currentDungeonCos"].AsInt;
 
-				go.spriteName		= "UIbar_01";
+				rowBg.spriteName		= "UIbar_01";
 			}else
 			{
-				go.spriteName		= "UIbar_00";
+				rowBg.spriteName		= "UIbar_00";
 			}
 		}
 
@@ -1018,45 +1018,45 @@ public partial class gameMgr : MonoBehaviour
 		DMSimpleJSON.JSONArray			achiveLevel	=	jsonAchive["level"].AsArray;
 		DMSimpleJSON.JSONArray			achivePage	=	jsonAchive["page"].AsArray;
 
-		bool falselayer = false;
+		bool hasUnclaimedReward = false;
 		for(int count=0; count < achiveTouch.Count; count++)
 		{
 			if(achiveTouch[count]["complete"].AsBool	==	true	&&
 			   achiveTouch[count]["reward"].AsBool		==	false)
 			{
-				falselayer	= true;
+				hasUnclaimedReward	= true;
 				break;
 			}
 		}
 
 		// Each later list is scanned only if no earlier list already set the flag.
-		if(falselayer	==	false)
+		if(hasUnclaimedReward	==	false)
 		{
 			for(int count=0; count < achiveLevel.Count; count++)
 			{
 				if(achiveLevel[count]["complete"].AsBool	==	true	&&
 				   achiveLevel[count]["reward"].AsBool		==	false)
 				{
-					falselayer	= true;
+					hasUnclaimedReward	= true;
 					break;
 				}
 			}
 		}
 
-		if(falselayer	==	false)
+		if(hasUnclaimedReward	==	false)
 		{
 			for(int count=0; count < achivePage.Count; count++)
 			{
 				if(achivePage[count]["complete"].AsBool	==	true	&&
 				   achivePage[count]["reward"].AsBool		==	false)
 				{
-					falselayer	= true;
+					hasUnclaimedReward	= true;
 					break;
 				}
 			}
 		}
 
-		achievemenNewIcon.SetActive(falselayer);
+		achievemenNewIcon.SetActive(hasUnclaimedReward);
 	}
 
 }
