@@ -105,12 +105,12 @@ public partial class gameMgr : MonoBehaviour{
 
 	public GameObject loadTutorialPopupPrefab(){
 		GameObject popUpNode = GameObject.Find ("/root/UI Root/popupPoision");
-		GameObject fellowUpgrade = Resources.Load("prefab/popup/tutorialPopup") as GameObject;
-		if(fellowUpgrade == null){
+		GameObject popupPrefab = Resources.Load("prefab/popup/tutorialPopup") as GameObject;
+		if(popupPrefab == null){
 			return null;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
-		popupInstant.transform.name = fellowUpgrade.name;
+		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		popupInstant.transform.name = popupPrefab.name;
 
 		return popupInstant;
 	}
@@ -236,61 +236,61 @@ public partial class gameMgr : MonoBehaviour{
 
 	public void loadIapPackagePopupPrefab(int type){
 		GameObject popUpNode = GameObject.Find ("/root/UI Root/popupPoision");
-		GameObject fellowUpgrade = Resources.Load("prefab/popup/packagePopup") as GameObject;
+		GameObject popupPrefab = Resources.Load("prefab/popup/packagePopup") as GameObject;
 
-		if(fellowUpgrade == null){
+		if(popupPrefab == null){
 			return;
 		}
 		// The package number is written to shared data before Instantiate, so the popup can read
 		// it as early as Awake.
 		CDTables.rootJson ["iapPackage"].AsInt = type;
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
-		popupInstant.transform.name = fellowUpgrade.name;
+		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		popupInstant.transform.name = popupPrefab.name;
 	}
 
 	public void loadNotConnectResultPopupPopupPrefab(){
-		Vector3 popUpNode = GameObject.Find ("/root/UI Root/doorPoision").transform.position;
-		GameObject fellowUpgrade = Resources.Load("prefab/popup/notConnectResultPopup") as GameObject;
+		Vector3 popupPosition = GameObject.Find ("/root/UI Root/doorPoision").transform.position;
+		GameObject popupPrefab = Resources.Load("prefab/popup/notConnectResultPopup") as GameObject;
 
-		if(fellowUpgrade == null){
+		if(popupPrefab == null){
 			return;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode,Quaternion.identity);
-		popupInstant.transform.name = fellowUpgrade.name;
-		popupInstant.transform.position = popUpNode;
+		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popupPosition,Quaternion.identity);
+		popupInstant.transform.name = popupPrefab.name;
+		popupInstant.transform.position = popupPosition;
 	}
 
 	public void loadStoneManagerPopupPrefab(){
 		GameObject popUpNode = GameObject.Find ("/root/UI Root/popupPoision");
-		GameObject fellowUpgrade = Resources.Load("prefab/popup/stoneInfoPopup") as GameObject;
+		GameObject popupPrefab = Resources.Load("prefab/popup/stoneInfoPopup") as GameObject;
 
-		if(fellowUpgrade == null){
+		if(popupPrefab == null){
 			return;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
-		popupInstant.transform.name = fellowUpgrade.name;
+		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		popupInstant.transform.name = popupPrefab.name;
 	}
 
 	public void loadIapFixedChargePopupPrefab(){
 		GameObject popUpNode = GameObject.Find ("/root/UI Root/popupPoision");
-		GameObject fellowUpgrade = Resources.Load("prefab/popup/fixedChargePopup") as GameObject;
+		GameObject popupPrefab = Resources.Load("prefab/popup/fixedChargePopup") as GameObject;
 
-		if(fellowUpgrade == null){
+		if(popupPrefab == null){
 			return;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
-		popupInstant.transform.name = fellowUpgrade.name;
+		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		popupInstant.transform.name = popupPrefab.name;
 	}
 
 	public void loadIapCfBoosterPopupPrefab(){
 		GameObject popUpNode = GameObject.Find ("/root/UI Root/popupPoision");
-		GameObject fellowUpgrade = Resources.Load("prefab/popup/packagePopup") as GameObject;
+		GameObject popupPrefab = Resources.Load("prefab/popup/packagePopup") as GameObject;
 
-		if(fellowUpgrade == null){
+		if(popupPrefab == null){
 			return;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
-		popupInstant.transform.name = fellowUpgrade.name;
+		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		popupInstant.transform.name = popupPrefab.name;
 
 		// This flag is set after Instantiate. The new popup's Awake has already run, but its Start
 		// has not.
@@ -307,12 +307,12 @@ public partial class gameMgr : MonoBehaviour{
 		}
 		string popUpNodePath = string.Format("/root/{0}/popupPoision",uiRootName);
 		GameObject popUpNode = GameObject.Find (popUpNodePath);
-		GameObject fellowUpgrade = Resources.Load("prefab/popup/mailPopup") as GameObject;
+		GameObject popupPrefab = Resources.Load("prefab/popup/mailPopup") as GameObject;
 
-		if(fellowUpgrade == null){
+		if(popupPrefab == null){
 			return null;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
 		Transform commentText = popupInstant.transform.FindChild("comment");
 		UILabel commentL = commentText.GetComponent<UILabel>();
 		commentL.text = comment;
@@ -371,17 +371,17 @@ public partial class gameMgr : MonoBehaviour{
 		GameObject popUpNode = GameObject.Find (popUpNodePath);
 		// Only one notice popup is kept: an existing one is destroyed first. Destroy takes effect
 		// at the end of the frame, so the old object still exists while the new one is built.
-		GameObject inG = GameObject.Find ("noticePopup");
-		if(inG != null){
-			Destroy (inG);
+		GameObject oldPopup = GameObject.Find ("noticePopup");
+		if(oldPopup != null){
+			Destroy (oldPopup);
 		}
-		GameObject fellowUpgrade = Resources.Load("prefab/popup/noticePopup") as GameObject;
+		GameObject popupPrefab = Resources.Load("prefab/popup/noticePopup") as GameObject;
 
-		if(fellowUpgrade == null){
+		if(popupPrefab == null){
 			return null;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
-		popupInstant.transform.name = fellowUpgrade.name;
+		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		popupInstant.transform.name = popupPrefab.name;
 		Transform commentText = popupInstant.transform.FindChild("comment");
 		UILabel commentL = commentText.GetComponent<UILabel>();
 		commentL.text = comment;
@@ -772,15 +772,15 @@ public partial class gameMgr : MonoBehaviour{
 			uiRootName = "UI Root_width";
 		}
 		string topUiPathName = string.Format("/root/{0}/uiCamera/main/ui/skillBtn",uiRootName);
-		string cashPath = string.Format("{0}/skillGargoyle",topUiPathName);
-		GameObject cashLabel = GameObject.Find (cashPath);
+		string gargoyleBtnPath = string.Format("{0}/skillGargoyle",topUiPathName);
+		GameObject gargoyleBtn = GameObject.Find (gargoyleBtnPath);
 		// If the skill button is absent from the current layout, the count is left untouched.
-		if(cashLabel == null){
+		if(gargoyleBtn == null){
 			return;
 		}
-		Transform cashT = cashLabel.transform.FindChild ("countLabel");
-		UILabel cashL = cashT.GetComponent<UILabel> ();			
-		cashL.text = soulPay.ToString();
-		cashT.gameObject.SetActive(true);
+		Transform countLabelTr = gargoyleBtn.transform.FindChild ("countLabel");
+		UILabel countLabel = countLabelTr.GetComponent<UILabel> ();			
+		countLabel.text = soulPay.ToString();
+		countLabelTr.gameObject.SetActive(true);
 	}
 }
