@@ -144,10 +144,10 @@ public partial class gameMgr : MonoBehaviour {
 	}
 
 	public void relicQuestGetData(int index, out string lvUpStr, out string rewardStr, out string timeStr) {
-		string setGold = string.Format("/DB/quest/questArray/{0}", index);
+		string questPath = string.Format("/DB/quest/questArray/{0}", index);
 
 		// json data Open
-		JSONNode jsQuest = CDTables.instance.GetData(setGold.Substring(4));
+		JSONNode jsQuest = CDTables.instance.GetData(questPath.Substring(4));
 		int questLv = 1;
 
 		string setGoldStr = jsQuest["setGold"].Value;
@@ -249,23 +249,23 @@ public partial class gameMgr : MonoBehaviour {
 		}
 
 		// The animation copy is destroyed after the clip length returned by setformerLifeAni.
-		GameObject v3 = (GameObject)Instantiate(playerCharNode, Vector3.zero, Quaternion.identity);
-		v3.transform.parent = GameObject.Find("/root/UI Root").transform;
+		GameObject pastLifeObj = (GameObject)Instantiate(playerCharNode, Vector3.zero, Quaternion.identity);
+		pastLifeObj.transform.parent = GameObject.Find("/root/UI Root").transform;
 
-		v3.transform.localScale = new Vector3(130,130,130);
-		v3.transform.localPosition = Vector3.zero;
+		pastLifeObj.transform.localScale = new Vector3(130,130,130);
+		pastLifeObj.transform.localPosition = Vector3.zero;
 
 		// local
-		characterCtrl cc = v3.GetComponent<characterCtrl>();
+		characterCtrl cc = pastLifeObj.GetComponent<characterCtrl>();
 		cc._playerStartAni = true;
 
-		playerCtrl pc = v3.GetComponent<playerCtrl>();
+		playerCtrl pc = pastLifeObj.GetComponent<playerCtrl>();
 		pc.playerCos(0);
 
-		animationMgr am = v3.GetComponent<animationMgr>();
+		animationMgr am = pastLifeObj.GetComponent<animationMgr>();
 		float second = am.setformerLifeAni();
 
-		Destroy(v3, second);
+		Destroy(pastLifeObj, second);
 	}
 	#endregion
 
@@ -314,8 +314,8 @@ public partial class gameMgr : MonoBehaviour {
 		// which gives ascending index from the top.
 		relicSortList.Sort(relicIndexAscending);
 
-		GameObject fellowDummy = GameObject.Find("relicUserListPopup/panel/relicScorll/relicDummy");
-		Vector3 dummyPos = fellowDummy.transform.localPosition;
+		GameObject relicDummy = GameObject.Find("relicUserListPopup/panel/relicScorll/relicDummy");
+		Vector3 dummyPos = relicDummy.transform.localPosition;
 		Vector3 movePosY = new Vector3(0, -120, 0);
 
 		if (relicSortState == 0) {
@@ -743,20 +743,20 @@ public partial class gameMgr : MonoBehaviour {
 	#region stoneDefencemanager
 	public void stoneManagerInit() {
 		string path = "/DB/tables/user/history/stoneDefence";
-		JSONNode jsUserFellowSlotInfo = CDTables.instance.GetData(path.Substring(4));
-		JSONArray jsUserFellowSlotList = jsUserFellowSlotInfo["stoneCompomentList"].AsArray;
+		JSONNode jsStoneDefence = CDTables.instance.GetData(path.Substring(4));
+		JSONArray jsStoneCompomentList = jsStoneDefence["stoneCompomentList"].AsArray;
 
 		GameObject stoneDefenceManagerPopup = GameObject.Find("stoneDefenceManagerPopup/panel/stoneComponet");
 		Transform slotInfoBtn = stoneDefenceManagerPopup.transform.FindChild("summonBtn/value");
 
-		string summonBtnStr = string.Format("{0}/{1}", jsUserFellowSlotInfo["currentStoneSlot"].AsInt, jsUserFellowSlotInfo["maxStoneSlot"].AsInt);
+		string summonBtnStr = string.Format("{0}/{1}", jsStoneDefence["currentStoneSlot"].AsInt, jsStoneDefence["maxStoneSlot"].AsInt);
 		gameObjectSetMgr.instance.setGameObjectLabel(slotInfoBtn, summonBtnStr);
 
 
 		int value = 0;
 		// A fixed 20 slots are read, so the stone list and popup must hold at least 20 entries.
 		for(int i = 0; i < 20; i++) {
-			value = jsUserFellowSlotList[i].AsInt;
+			value = jsStoneCompomentList[i].AsInt;
 			Transform stoneSlot = stoneDefenceManagerPopup.transform.FindChild(i.ToString());
 			stoneManagerComp(i, value, stoneSlot);
 		}
