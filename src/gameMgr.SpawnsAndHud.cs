@@ -8,13 +8,13 @@ public partial class gameMgr : MonoBehaviour
     public void createSaintBoss( string prefabName, string dungeonName, JSONNode saintState )
     {
         string    filePath                        = "/DB/tables/user/cartoonSaintDungeon/" + dungeonName;
-        JSONNode Tables                        = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode saintDungeonNode                        = CDTables.instance.GetData(filePath.Substring(4));
         
-        if ( Tables != null )
+        if ( saintDungeonNode != null )
         {
             // The HP is read from the user's saved dungeon record, and a defeated boss (zero HP)
             // is not spawned again.
-            numUnitAlphabet hpValue = new numUnitAlphabet( Tables["currentHp"].Value );
+            numUnitAlphabet hpValue = new numUnitAlphabet( saintDungeonNode["currentHp"].Value );
             if ( hpValue.IsZero() == true )
             {
                 return;
@@ -71,13 +71,13 @@ public partial class gameMgr : MonoBehaviour
         }
 
         string filePath = "/DB/tables/user/cartoonSaintDungeon";
-        JSONNode Tables = CDTables.instance.GetData(filePath.Substring(4));
-        if (Tables == null)
+        JSONNode saintDungeons = CDTables.instance.GetData(filePath.Substring(4));
+        if (saintDungeons == null)
         {
             return;
         }
 
-        JSONNode node = Tables[dungeonName];
+        JSONNode node = saintDungeons[dungeonName];
         if (node == null)
         {
             return;
@@ -205,7 +205,7 @@ public partial class gameMgr : MonoBehaviour
 
     IEnumerator CreateEnemyMonster( JSONArray enemyList, float enemyZenTime, int enemyZenTimeAmount, JSONNode enemyState = null )
     {
-        bool fiastZen = true;
+        bool firstWave = true;
 
         // An amount of 0 is treated as 1, so the first wave always spawns at least one enemy.
         if( enemyZenTimeAmount == 0 )
@@ -224,7 +224,7 @@ public partial class gameMgr : MonoBehaviour
             }
 
             // 게임 시작할때 한번에 여러마리가 나온다
-            if ( fiastZen == true )
+            if ( firstWave == true )
             {
                 for( int i=0; i<enemyZenTimeAmount; i++)
                 {
@@ -258,7 +258,7 @@ public partial class gameMgr : MonoBehaviour
 
                     monsterPool.Add(monster);
                 }
-                fiastZen = false;
+                firstWave = false;
 
                 yield return new WaitForSeconds(enemyZenTime / gameSpeed);
             }
@@ -645,9 +645,9 @@ public partial class gameMgr : MonoBehaviour
     public void userStoneLevelUpdate()
     {
         string    filePath                        = "/DB/tables/user/soulStone";
-        JSONNode Tables                        = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode soulStoneNode                        = CDTables.instance.GetData(filePath.Substring(4));
         
-        long stone = Tables.AsLong;
+        long stone = soulStoneNode.AsLong;
         
         filePath                        = "/DB/stoneExp/arrayStoneExp";
         JSONNode stoneExpNode                        = CDTables.instance.GetData(filePath.Substring(4));
@@ -762,8 +762,8 @@ public partial class gameMgr : MonoBehaviour
         {
             // 스탯을 추가해 줘야한다
             filePath = "/DB/tables/user/player/currentStatPoint";
-            JSONNode currStav = CDTables.instance.GetData(filePath.Substring(4));
-            int statCount = currStav.AsInt;
+            JSONNode statPointNode = CDTables.instance.GetData(filePath.Substring(4));
+            int statCount = statPointNode.AsInt;
 
             if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 && eventMgr.instance.eventStep1Day == 3)
             {
@@ -886,11 +886,11 @@ public partial class gameMgr : MonoBehaviour
     public void userCashUpdate()
     {
         string    filePath                        = "/DB/tables/user/cash";
-        JSONNode cashGold                      = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode cashNode                      = CDTables.instance.GetData(filePath.Substring(4));
 
         GameObject obj = GameObject.Find ("/root/UI Root/uiCamera/main/ui/userInfo/cash/cashLabel");
         UILabel label = obj.GetComponent<UILabel>();
-        label.text = cashGold.Value;
+        label.text = cashNode.Value;
     }
 
     public void userMapaeUpdate()
@@ -916,10 +916,10 @@ public partial class gameMgr : MonoBehaviour
     public void userGoldUpdate()
     {
         string    filePath                        = "/DB/tables/user/gold";
-        JSONNode cashGold                      = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode goldNode                      = CDTables.instance.GetData(filePath.Substring(4));
 
         GameObject obj = GameObject.Find ("/root/UI Root/uiCamera/main/ui/userInfo/gold/goldLabel");
-        numUnitAlphabet goldValue = new numUnitAlphabet(cashGold.Value);
+        numUnitAlphabet goldValue = new numUnitAlphabet(goldNode.Value);
         UILabel label = obj.GetComponent<UILabel>();
         label.text = goldValue.getAlphabetStr();
     }
@@ -927,11 +927,11 @@ public partial class gameMgr : MonoBehaviour
     public void userEventPayUpdate()
     {
         string    filePath                        = "/DB/tables/user/history/eventPay";
-        JSONNode cashGold                      = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode eventPayNode                      = CDTables.instance.GetData(filePath.Substring(4));
 
         GameObject obj = GameObject.Find ("/root/UI Root/uiCamera/main/ui/relicPanel/eventPay/eventPayLabel");
         UILabel label = obj.GetComponent<UILabel>();
-        label.text = cashGold.Value;
+        label.text = eventPayNode.Value;
     }
 
     public void userGoldUpdate( string gold )
