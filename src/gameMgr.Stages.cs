@@ -671,9 +671,9 @@ public partial class gameMgr : MonoBehaviour {
     public void createPotal(DMSimpleJSON.JSONArray array = null, int dungeonStage = 0) {
         // The skin is chosen per hundred stages and capped at 14. The skin is set on the prefab
         // itself, so it persists to later instantiations.
-        int temp = currentStage / 100;
-        if (temp >= 14) {
-            temp = 14;
+        int skinIndex = currentStage / 100;
+        if (skinIndex >= 14) {
+            skinIndex = 14;
         }
 
         DMSimpleJSON.JSONNode relicArray = null;
@@ -685,7 +685,7 @@ public partial class gameMgr : MonoBehaviour {
 
         GameObject obj = resourceLoadMgr.instance.gargoyle;
         Spine.Unity.SkeletonAnimation spineComp = obj.GetComponent<Spine.Unity.SkeletonAnimation>();
-        spineComp.initialSkinName = temp.ToString();
+        spineComp.initialSkinName = skinIndex.ToString();
         GameObject enemyObj = (GameObject)Instantiate(obj, potalPoints[1].position, Quaternion.identity);
         enemyObj.transform.parent = GameObject.Find("game Root").transform;
         enemyObj.transform.localScale = new Vector3(70f, 70f, 70f);
@@ -752,14 +752,14 @@ public partial class gameMgr : MonoBehaviour {
         string prefabName = saintDataArray["prefab"].Value;
 
 
-        GameObject tempObj = resourceLoadMgr.instance.getPrefab(prefabName);
-        if ( tempObj == null ) {
+        GameObject saintPrefab = resourceLoadMgr.instance.getPrefab(prefabName);
+        if ( saintPrefab == null ) {
             return;
         }
 
         position.y = playerPoints[1].position.y; // 캐릭터 출력..
 
-        GameObject obj = (GameObject)Instantiate(tempObj, Vector3.zero, Quaternion.identity);
+        GameObject obj = (GameObject)Instantiate(saintPrefab, Vector3.zero, Quaternion.identity);
 
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = getCharacterSize(prefabName);
@@ -772,8 +772,8 @@ public partial class gameMgr : MonoBehaviour {
         ctrl_.oderSort(0);
         ctrl_._aniMgr._skeletonAni.timeScale = gameSpeed;
         tableDataString = "/DB/baseStateFellowList/arrayFellow";
-        DMSimpleJSON.JSONNode dataJs_ = CDTables.instance.GetData(tableDataString.Substring(4));
-        DMSimpleJSON.JSONNode fellowData = dataJs_[prefabName];
+        DMSimpleJSON.JSONNode fellowTableJs = CDTables.instance.GetData(tableDataString.Substring(4));
+        DMSimpleJSON.JSONNode fellowData = fellowTableJs[prefabName];
 
         int hpStat = saintDataArray["statHp"].AsInt;    // 캐릭터의 총 stat 수치.
         numUnitAlphabet value = new numUnitAlphabet();
@@ -785,9 +785,9 @@ public partial class gameMgr : MonoBehaviour {
         // The HP multiplier is computed in basis points, then 1 is added. With hp 500, hpValue 10
         // and statHp 50, the result is (500+500)/10000+1 = 1.1 of the player's total HP.
         perValue = (hpDefault + (hpAdd * hpStat)) / 10000.0f + 1.0f; // 레벨당 증가퍼센티지 + 기본 퍼센티지
-        numUnitAlphabet num = new numUnitAlphabet(playerCharacterTotalHp.getNumToString()) * perValue;
-        ctrl_._hp = new numUnitAlphabet(num.getNumToString());
-        ctrl_._totalHp = new numUnitAlphabet(num.getNumToString());
+        numUnitAlphabet summonHp = new numUnitAlphabet(playerCharacterTotalHp.getNumToString()) * perValue;
+        ctrl_._hp = new numUnitAlphabet(summonHp.getNumToString());
+        ctrl_._totalHp = new numUnitAlphabet(summonHp.getNumToString());
 
         if ( firstSummon == false ) {
             // A resumed summon keeps its saved current HP, while its max HP is recomputed.
@@ -848,7 +848,7 @@ public partial class gameMgr : MonoBehaviour {
         string saintBufKey = string.Empty;
         characterCtrl.EATTRIBUTETYPE attribute = characterCtrl.EATTRIBUTETYPE.none;
 
-        float stunSaintBufAdd = 0.1f;
+        float matchingBossAdd = 0.1f;
 
         float attributeAdd = 0f;
 
@@ -913,12 +913,12 @@ public partial class gameMgr : MonoBehaviour {
             bossExtend boss = playerPool[i].GetComponent<bossExtend>();
             if ( boss )
                 continue;
-            bossCtrl boss1 = playerPool[i].GetComponent<bossCtrl>();
-            if ( boss1 ) {
+            bossCtrl bossController = playerPool[i].GetComponent<bossCtrl>();
+            if ( bossController ) {
                 ctrl = playerPool[i].GetComponent<characterCtrl>();
                 // Each matching-attribute boss in the pool adds 0.1 to the relic multiplier.
                 if ( attribute == ctrl._attribute ) {
-                    attributeAdd += stunSaintBufAdd;
+                    attributeAdd += matchingBossAdd;
                 }
             }
         }
