@@ -23,10 +23,10 @@ public partial class gameMgr : MonoBehaviour
 		addNewJsonKey();
 		gameEventCheck();
 
-		int gameType = PlayerPrefs.GetInt (globalGameData.damageOnOff);
-		if (gameType == 0) { isDamageEffectOn = true; } else { isDamageEffectOn = false; }
-		gameType = PlayerPrefs.GetInt (globalGameData.speechOnOff);
-		if (gameType == 0) { isSpeechOn = true; } else { isSpeechOn = false; }
+		int option = PlayerPrefs.GetInt (globalGameData.damageOnOff);
+		if (option == 0) { isDamageEffectOn = true; } else { isDamageEffectOn = false; }
+		option = PlayerPrefs.GetInt (globalGameData.speechOnOff);
+		if (option == 0) { isSpeechOn = true; } else { isSpeechOn = false; }
 		relicSortState = PlayerPrefs.GetInt (globalGameData.relicSort);
 				
 		checkFellowBestUpgrade();
@@ -82,42 +82,42 @@ public partial class gameMgr : MonoBehaviour
 
 		directPath = "/DB/tables/user/relic";
 		JSONNode directValue = CDTables.instance.GetData (directPath.Substring(4));
-		JSONClass tempClassObject = directValue as JSONClass;
+		JSONClass userRelic = directValue as JSONClass;
 
 		directPath = "/DB/relicInfo/relicArray";
 		JSONNode tempValue = CDTables.instance.GetData (directPath.Substring(4));
-		JSONArray tempArray = tempValue.AsArray;
+		JSONArray relicTable = tempValue.AsArray;
 
-		string tempKeyValue = string.Empty;
-		int tempGetObjectCount = 0;
+		string relicKey = string.Empty;
+		int relicKeyIndex = 0;
 
 		List<string> noObjectKeys = new List<string>();
 
-		if(tempClassObject != null)
+		if(userRelic != null)
 		{
-			for( int i = 0; i < tempClassObject.Count; i++)
+			for( int i = 0; i < userRelic.Count; i++)
 			{
-				tempKeyValue = tempClassObject.GetKey(i);
+				relicKey = userRelic.GetKey(i);
 				// Relic keys must be numeric indexes into relicArray, and int.Parse throws on any
 				// other key.
-				tempGetObjectCount = int.Parse (tempKeyValue);
+				relicKeyIndex = int.Parse (relicKey);
 
 				// Negative indexes are removed straight away.
-				if(tempGetObjectCount < 0)
+				if(relicKeyIndex < 0)
 				{					
-					tempClassObject.Remove(i);
+					userRelic.Remove(i);
 					i--;
 				}
-				else if(tempArray.Count <= tempGetObjectCount)
+				else if(relicTable.Count <= relicKeyIndex)
 				{
-					noObjectKeys.Add(tempKeyValue);
+					noObjectKeys.Add(relicKey);
 				}
 			}
 
 			// These removals run after the first loop has finished walking the keys by index.
 			for( int i = 0; i < noObjectKeys.Count;i++)
 			{
-				tempClassObject.Remove(noObjectKeys[i]);
+				userRelic.Remove(noObjectKeys[i]);
 			}
 		}
 
@@ -210,9 +210,9 @@ public partial class gameMgr : MonoBehaviour
 		GPGBtn_Ctrl.normalSprite = spriteName01;
 
 		// An unset option reads as 0 and falls through to the default size of 1.
-		gameType = PlayerPrefs.GetInt (globalGameData.cameraSizeOption);
+		option = PlayerPrefs.GetInt (globalGameData.cameraSizeOption);
 		float cameraSizeValue = 1f;
-		switch(gameType)
+		switch(option)
 		{
 			case 1 : cameraSizeValue = 0.8f; break;
 			case 2 : cameraSizeValue = 1f; break;
@@ -222,15 +222,15 @@ public partial class gameMgr : MonoBehaviour
 
 		autoSkillLabel.text = stringMgr.instance.getJsonToStringData ("autoSkill");
 		widthAutoSkillLabel.text = stringMgr.instance.getJsonToStringData ("autoSkill");
-		gameType = PlayerPrefs.GetInt (globalGameData.autoSkillOnOff);
-		if(gameType == 0)
+		option = PlayerPrefs.GetInt (globalGameData.autoSkillOnOff);
+		if(option == 0)
 		{ autoSkillStart(true); }
 		else
 		{ autoSkillStart(false); }
 
 		// Auto skill is shown only when relic 67 has a level above 0. This reads the relic object
 		// after the cleanup above; a save without one has no relic 67.
-		if (tempClassObject != null && tempClassObject ["67"] ["lv"].AsInt > 0)
+		if (userRelic != null && userRelic ["67"] ["lv"].AsInt > 0)
 		{
 			autoSkillView(true);
 		}
