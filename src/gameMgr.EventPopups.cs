@@ -1022,11 +1022,11 @@ public partial class gameMgr : MonoBehaviour
     {
         Transform btnWait = tr.FindChild("waitBtn");
         Transform btnGift = tr.FindChild("giftBtn");
-        Transform btnComend = tr.FindChild("completeBtn");
+        Transform btnComplete = tr.FindChild("completeBtn");
         
         Transform label1 = btnWait.FindChild("label");
         Transform label2 = btnGift.FindChild("label");
-        Transform label3 = btnComend.FindChild("label");
+        Transform label3 = btnComplete.FindChild("label");
 
         string strTemp = string.Empty;
         string strTemp2 = string.Empty;
@@ -1044,6 +1044,6 @@ public partial class gameMgr : MonoBehaviour
         
         btnWait.gameObject.SetActive(wait);
         btnGift.gameObject.SetActive(gift);
-        btnComend.gameObject.SetActive(complete);
+        btnComplete.gameObject.SetActive(complete);
     }
 }

@@ -124,12 +124,12 @@ public partial class gameMgr : MonoBehaviour {
 		// 언어용 키값
 		string path = "/DB/speechBubble";
 		System.String keys = path.Substring(4);
-		JSONNode jsulevel = CDTables.instance.GetData(keys);
+		JSONNode jsSpeechBubble = CDTables.instance.GetData(keys);
 		JSONArray list;
 		if(playerType) {
-			list = jsulevel["playerText"].AsArray;
+			list = jsSpeechBubble["playerText"].AsArray;
 		} else {
-			list = jsulevel["enemyText"].AsArray;
+			list = jsSpeechBubble["enemyText"].AsArray;
 		}
 		// The integer Random.Range excludes its upper bound, so index is always below list.Count.
 		int index = UnityEngine.Random.Range(0, list.Count);
@@ -544,35 +544,35 @@ public partial class gameMgr : MonoBehaviour {
 	public void loadEventPopup()
 	{
 		eventMgr.EEVENTSTEP step = eventMgr.instance.currentEventStep;
-		int num = 0;
+		int popupNumber = 0;
 		switch(step) {
 		case eventMgr.EEVENTSTEP.eventStep1:
-			num = 0;
+			popupNumber = 0;
 			break;
 		case eventMgr.EEVENTSTEP.eventStep2:
-			num = 1;
+			popupNumber = 1;
 			break;
 		case eventMgr.EEVENTSTEP.eventStep3:
-			num = 2;
+			popupNumber = 2;
 			break;
 		case eventMgr.EEVENTSTEP.eventStep4:
-			num = 3;
+			popupNumber = 3;
 			break;
 		// Any step not listed here, such as no running event, shows a help message and opens
 		// nothing.
 		default:
 			// step == noEvent, 
-			num = 5;
+			popupNumber = 5;
 			break;
 		}
 		//		
-		if(num == 5) {
+		if(popupNumber == 5) {
 			systemMessage(stringMgr.instance.getJsonToStringData("eventHelp2"), 3.0f);
 			return;
 		}
 		// The prefab is named eventPopup0 to eventPopup3. The instance gets the same name, because
 		// updateEventPopStep0 finds it through GameObject.Find("eventPopup0").
-		string path = string.Format("eventPopup{0}", num);
+		string path = string.Format("eventPopup{0}", popupNumber);
 		GameObject popUp = Resources.Load("prefab/popup/"+path) as GameObject;
 		if(popUp == null) {
 			return;

@@ -765,13 +765,13 @@ public partial class gameMgr : MonoBehaviour
 
         int enemyNumber = currentStageClass["enemyGroup"].AsInt;
         JSONArray _enemyList = enemyGroups[enemyNumber]["enemy"].AsArray;
-        Texture t;
+        Texture bgTexture;
         UITexture[] uiTexture = GameObject.Find("game Root/gameMap").GetComponentsInChildren<UITexture>();
         for (int i = 0; i < uiTexture.Length; i++)
         {
             // The same background texture is loaded on every pass and set on every map texture.
-            t = Resources.Load("bg/" + currentStageClass["stageName"].Value, typeof(Texture)) as Texture;
-            uiTexture[i].mainTexture = t;
+            bgTexture = Resources.Load("bg/" + currentStageClass["stageName"].Value, typeof(Texture)) as Texture;
+            uiTexture[i].mainTexture = bgTexture;
         }
 
 
@@ -846,8 +846,8 @@ public partial class gameMgr : MonoBehaviour
         Spine.Unity.SkeletonAnimation skeletonAnimation = null;
         float _delayTime = 0;
         brushObj.SetActive(true);
-        Transform t = brushObj.transform.FindChild("brushAni");
-        skeletonAnimation = t.GetComponent<Spine.Unity.SkeletonAnimation>();
+        Transform brushAniTr = brushObj.transform.FindChild("brushAni");
+        skeletonAnimation = brushAniTr.GetComponent<Spine.Unity.SkeletonAnimation>();
         Spine.TrackEntry track = skeletonAnimation.state.SetAnimation(0, "page swap", false);
         _delayTime = track.endTime;
 
