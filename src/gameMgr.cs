@@ -354,77 +354,77 @@ public partial class gameMgr : MonoBehaviour {
 			CDTables.rootJson ["tables"] ["user"] ["history"] ["relicOneInit"].AsInt = 1;
 			string filePath = "/DB/tables/user/relic";
 			JSONNode data = CDTables.instance.GetData (filePath.Substring (4));
-			int src = 0;
+			int compensation = 0;
 			int tLv = 1;
-			string naem = string.Empty;
+			string resetNames = string.Empty;
 			if (data ["0"] != null) {
 				tLv = data ["0"] ["lv"].AsInt;
 				if (tLv > 1) {
 					data ["0"] ["lv"].AsInt = 1;
 					// Compensation is 10 gems per level above 1 for relic 0 and 30 per level for
 					// relics 27 to 30, e.g. relic 27 at level 4 gives (4-1)*30 = 90.
-					src += (tLv - 1) * 10;
+					compensation += (tLv - 1) * 10;
 					isOver = true;
-					naem = "고대의 죽간";
+					resetNames = "고대의 죽간";
 				}
 			}
-			// naem builds a comma-separated list of the reset relic names for the notice text.
+			// resetNames builds a comma-separated list of the reset relic names for the notice text.
 			if (data ["27"] != null) {
 				tLv = data ["27"] ["lv"].AsInt;
 				if (tLv > 1) {
 					data ["27"] ["lv"].AsInt = 1;
-					src += (tLv - 1) * 30;
+					compensation += (tLv - 1) * 30;
 					isOver = true;
-					if (naem.Length > 0) {
-						naem += ", ";
+					if (resetNames.Length > 0) {
+						resetNames += ", ";
 					}
-					naem += "땅 의서";
+					resetNames += "땅 의서";
 				}
 			}
 			if (data ["28"] != null) {
 				tLv = data ["28"] ["lv"].AsInt;
 				if (tLv > 1) {
 					data ["28"] ["lv"].AsInt = 1;
-					src += (tLv - 1) * 30;
+					compensation += (tLv - 1) * 30;
 					isOver = true;
-					if (naem.Length > 0) {
-						naem += ", ";
+					if (resetNames.Length > 0) {
+						resetNames += ", ";
 					}
-					naem += "독 의서";
+					resetNames += "독 의서";
 				}
 			}
 			if (data ["29"] != null) {
 				tLv = data ["29"] ["lv"].AsInt;
 				if (tLv > 1) {
 					data ["29"] ["lv"].AsInt = 1;
-					src += (tLv - 1) * 30;
+					compensation += (tLv - 1) * 30;
 					isOver = true;
-					if (naem.Length > 0) {
-						naem += ", ";
+					if (resetNames.Length > 0) {
+						resetNames += ", ";
 					}
-					naem += "물 의서";
+					resetNames += "물 의서";
 				}
 			}
 			if (data ["30"] != null) {
 				tLv = data ["30"] ["lv"].AsInt;
 				if (tLv > 1) {
 					data ["30"] ["lv"].AsInt = 1;
-					src += (tLv - 1) * 30;
+					compensation += (tLv - 1) * 30;
 					isOver = true;
-					if (naem.Length > 0) {
-						naem += ", ";
+					if (resetNames.Length > 0) {
+						resetNames += ", ";
 					}
-					naem += "불 의서";
+					resetNames += "불 의서";
 				}
 			}
 
 			// The payment and popup run only when a relic was reset.
-			naem += "\n\n";
+			resetNames += "\n\n";
 			string tMent = string.Format (
-				               stringMgr.instance.getJsonToStringData ("relicRewardComment"), naem, src);
+				               stringMgr.instance.getJsonToStringData ("relicRewardComment"), resetNames, compensation);
 			// 보상 지급
 			if (isOver) {
-				payRise (globalGameData.payType.cash, src, "" , false , 3);
+				payRise (globalGameData.payType.cash, compensation, "" , false , 3);
 
 				loadNoticePopupPrefab(tMent, null);
 			}
@@ -745,8 +745,8 @@ public partial class gameMgr : MonoBehaviour {
 		if (globalGameData.gameEventType == globalGameData.eventType.none) {
 			GameObject relicPanelEventIcon = GameObject.Find ("/root/UI Root/uiCamera/main/ui/relicPanel/eventPay/icon");
 			if (relicPanelEventIcon) {
-				UISprite a = relicPanelEventIcon.GetComponent<UISprite> ();
-				a.color = Color.gray;
+				UISprite iconSprite = relicPanelEventIcon.GetComponent<UISprite> ();
+				iconSprite.color = Color.gray;
 			}
 		}
 
