@@ -12,9 +12,7 @@ public partial class gameMgr : MonoBehaviour {
     public void completeCheck() {
 		// 
 		int level = 0;
-		string path = string.Empty;
-
-		path = "/DB/tables/user/player/lv";
+		string path = "/DB/tables/user/player/lv";
 		// Substring(4) drops the leading "/DB/", so the table key is "tables/user/player/lv". The
 		// other paths below use the same pattern.
 		System.String tKeys = path.Substring(4);
@@ -126,12 +124,12 @@ public partial class gameMgr : MonoBehaviour {
 		// 언어용 키값
 		string path = "/DB/speechBubble";
 		System.String keys = path.Substring(4);
-		JSONNode jsulevel = CDTables.instance.GetData(keys);
+		JSONNode jsSpeechBubble = CDTables.instance.GetData(keys);
 		JSONArray list;
 		if(playerType) {
-			list = jsulevel["playerText"].AsArray;
+			list = jsSpeechBubble["playerText"].AsArray;
 		} else {
-			list = jsulevel["enemyText"].AsArray;
+			list = jsSpeechBubble["enemyText"].AsArray;
 		}
 		// The integer Random.Range excludes its upper bound, so index is always below list.Count.
 		int index = UnityEngine.Random.Range(0, list.Count);
@@ -175,9 +173,9 @@ public partial class gameMgr : MonoBehaviour {
 		if(getUpTextItem) {
 			// 2배의 보상 조건 체크 & 처리
 			int intValue = 0;
-			// Doubling needs all four checks: pay type 4, event step 2, eventStep1Day equal to 2,
+			// Doubling needs all four checks: the soul stone pay type, event step 2, eventStep1Day at 2,
 			// and a value that parses as an int. A non-numeric value is shown unchanged.
-			if(payType == 4 && eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 &&
+			if(payType == (int)globalGameData.payType.soulStone && eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 &&
 				eventMgr.instance.eventStep1Day == 2 && int.TryParse(value, out intValue)) {
 				intValue *= 2;
 				value = intValue.ToString();
@@ -236,7 +234,7 @@ public partial class gameMgr : MonoBehaviour {
 						// 
 						numUnitAlphabet clearGold = new numUnitAlphabet(questDataArray[i]["rewardGold"].Value);
 						payRise(globalGameData.payType.gold, 0, clearGold.getNumToString(), false, 3);
-						getUpAni(0, clearGold.getAlphabetStr(), questGetupPoision.transform.position);
+						getUpAni((int)globalGameData.payType.gold, clearGold.getAlphabetStr(), questGetupPoision.transform.position);
 						// 완료 시각을 잔여 시각으로 변경한다.
 						remainTime = completeTime;
 					}					
@@ -546,35 +544,35 @@ public partial class gameMgr : MonoBehaviour {
 	public void loadEventPopup()
 	{
 		eventMgr.EEVENTSTEP step = eventMgr.instance.currentEventStep;
-		int num = 0;
+		int popupNumber = 0;
 		switch(step) {
 		case eventMgr.EEVENTSTEP.eventStep1:
-			num = 0;
+			popupNumber = 0;
 			break;
 		case eventMgr.EEVENTSTEP.eventStep2:
-			num = 1;
+			popupNumber = 1;
 			break;
 		case eventMgr.EEVENTSTEP.eventStep3:
-			num = 2;
+			popupNumber = 2;
 			break;
 		case eventMgr.EEVENTSTEP.eventStep4:
-			num = 3;
+			popupNumber = 3;
 			break;
 		// Any step not listed here, such as no running event, shows a help message and opens
 		// nothing.
 		default:
 			// step == noEvent, 
-			num = 5;
+			popupNumber = 5;
 			break;
 		}
 		//		
-		if(num == 5) {
+		if(popupNumber == 5) {
 			systemMessage(stringMgr.instance.getJsonToStringData("eventHelp2"), 3.0f);
 			return;
 		}
 		// The prefab is named eventPopup0 to eventPopup3. The instance gets the same name, because
 		// updateEventPopStep0 finds it through GameObject.Find("eventPopup0").
-		string path = string.Format("eventPopup{0}", num);
+		string path = string.Format("eventPopup{0}", popupNumber);
 		GameObject popUp = Resources.Load("prefab/popup/"+path) as GameObject;
 		if(popUp == null) {
 			return;

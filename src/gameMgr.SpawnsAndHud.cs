@@ -8,13 +8,13 @@ public partial class gameMgr : MonoBehaviour
     public void createSaintBoss( string prefabName, string dungeonName, JSONNode saintState )
     {
         string    filePath                        = "/DB/tables/user/cartoonSaintDungeon/" + dungeonName;
-        JSONNode Tables                        = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode saintDungeonNode                        = CDTables.instance.GetData(filePath.Substring(4));
         
-        if ( Tables != null )
+        if ( saintDungeonNode != null )
         {
             // The HP is read from the user's saved dungeon record, and a defeated boss (zero HP)
             // is not spawned again.
-            numUnitAlphabet hpValue = new numUnitAlphabet( Tables["currentHp"].Value );
+            numUnitAlphabet hpValue = new numUnitAlphabet( saintDungeonNode["currentHp"].Value );
             if ( hpValue.IsZero() == true )
             {
                 return;
@@ -22,8 +22,7 @@ public partial class gameMgr : MonoBehaviour
 
             // Saint bosses always use enemy slot 5, so enemyPoints must have at least 6 entries.
             int pos = 5;
-            string zenName = prefabName;
-            GameObject prefab = resourceLoadMgr.instance.getPrefab( zenName );
+            GameObject prefab = resourceLoadMgr.instance.getPrefab( prefabName );
             if ( prefab == null )
             {
                 return;
@@ -65,21 +64,20 @@ public partial class gameMgr : MonoBehaviour
         // Random.Range with ints excludes the upper bound, and slot 0 is never picked. The same
         // applies to every spawn below.
         int pos = UnityEngine.Random.Range(1, enemyPoints.Length);
-        string zenName = saintName;
-        GameObject prefab = resourceLoadMgr.instance.getPrefab(zenName);
+        GameObject prefab = resourceLoadMgr.instance.getPrefab(saintName);
         if (prefab == null)
         {
             return;
         }
 
         string filePath = "/DB/tables/user/cartoonSaintDungeon";
-        JSONNode Tables = CDTables.instance.GetData(filePath.Substring(4));
-        if (Tables == null)
+        JSONNode saintDungeons = CDTables.instance.GetData(filePath.Substring(4));
+        if (saintDungeons == null)
         {
             return;
         }
 
-        JSONNode node = Tables[dungeonName];
+        JSONNode node = saintDungeons[dungeonName];
         if (node == null)
         {
             return;
@@ -207,7 +205,7 @@ public partial class gameMgr : MonoBehaviour
 
     IEnumerator CreateEnemyMonster( JSONArray enemyList, float enemyZenTime, int enemyZenTimeAmount, JSONNode enemyState = null )
     {
-        bool fiastZen = true;
+        bool firstWave = true;
 
         // An amount of 0 is treated as 1, so the first wave always spawns at least one enemy.
         if( enemyZenTimeAmount == 0 )
@@ -226,7 +224,7 @@ public partial class gameMgr : MonoBehaviour
             }
 
             // 게임 시작할때 한번에 여러마리가 나온다
-            if ( fiastZen == true )
+            if ( firstWave == true )
             {
                 for( int i=0; i<enemyZenTimeAmount; i++)
                 {
@@ -260,7 +258,7 @@ public partial class gameMgr : MonoBehaviour
 
                     monsterPool.Add(monster);
                 }
-                fiastZen = false;
+                firstWave = false;
 
                 yield return new WaitForSeconds(enemyZenTime / gameSpeed);
             }
@@ -391,8 +389,8 @@ public partial class gameMgr : MonoBehaviour
             if( isGamePause == true )
                 continue;
 
-            // Once fellowZenCount reaches fellowMaxCombat, no more respawns happen. The shown code
-            // never decrements it.
+            // Once fellowZenCount reaches fellowMaxCombat, no more respawns happen until
+            // fellowDieCount lowers it.
             if (fellowZenCount >= globalGameData.fellowMaxCombat)
             {
                 continue;
@@ -647,9 +645,9 @@ public partial class gameMgr : MonoBehaviour
     public void userStoneLevelUpdate()
     {
         string    filePath                        = "/DB/tables/user/soulStone";
-        JSONNode Tables                        = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode soulStoneNode                        = CDTables.instance.GetData(filePath.Substring(4));
         
-        long stone = Tables.AsLong;
+        long stone = soulStoneNode.AsLong;
         
         filePath                        = "/DB/stoneExp/arrayStoneExp";
         JSONNode stoneExpNode                        = CDTables.instance.GetData(filePath.Substring(4));
@@ -764,8 +762,8 @@ public partial class gameMgr : MonoBehaviour
         {
             // 스탯을 추가해 줘야한다
             filePath = "/DB/tables/user/player/currentStatPoint";
-            JSONNode currStav = CDTables.instance.GetData(filePath.Substring(4));
-            int statCount = currStav.AsInt;
+            JSONNode statPointNode = CDTables.instance.GetData(filePath.Substring(4));
+            int statCount = statPointNode.AsInt;
 
             if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2 && eventMgr.instance.eventStep1Day == 3)
             {
@@ -888,11 +886,11 @@ public partial class gameMgr : MonoBehaviour
     public void userCashUpdate()
     {
         string    filePath                        = "/DB/tables/user/cash";
-        JSONNode cashGold                      = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode cashNode                      = CDTables.instance.GetData(filePath.Substring(4));
 
         GameObject obj = GameObject.Find ("/root/UI Root/uiCamera/main/ui/userInfo/cash/cashLabel");
         UILabel label = obj.GetComponent<UILabel>();
-        label.text = cashGold.Value;
+        label.text = cashNode.Value;
     }
 
     public void userMapaeUpdate()
@@ -918,10 +916,10 @@ public partial class gameMgr : MonoBehaviour
     public void userGoldUpdate()
     {
         string    filePath                        = "/DB/tables/user/gold";
-        JSONNode cashGold                      = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode goldNode                      = CDTables.instance.GetData(filePath.Substring(4));
 
         GameObject obj = GameObject.Find ("/root/UI Root/uiCamera/main/ui/userInfo/gold/goldLabel");
-        numUnitAlphabet goldValue = new numUnitAlphabet(cashGold.Value);
+        numUnitAlphabet goldValue = new numUnitAlphabet(goldNode.Value);
         UILabel label = obj.GetComponent<UILabel>();
         label.text = goldValue.getAlphabetStr();
     }
@@ -929,11 +927,11 @@ public partial class gameMgr : MonoBehaviour
     public void userEventPayUpdate()
     {
         string    filePath                        = "/DB/tables/user/history/eventPay";
-        JSONNode cashGold                      = CDTables.instance.GetData(filePath.Substring(4));
+        JSONNode eventPayNode                      = CDTables.instance.GetData(filePath.Substring(4));
 
         GameObject obj = GameObject.Find ("/root/UI Root/uiCamera/main/ui/relicPanel/eventPay/eventPayLabel");
         UILabel label = obj.GetComponent<UILabel>();
-        label.text = cashGold.Value;
+        label.text = eventPayNode.Value;
     }
 
     public void userGoldUpdate( string gold )
@@ -949,9 +947,7 @@ public partial class gameMgr : MonoBehaviour
         string rootName = "UI Root";
         string path = string.Format("/root/{0}/uiCamera/main/topUi/rewardGold", rootName );
         GameObject obj = GameObject.Find( path );
-        Transform trans;
-
-        trans = obj.transform.FindChild("label");
+        Transform trans = obj.transform.FindChild("label");
         UILabel label = trans.GetComponent<UILabel>();
         if (value > 0)
         {
