@@ -249,7 +249,7 @@ public partial class gameMgr : MonoBehaviour {
 		}
 
 		// The animation copy is destroyed after the clip length returned by setformerLifeAni.
-		GameObject pastLifeObj = (GameObject)Instantiate(playerCharNode, Vector3.zero, Quaternion.identity);
+		GameObject pastLifeObj = Instantiate(playerCharNode, Vector3.zero, Quaternion.identity);
 		pastLifeObj.transform.parent = GameObject.Find("/root/UI Root").transform;
 
 		pastLifeObj.transform.localScale = new Vector3(130,130,130);

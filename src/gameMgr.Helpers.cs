@@ -578,7 +578,7 @@ public partial class gameMgr : MonoBehaviour {
 			return;
 		}
 		Vector3 position = GameObject.Find("/root/UI Root/doorPoision").transform.position;
-		GameObject inst = Instantiate(popUp, position, Quaternion.identity) as GameObject;
+		GameObject inst = Instantiate(popUp, position, Quaternion.identity);
 		inst.transform.parent = GameObject.Find("/root").transform;
 		inst.transform.name = path;
 		// 팝업 연결은 뉴터치도 끄고 

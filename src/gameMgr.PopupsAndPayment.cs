@@ -14,7 +14,7 @@ public partial class gameMgr : MonoBehaviour{
 			return null;
 		}
 		Vector3 popupPosition = GameObject.Find ("/root/UI Root/doorPoision").transform.position;
-		GameObject fellowInstant = (GameObject)Instantiate (fellowUpgrade,popupPosition,Quaternion.identity);
+		GameObject fellowInstant = Instantiate (fellowUpgrade,popupPosition,Quaternion.identity);
 		fellowInstant.transform.parent = GameObject.Find ("/root").transform;
 		fellowInstant.transform.name = "fellowUpgrade";
 
@@ -22,7 +22,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(fellowUpgrade == null){
 			return null;
 		}
-		fellowInstant = (GameObject)Instantiate (fellowUpgrade,popupPosition,Quaternion.identity);
+		fellowInstant = Instantiate (fellowUpgrade,popupPosition,Quaternion.identity);
 		fellowInstant.transform.FindChild ("hp").gameObject.SetActive (false);
 		characterCtrl mainChar = fellowInstant.GetComponent<characterCtrl> ();
 		mainChar._moveSpeed = 0;
@@ -109,7 +109,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(popupPrefab == null){
 			return null;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
 		popupInstant.transform.name = popupPrefab.name;
 
 		return popupInstant;
@@ -121,7 +121,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(player == null){
 			return null;
 		}
-		GameObject playerModelInstant = (GameObject)Instantiate (player, pos,Quaternion.identity);
+		GameObject playerModelInstant = Instantiate (player, pos,Quaternion.identity);
 		playerModelInstant.transform.name = player.name;
 		playerModelInstant.transform.parent = GameObject.Find ("/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel/bg").transform;
 		playerModelInstant.transform.localScale = new Vector3 (100, 100, 100);
@@ -141,7 +141,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(fellow == null){
 			return null;
 		}
-		GameObject fellowModelInstant = (GameObject)Instantiate (fellow, pos,Quaternion.identity);
+		GameObject fellowModelInstant = Instantiate (fellow, pos,Quaternion.identity);
 		fellowModelInstant.transform.parent = GameObject.Find ("fellowInfoPopup/fellowBg/fellowModel").transform;
 		fellowModelInstant.transform.name = name;
 		characterCtrl mainChar = fellowModelInstant.GetComponent<characterCtrl> ();
@@ -186,7 +186,7 @@ public partial class gameMgr : MonoBehaviour{
 			}
 		}
 
-		GameObject fellowModelInstant = (GameObject)Instantiate (fellow, position.transform.position,Quaternion.identity);
+		GameObject fellowModelInstant = Instantiate (fellow, position.transform.position,Quaternion.identity);
 		fellowModelInstant.transform.parent = position.transform;
 		fellowModelInstant.transform.name = name;
 		fellowModelInstant.transform.localScale = getCharacterSize_SaintInfo(name);
@@ -211,7 +211,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(fellowUpgrade == null){
 			return null;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = Instantiate (fellowUpgrade,popUpNode.transform.position,Quaternion.identity);
 		popupInstant.transform.name = fellowUpgrade.name;
 
 		noticePopup popupScript = popupInstant.GetComponent<noticePopup> ();
@@ -244,7 +244,7 @@ public partial class gameMgr : MonoBehaviour{
 		// The package number is written to shared data before Instantiate, so the popup can read
 		// it as early as Awake.
 		CDTables.rootJson ["iapPackage"].AsInt = type;
-		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
 		popupInstant.transform.name = popupPrefab.name;
 	}
 
@@ -255,7 +255,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(popupPrefab == null){
 			return;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popupPosition,Quaternion.identity);
+		GameObject popupInstant = Instantiate (popupPrefab,popupPosition,Quaternion.identity);
 		popupInstant.transform.name = popupPrefab.name;
 		popupInstant.transform.position = popupPosition;
 	}
@@ -267,7 +267,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(popupPrefab == null){
 			return;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
 		popupInstant.transform.name = popupPrefab.name;
 	}
 
@@ -278,7 +278,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(popupPrefab == null){
 			return;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
 		popupInstant.transform.name = popupPrefab.name;
 	}
 
@@ -289,7 +289,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(popupPrefab == null){
 			return;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
 		popupInstant.transform.name = popupPrefab.name;
 
 		// This flag is set after Instantiate. The new popup's Awake has already run, but its Start
@@ -312,7 +312,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(popupPrefab == null){
 			return null;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
 		Transform commentText = popupInstant.transform.FindChild("comment");
 		UILabel commentL = commentText.GetComponent<UILabel>();
 		commentL.text = comment;
@@ -380,7 +380,7 @@ public partial class gameMgr : MonoBehaviour{
 		if(popupPrefab == null){
 			return null;
 		}
-		GameObject popupInstant = (GameObject)Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
+		GameObject popupInstant = Instantiate (popupPrefab,popUpNode.transform.position,Quaternion.identity);
 		popupInstant.transform.name = popupPrefab.name;
 		Transform commentText = popupInstant.transform.FindChild("comment");
 		UILabel commentL = commentText.GetComponent<UILabel>();

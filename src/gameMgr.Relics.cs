@@ -755,7 +755,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
+        GameObject obj = Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
 
         // The clone is renamed to the prefab name so later lookups by name find it without the
         // "(Clone)" suffix.
@@ -778,7 +778,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
+        GameObject obj = Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
 
         obj.transform.name = prefab.name;
     }
@@ -822,7 +822,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
+        GameObject obj = Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
 
         obj.transform.name = prefab.name;
     }
@@ -843,7 +843,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
+        GameObject obj = Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
 
         obj.transform.name = prefab.name;
     }
@@ -864,7 +864,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
+        GameObject obj = Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
 
         obj.transform.name = prefab.name;
     }
@@ -885,7 +885,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
+        GameObject obj = Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
 
         obj.transform.name = prefab.name;
     }
@@ -906,7 +906,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
+        GameObject obj = Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
 
         obj.transform.name = prefab.name;
     }
@@ -927,7 +927,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject obj = (GameObject)Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
+        GameObject obj = Instantiate(prefab, popupPos.transform.position, Quaternion.identity);
 
         obj.transform.name = prefab.name;
     }

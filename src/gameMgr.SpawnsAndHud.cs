@@ -28,7 +28,7 @@ public partial class gameMgr : MonoBehaviour
                 return;
             }
 
-            GameObject monster = (GameObject)Instantiate (prefab, enemyPoints [pos].position, Quaternion.identity);
+            GameObject monster = Instantiate (prefab, enemyPoints [pos].position, Quaternion.identity);
             monster.transform.parent = GameObject.Find("game Root").transform;
             monster.transform.localScale = getCharacterSize_Saint( prefab.name );
             monster.name = prefab.name;
@@ -83,7 +83,7 @@ public partial class gameMgr : MonoBehaviour
             return;
         }
 
-        GameObject monster = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+        GameObject monster = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
         monster.transform.parent = GameObject.Find("game Root").transform;
         monster.transform.localScale = getCharacterSize(prefab.name);
         monster.name = prefab.name;
@@ -175,7 +175,7 @@ public partial class gameMgr : MonoBehaviour
                 continue;
             }
 
-            GameObject monster = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+            GameObject monster = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
             monster.transform.parent = GameObject.Find("game Root").transform;
             monster.transform.localScale = getCharacterSize(prefab.name);
             monster.name = prefab.name;
@@ -242,7 +242,7 @@ public partial class gameMgr : MonoBehaviour
                         continue;
                     }
 
-                    GameObject monster = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+                    GameObject monster = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
                     monster.transform.parent = GameObject.Find("game Root").transform;
                     monster.transform.localScale = getCharacterSize(prefab.name);
                     monster.name = prefab.name;
@@ -276,7 +276,7 @@ public partial class gameMgr : MonoBehaviour
                     continue;
                 }
 
-                GameObject monster = (GameObject)Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
+                GameObject monster = Instantiate(prefab, enemyPoints[pos].position, Quaternion.identity);
                 monster.transform.parent = GameObject.Find("game Root").transform;
                 monster.transform.localScale = getCharacterSize(prefab.name);
                 monster.name = prefab.name;
@@ -314,7 +314,7 @@ public partial class gameMgr : MonoBehaviour
                     break;
                 }
                                 
-                GameObject fellowObj = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+                GameObject fellowObj = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
                 fellowObj.transform.parent = GameObject.Find("game Root").transform;
                 fellowObj.transform.localScale = getCharacterSize(zenName);
                 fellowObj.name = zenName;
@@ -351,7 +351,7 @@ public partial class gameMgr : MonoBehaviour
                 break;
             }
 
-            GameObject fellowObj = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+            GameObject fellowObj = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
             fellowObj.transform.parent = GameObject.Find("game Root").transform;
             fellowObj.transform.localScale = getCharacterSize(zenName);
             fellowObj.name = zenName;
@@ -428,7 +428,7 @@ public partial class gameMgr : MonoBehaviour
                             break;
                         }
 
-                        GameObject fellowObj = (GameObject)Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
+                        GameObject fellowObj = Instantiate(prefab, playerPoints[pos].position, Quaternion.identity);
                         fellowObj.transform.parent = GameObject.Find("game Root").transform;
                         fellowObj.transform.localScale = getCharacterSize( zenName );
                         fellowObj.name = zenName;

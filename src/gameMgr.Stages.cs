@@ -609,7 +609,7 @@ public partial class gameMgr : MonoBehaviour {
         int createPoint = UnityEngine.Random.Range(1, playerPoints.Length);
         if (currentMission == 0 && currentStage == 0)
             createPoint = 5;
-        GameObject obj = (GameObject)Instantiate(resourceLoadMgr.instance.player, playerPoints[createPoint].position, Quaternion.identity);
+        GameObject obj = Instantiate(resourceLoadMgr.instance.player, playerPoints[createPoint].position, Quaternion.identity);
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = getCharacterSize(resourceLoadMgr.instance.player.name); ;
         obj.name = resourceLoadMgr.instance.player.name;
@@ -686,7 +686,7 @@ public partial class gameMgr : MonoBehaviour {
         GameObject obj = resourceLoadMgr.instance.gargoyle;
         Spine.Unity.SkeletonAnimation spineComp = obj.GetComponent<Spine.Unity.SkeletonAnimation>();
         spineComp.initialSkinName = skinIndex.ToString();
-        GameObject enemyObj = (GameObject)Instantiate(obj, potalPoints[1].position, Quaternion.identity);
+        GameObject enemyObj = Instantiate(obj, potalPoints[1].position, Quaternion.identity);
         enemyObj.transform.parent = GameObject.Find("game Root").transform;
         enemyObj.transform.localScale = new Vector3(70f, 70f, 70f);
         enemyObj.name = obj.name;
@@ -704,7 +704,7 @@ public partial class gameMgr : MonoBehaviour {
         playerPool.Add(enemyObj);
 
         // Go monsterPotal
-        GameObject enemyPotalobj = (GameObject)Instantiate(obj, potalPoints[2].position, Quaternion.identity);
+        GameObject enemyPotalobj = Instantiate(obj, potalPoints[2].position, Quaternion.identity);
         enemyPotalobj.transform.parent = GameObject.Find("game Root").transform;
         enemyPotalobj.transform.localScale = new Vector3(70f, 70f, 70f);
         enemyPotalobj.name = obj.name;
@@ -759,7 +759,7 @@ public partial class gameMgr : MonoBehaviour {
 
         position.y = playerPoints[1].position.y; // 캐릭터 출력..
 
-        GameObject obj = (GameObject)Instantiate(saintPrefab, Vector3.zero, Quaternion.identity);
+        GameObject obj = Instantiate(saintPrefab, Vector3.zero, Quaternion.identity);
 
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = getCharacterSize(prefabName);

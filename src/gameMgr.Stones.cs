@@ -339,7 +339,7 @@ public partial class gameMgr : MonoBehaviour {
 
 
         if (!summon) {
-            GameObject hitEff = (GameObject)Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
+            GameObject hitEff = Instantiate(resourceLoadMgr.instance.uiEffect, position, Quaternion.identity);
             hitEff.transform.parent = GameObject.Find("game Root").transform;
             hitEff.transform.localScale = new Vector3(80, 80, 80);
             hitEff.transform.position = position + new Vector3(0.05f, -0.03f, 0);
@@ -752,7 +752,7 @@ public partial class gameMgr : MonoBehaviour {
             GameObject popupPrefab = Resources.Load(relicPath) as GameObject;
             if (popupPrefab == null) return null;
 
-            popup = (GameObject)Instantiate(popupPrefab, position.transform.position, Quaternion.identity);
+            popup = Instantiate(popupPrefab, position.transform.position, Quaternion.identity);
             popup.transform.name = popupPrefab.name;
         } else {
             string jsonPath = "/DB/selectRelicInfo";
@@ -937,7 +937,7 @@ public partial class gameMgr : MonoBehaviour {
         // added, so with 3 owned the new row goes 360 below the dummy.
         Vector3 plus = new Vector3(0, -(jsonClassList.Count * 120), 0);
 
-        go = (GameObject)Instantiate(goDummy, goDummy.transform.localPosition, Quaternion.Euler(Vector3.zero));
+        go = Instantiate(goDummy, goDummy.transform.localPosition, Quaternion.Euler(Vector3.zero));
 
         string key = index.ToString();
 

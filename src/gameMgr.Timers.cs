@@ -96,7 +96,7 @@ public partial class gameMgr : MonoBehaviour
             bgCloseObj.gameObject.SetActive(false);
 
             Vector3 startPos = packageTransform.position;
-            GameObject temp = (GameObject)GameObject.Instantiate(packageEffectObj, startPos, Quaternion.identity);
+            GameObject temp = GameObject.Instantiate(packageEffectObj, startPos, Quaternion.identity);
             temp.transform.name = packageEffectObj.name;
             temp.transform.parent = GameObject.Find("UI Root").transform;
             // The scale is set after reparenting under UI Root, so it is applied in the UI Root's
@@ -139,7 +139,7 @@ public partial class gameMgr : MonoBehaviour
         GameObject content = GameObject.Find("/root/UI Root/uiCamera/main/ui/dungeonPanel/cosPanel/cosScroll");
         Transform costumTransBg = content.transform.FindChild(name + "/bg");
         Vector3 startPos = costumTransBg.position;
-        GameObject temp = (GameObject)GameObject.Instantiate(costumEffectObj, startPos, Quaternion.identity);
+        GameObject temp = GameObject.Instantiate(costumEffectObj, startPos, Quaternion.identity);
         temp.transform.name = costumEffectObj.name;
         temp.transform.parent = GameObject.Find("UI Root").transform;
         temp.transform.localScale = new Vector3(116, 116, 116);
@@ -653,7 +653,7 @@ public partial class gameMgr : MonoBehaviour
             GameObject fellowIcon = GameObject.Find("/root/UI Root/uiCamera/main/ui/fellowPanel/fellowList/fellowScroll/fellowDummy");
             Vector3 baseIconPos = fellowIcon.transform.localPosition;
 
-            GameObject temp = GameObject.Instantiate(fellowIcon, fellowIcon.transform.position, Quaternion.identity) as GameObject;
+            GameObject temp = GameObject.Instantiate(fellowIcon, fellowIcon.transform.position, Quaternion.identity);
             // The new icon sits 120 units below the template for each slot before it; for example
             // openMaxSlot 3 places it 240 below and names it "2".
             Vector3 newIcon = baseIconPos + new Vector3(0, -120, 0) * (openMaxSlot - 1);
