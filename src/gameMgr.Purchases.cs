@@ -507,7 +507,7 @@ public partial class gameMgr : MonoBehaviour
 		
 		payRise( globalGameData.payType.cash, cash, string.Empty, true );
 
-		string popupName = string.Format("fixedChargePopup");
+		string popupName = "fixedChargePopup";
 
 		GameObject successModal = GameObject.Find( popupName );
 		
@@ -880,7 +880,7 @@ public partial class gameMgr : MonoBehaviour
 		
 		payRise( globalGameData.payType.cash, cash, string.Empty, true );
 		
-		string popupName = string.Format("fixedChargePopup");
+		string popupName = "fixedChargePopup";
 		
 		GameObject successModal = GameObject.Find( popupName );
 		

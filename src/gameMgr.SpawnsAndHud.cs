@@ -859,7 +859,7 @@ public partial class gameMgr : MonoBehaviour
         {
             if( disLv1 == 0 )
             {
-                lvLabel.text = string.Format("Lv.");
+                lvLabel.text = "Lv.";
                 lvLabel1.text = string.Format("{0}", disLv2);
             }
             else

@@ -661,12 +661,12 @@ public partial class gameMgr : MonoBehaviour {
         GameObject go = null;
         int skillLevel = 0;
 
-        jsonPath = string.Format("/root/UI Root/uiCamera/main/ui/skillBtn");
+        jsonPath = "/root/UI Root/uiCamera/main/ui/skillBtn";
         str = string.Format("{0}/{1}", jsonPath, stateName);
         go = GameObject.Find(str);
         Transform lockTr = go.transform.FindChild("lock");
 
-        jsonPath = string.Format("/root/UI Root_width/uiCamera/main/ui/skillBtn");
+        jsonPath = "/root/UI Root_width/uiCamera/main/ui/skillBtn";
         str = string.Format("{0}/{1}", jsonPath, stateName);
         go = GameObject.Find(str);
         Transform lockTr_width = go.transform.FindChild("lock");
@@ -674,7 +674,7 @@ public partial class gameMgr : MonoBehaviour {
         string saint = string.Empty;
 
         if (stateName.Contains("Summon")) {
-            jsonPath = string.Format("/DB/tables/user/player/saintEquip");
+            jsonPath = "/DB/tables/user/player/saintEquip";
             JSONNode jsonSaintNode = CDTables.instance.GetData(jsonPath.Substring(4));
             saint = jsonSaintNode.Value;
             // A summon button is unlocked only when the equipped saint value has at least 3
@@ -926,7 +926,7 @@ public partial class gameMgr : MonoBehaviour {
         GameObject go;
         GameObject goScroll;
 
-        jsonPath = string.Format("/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll");
+        jsonPath = "/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll";
         goScroll = GameObject.Find(jsonPath);
 
         GameObject goDummy = goScroll.transform.FindChild("relicDummy").gameObject;
