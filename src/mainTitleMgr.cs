@@ -213,7 +213,7 @@ public class mainTitleMgr : MonoBehaviour {
 	/// </summary>
 	public GameObject loadPopupPrefab(string name, string comment) 
 	{
-		GameObject popupPoision = GameObject.Find(string.Format("/root/UI Root/popupPoision"));
+		GameObject popupPoision = GameObject.Find("/root/UI Root/popupPoision");
 
 		GameObject go = Resources.Load("prefab/popup/linkPopup") as GameObject;
 		if(go == null)
@@ -237,7 +237,7 @@ public class mainTitleMgr : MonoBehaviour {
 	/// </summary>
 	public GameObject loadNoticePopupPrefab(string comment, noticePopup.noticePopupClosed delegateClosed)
 	{
-		GameObject popupPoision = GameObject.Find(string.Format("/root/UI Root/popupPoision"));
+		GameObject popupPoision = GameObject.Find("/root/UI Root/popupPoision");
 		GameObject go = Resources.Load("prefab/popup/linkPopup") as GameObject;
 		if(go == null)
 		{
@@ -258,7 +258,7 @@ public class mainTitleMgr : MonoBehaviour {
 	}
 	public void loadApplicationQuitPopupPrefab()
 	{
-		GameObject popupPoision = GameObject.Find(string.Format("/root/UI Root/popupPoision"));
+		GameObject popupPoision = GameObject.Find("/root/UI Root/popupPoision");
 		GameObject go = Resources.Load("prefab/popup/applicationQuitPopup") as GameObject;
 		if(go == null)
 		{
